@@ -81,7 +81,7 @@ namespace pagebuilder.Controllers
             else if (pageId > 0) { RemoveOutputCacheItem("Detail", "Pages", new { id = pageId }); }
             if (subHomeMain > 0) { RemoveOutputCacheItem("Index", "SubHome", new { id = subHomeMain }); }
         }
-        protected void RemoveOutputCacheItem(string method, string controller, object routeValues)
+        protected void RemoveOutputCacheItem(string method, string controller, object routeValues = null)
         {
             var url = Url.Action(method, controller, routeValues);
             Response.RemoveOutputCacheItem(url);

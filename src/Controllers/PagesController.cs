@@ -12,9 +12,7 @@ using System.Drawing;
 
 namespace pagebuilder.Controllers
 {
-    [RoutePrefix("Pages")]
-    [ValidateInput(false)]
-    public class PagesController : CustomController
+    public partial class PagesController : CustomController
     {
         [Route("Index")]
         [HttpGet]

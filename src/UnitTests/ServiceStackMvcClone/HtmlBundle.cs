@@ -1,6 +1,5 @@
 using System.Web.Hosting;
 using System.Web.Mvc;
-using System.Web.Optimization;
 
 namespace ServiceStack.Html
 {

@@ -7,11 +7,11 @@ using System.Data;
 using System.Data.Entity;
 using pagebuilder.Model;
 using pagebuilder.ViewModel;
-using pagebuilder.Utilities;
+using pagebuilder.Utils;
 using pagebuilder.Repositories;
 using System.Web.UI;
 using solnovex.BusinessService;
-using solnovex.Utilities;
+using solnovex.Utils;
 using System.Web.UI.WebControls;
 using System.Drawing;
 

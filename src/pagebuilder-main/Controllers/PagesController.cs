@@ -15,8 +15,6 @@ namespace pagebuilder.Controllers
 {
     public partial class PagesController : CustomController
     {
-        private readonly pbwebEnt db;
-
         #region right side menu link
         public void GetParentMenu(int pageId)
         {

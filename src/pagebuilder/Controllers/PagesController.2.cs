@@ -15,7 +15,6 @@ namespace pagebuilder.Controllers
     [ValidateInput(false)]
     public partial class PagesController : CustomController
     {
-        private readonly PageContentsService pageContentsService;
         private readonly pbwebEnt db = new pbwebEnt();
 
         [Authorize]

@@ -10,6 +10,7 @@ using System.Web.UI;
 using System.Net;
 using System.Security.Claims;
 using pagebuilder.ViewModel;
+using Page = pagebuilder.Model.Page;
 
 namespace pagebuilder.Controllers
 {

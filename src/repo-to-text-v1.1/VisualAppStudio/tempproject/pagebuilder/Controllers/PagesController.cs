@@ -24,8 +24,16 @@ namespace pagebuilder.Controllers
  {
   private readonly PagesBusinessService pagesBusinessService;
   private readonly PageContentsService pageContentsService;
-  private readonly pbwebEnt db;
   private readonly PagesRepository pagesRepository;
+  private readonly MenuGroupsBusinessService menuGroupsBusinessService;
+
+  public PagesController(PagesBusinessService pagesBusinessService, PageContentsService pageContentsService, PagesRepository pagesRepository, MenuGroupsBusinessService menuGroupsBusinessService)
+  {
+   this.pagesBusinessService = pagesBusinessService;
+   this.pageContentsService = pageContentsService;
+   this.pagesRepository = pagesRepository;
+   this.menuGroupsBusinessService = menuGroupsBusinessService;
+  }
 
   [AcceptVerbs("POST")]
   [Authorize]

@@ -1,0 +1,8 @@
+using pagebuilder.Model;
+
+namespace pagebuilder.ViewModel
+{
+    public class PageModel : Page
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace pagebuilder.ViewModel
+{
+    public class PdfViewModel
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public string Summary { get; set; }
+        public int? Publish { get; set; }
+        public byte[] Img { get; set; }
+        public string FileName { get; set; }
+        public int? NavbarId { get; set; }
+        public int? IsExternal { get; set; }
+        public string ExLink { get; set; }
+    }
+}

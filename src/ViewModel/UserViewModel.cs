@@ -1,0 +1,14 @@
+namespace pagebuilder.ViewModel
+{
+    public class UserViewModel
+    {
+        public int Id { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public int? IsActive { get; set; }
+        public string Area1 { get; set; }
+        public string Area2 { get; set; }
+        public string Restriction1 { get; set; }
+        public string Restriction2 { get; set; }
+    }
+}
