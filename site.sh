@@ -4,7 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 SUDO=$([ "$(id -u)" = 0 ] || echo sudo)
 AS_POSTGRES=$([ "$(id -u)" = 0 ] && echo "runuser -u postgres --" || echo "sudo -u postgres")
-PACKAGES="mono-complete mono-fastcgi-server4 nginx-light libgdiplus libmono-microsoft-web-infrastructure1.0-cil postgresql"
+PACKAGES="mono-complete mono-fastcgi-server4 nginx-light libgdiplus libmono-microsoft-web-infrastructure1.0-cil postgresql curl"
 
 install() {
     local missing=""
@@ -22,7 +22,7 @@ build() {
 }
 
 postgres() {
-    $SUDO pg_ctlcluster 15 main start 2>/dev/null || true
+    $SUDO pg_ctlcluster 15 main start >/dev/null 2>&1 || true
     until pg_isready -q -h 127.0.0.1; do sleep 1; done
 }
 
@@ -36,6 +36,37 @@ SQL
     PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -v ON_ERROR_STOP=1 -f db/schema.sql -f db/seed.sql >/dev/null
 }
 
+stop() {
+    for name in nginx fastcgi; do
+        if [ -f ".run/$name.pid" ]; then
+            kill "$(cat ".run/$name.pid")" 2>/dev/null || true
+            rm -f ".run/$name.pid"
+        fi
+    done
+}
+
+start() {
+    install
+    postgres
+    PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -c 'SELECT 1 FROM dbo."Users" LIMIT 1' >/dev/null 2>&1 || load_db
+    build
+    stop
+    mkdir -p .run
+    fastcgi-mono-server4 /applications=/:"$PWD/src" /socket=tcp:127.0.0.1:9000 > .run/fastcgi.log 2>&1 &
+    echo $! > .run/fastcgi.pid
+    nginx -p "$PWD/" -c conf/nginx.conf -e .run/nginx-error.log > .run/nginx.log 2>&1 &
+    echo $! > .run/nginx.pid
+    for attempt in $(seq 1 120); do
+        if curl -s -o /dev/null http://127.0.0.1:8080/Account/Login; then
+            echo "pagebuilder is running at http://127.0.0.1:8080/"
+            return 0
+        fi
+        sleep 1
+    done
+    echo "pagebuilder did not answer; see .run/fastcgi.log" >&2
+    return 1
+}
+
 run_tests() {
     install
     load_db
@@ -46,5 +77,7 @@ run_tests() {
 case "${1:-}" in
     build) build ;;
     test) run_tests ;;
-    *) echo "usage: $0 build|test" >&2; exit 2 ;;
+    start) start ;;
+    stop) stop ;;
+    *) echo "usage: $0 build|test|start|stop" >&2; exit 2 ;;
 esac

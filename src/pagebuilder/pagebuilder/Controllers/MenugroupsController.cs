@@ -7,7 +7,7 @@ using solnovex.Utils;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.SqlClient;
+using Npgsql;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -1405,13 +1405,13 @@ namespace pagebuilder.Controllers
         {
             string connectionString = ConfigurationManager.ConnectionStrings["pbwebEnt"].ConnectionString;
 
-            using (SqlConnection conn = new SqlConnection(connectionString))
+            using (NpgsqlConnection conn = new NpgsqlConnection(connectionString))
             {
                 conn.Open();
 
-                string sqlQuery = "UPDATE  [dbo].[Menugroups]  SET SortOrder=@pid, ParentId=@pd WHERE id=@id";
+                string sqlQuery = "UPDATE dbo.\"Menugroups\" SET \"SortOrder\"=@pid::int, \"ParentId\"=@pd::int WHERE \"Id\"=@id::int";
 
-                SqlCommand sqlCommand = new SqlCommand(sqlQuery, conn);
+                NpgsqlCommand sqlCommand = new NpgsqlCommand(sqlQuery, conn);
                 sqlCommand.Parameters.AddWithValue("@pid", sortid);
                 sqlCommand.Parameters.AddWithValue("@pd", pd);
                 sqlCommand.Parameters.AddWithValue("@id", (object)id ?? DBNull.Value);
