@@ -28,12 +28,12 @@ postgres() {
 
 load_db() {
     postgres
-    $AS_POSTGRES psql -q -v ON_ERROR_STOP=1 <<'SQL'
+    PGOPTIONS="--client-min-messages=warning" $AS_POSTGRES psql -q -v ON_ERROR_STOP=1 <<'SQL'
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'pbweb') THEN CREATE ROLE pbweb LOGIN PASSWORD 'pbweb'; END IF; END $$;
 DROP DATABASE IF EXISTS pbweb WITH (FORCE);
 CREATE DATABASE pbweb OWNER pbweb;
 SQL
-    PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -v ON_ERROR_STOP=1 -f db/schema.sql -f db/seed.sql >/dev/null
+    PGOPTIONS="--client-min-messages=warning" PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -v ON_ERROR_STOP=1 -f db/schema.sql -f db/seed.sql >/dev/null
 }
 
 stop() {
@@ -57,7 +57,7 @@ start() {
     nginx -p "$PWD/" -c conf/nginx.conf -e .run/nginx-error.log > .run/nginx.log 2>&1 &
     echo $! > .run/nginx.pid
     for attempt in $(seq 1 120); do
-        if curl -s -o /dev/null http://127.0.0.1:8080/Account/Login; then
+        if curl -sf -o /dev/null http://127.0.0.1:8080/Account/Login; then
             echo "pagebuilder is running at http://127.0.0.1:8080/"
             return 0
         fi

@@ -76,6 +76,8 @@ INSERT INTO dbo."Modals" ("Id", "Title", "Summary", "Maintext", "Hours", "Phone"
     (1, 'Intro Timer', NULL, '5', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
     (2, 'FadeSec', NULL, '2', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
     (3, 'Homepage Contents', NULL, 'clinic, health, care@A sample community clinic', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
+    (4, 'Homepage Tiles', NULL, NULL, NULL, NULL, NULL, NULL, 1, NULL, NULL),
+    (5, 'Quick Links', NULL, NULL, NULL, NULL, NULL, NULL, 1, NULL, NULL),
     (10, 'Locations', NULL, NULL, NULL, NULL, NULL, NULL, 980, NULL, NULL),
     (11, 'Contacts', NULL, NULL, NULL, NULL, NULL, NULL, 980, NULL, NULL),
     (12, 'Emails', NULL, NULL, NULL, NULL, 'info@example.org, appointments@example.org, billing@example.org, sys_webmaster@example.org',
@@ -96,11 +98,11 @@ INSERT INTO dbo."Modals" ("Id", "Title", "Summary", "Maintext", "Hours", "Phone"
 
 INSERT INTO dbo."Menugroups" ("Id", "Name", "PageId", "ParentId", "IsParent", "Type", "ExtlinkId", "PdfId", "ModalId",
     "SortOrder", "Enb", "SubHome", "SubHomeMain") VALUES
-    (1, 'Quick Links', 0, NULL, 1, 4, NULL, NULL, NULL, 1, 1, 0, NULL),
-    (2, 'Homepage Tiles', 0, NULL, 1, 4, NULL, NULL, NULL, 2, 1, 0, NULL),
+    (1, 'Quick Links', 0, NULL, 1, 4, NULL, NULL, 5, 1, 1, 0, NULL),
+    (2, 'Homepage Tiles', 0, NULL, 1, 4, NULL, NULL, 4, 2, 1, 0, NULL),
     (16, 'Services', 0, NULL, 1, 4, NULL, NULL, NULL, 3, 1, 0, NULL),
-    (980, 'Footer', 0, NULL, 1, 4, NULL, NULL, NULL, 4, 1, 0, NULL),
-    (990, 'Header', 0, NULL, 1, 4, NULL, NULL, NULL, 5, 1, 0, NULL),
+    (980, 'Footer', 0, NULL, 1, 4, NULL, NULL, 4, 4, 1, 0, NULL),
+    (990, 'Header', 0, NULL, 1, 4, NULL, NULL, 4, 5, 1, 0, NULL),
     (10, 'Team', 12, 990, 0, 1, NULL, NULL, NULL, 1, 1, 0, NULL),
     (11, 'Patient Portal', 0, 990, 0, 3, 5, NULL, NULL, 2, 1, 0, NULL),
     (992, 'Hero Image', 0, 990, 0, 3, 8, NULL, NULL, 8, 1, 0, NULL),
@@ -142,7 +144,8 @@ INSERT INTO dbo."Menugroups" ("Id", "Name", "PageId", "ParentId", "IsParent", "T
     (1014, 'Locations', 0, 1013, 0, 4, NULL, NULL, 34, 1, 1, 70, 70),
     (1015, 'Contacts', 0, 1013, 0, 4, NULL, NULL, 35, 2, 1, 70, 70),
     (1016, 'Emails', 0, 1013, 0, 4, NULL, NULL, 36, 3, 1, 70, 70),
-    (1017, 'Pediatric Clinics', 71, 1003, 0, 1, NULL, NULL, NULL, 1, 1, 0, 70);
+    (1017, 'Pediatric Clinics', 71, 1003, 0, 1, NULL, NULL, NULL, 1, 1, 0, 70),
+    (1018, 'Patient Guide', 0, 1002, 0, 2, NULL, 1, NULL, 1, 1, 0, 70);
 
 INSERT INTO dbo."Feeds" ("Id", "Title", "Contents", "EnableFeed", "TwitterUrl", "HomeUrl", "Created", "Img", "Enb") VALUES
     (1, 'Clinic news', 'The new urgent care opens in May.', 'Home', NULL, '/', '2024-01-10', pg_temp.blank(), 1),

@@ -1625,6 +1625,7 @@ namespace pagebuilder.Controllers
                 currentUser.IsOnMaintenanceMode = isOnState;
                 db.Entry(currentUser).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
+                Utils.Common.ReCache();
 
                 return Json(new { success = true, message = "Maintenance mode switched " + status, status = status }, JsonRequestBehavior.AllowGet);
             }
