@@ -37,19 +37,22 @@ SQL
 }
 
 stop() {
+    local name pid
     for name in nginx fastcgi; do
         if [ -f ".run/$name.pid" ]; then
-            kill "$(cat ".run/$name.pid")" 2>/dev/null || true
+            pid=$(cat ".run/$name.pid")
+            kill "$pid" 2>/dev/null || true
+            for attempt in $(seq 1 50); do
+                kill -0 "$pid" 2>/dev/null || break
+                sleep 0.2
+            done
+            kill -9 "$pid" 2>/dev/null || true
             rm -f ".run/$name.pid"
         fi
     done
 }
 
-start() {
-    install
-    postgres
-    PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -c 'SELECT 1 FROM dbo."Users" LIMIT 1' >/dev/null 2>&1 || load_db
-    build
+serve() {
     stop
     mkdir -p .run
     fastcgi-mono-server4 /applications=/:"$PWD/src" /socket=tcp:127.0.0.1:9000 > .run/fastcgi.log 2>&1 &
@@ -67,11 +70,21 @@ start() {
     return 1
 }
 
+start() {
+    install
+    postgres
+    PGPASSWORD=pbweb psql -q -h 127.0.0.1 -U pbweb -d pbweb -c 'SELECT 1 FROM dbo."Users" LIMIT 1' >/dev/null 2>&1 || load_db
+    build
+    serve
+}
+
 run_tests() {
     install
     load_db
-    build
-    dotnet test src/Tests/Tests.csproj -nologo
+    dotnet build src/Tests/Tests.csproj -nologo -v q
+    trap stop EXIT
+    serve
+    dotnet test src/Tests/Tests.csproj -nologo --no-build
 }
 
 case "${1:-}" in

@@ -788,6 +788,7 @@ namespace pagebuilder.Controllers
                     var subHomePage = new PageModel
                     {
                         Title = model.PageModel.Title,
+                        SubContent = "",
                         Created = model.PageModel.Created,
                         Publish = model.PageModel.Publish,
                         ImageId = model.PageModel.ImageId,
