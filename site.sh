@@ -13,7 +13,7 @@ install() {
     done
     if [ -n "$missing" ]; then
         $SUDO apt-get update -q
-        DEBIAN_FRONTEND=noninteractive $SUDO -E apt-get install -y -q $missing
+        $SUDO env DEBIAN_FRONTEND=noninteractive apt-get install -y -q $missing
     fi
 }
 
@@ -23,7 +23,12 @@ build() {
 
 postgres() {
     $SUDO pg_ctlcluster 15 main start >/dev/null 2>&1 || true
-    until pg_isready -q -h 127.0.0.1; do sleep 1; done
+    for attempt in $(seq 1 60); do
+        pg_isready -q -h 127.0.0.1 && return 0
+        sleep 1
+    done
+    echo "PostgreSQL did not start" >&2
+    return 1
 }
 
 load_db() {
