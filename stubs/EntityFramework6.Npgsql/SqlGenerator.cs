@@ -532,26 +532,7 @@ namespace Npgsql
                 case "Right":
                 case "Replace":
                 case "Reverse":
-                case "Abs":
-                case "Floor":
-                case "Power":
                     return e.Function.Name.ToLowerInvariant() + "(" + string.Join(", ", a) + ")";
-                case "Ceiling":
-                    return "ceil(" + a[0] + ")";
-                case "Round":
-                    return "round(" + string.Join(", ", a) + ")";
-                case "Truncate":
-                    return "trunc(" + string.Join(", ", a) + ")";
-                case "Year":
-                case "Month":
-                case "Day":
-                case "Hour":
-                case "Minute":
-                    return "CAST(extract(" + e.Function.Name.ToLowerInvariant() + " FROM " + a[0] + ") AS int4)";
-                case "Second":
-                    return "CAST(floor(extract(second FROM " + a[0] + ")) AS int4)";
-                case "CurrentDateTime":
-                    return "LOCALTIMESTAMP";
                 default:
                     throw new NotSupportedException("Function " + e.Function.FullName);
             }
