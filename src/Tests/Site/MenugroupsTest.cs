@@ -81,6 +81,10 @@ namespace solnovex.Tests.Site
                 Assert.AreEqual(type, group.Type);
                 Assert.AreEqual(int.Parse(parent), group.ParentId);
                 AssertTarget(db, group, menutype == 2 ? "Privacy Policy" : name);
+                if (menutype == 2)
+                {
+                    StringAssert.Contains("<h1>Privacy Policy</h1>", new SiteClient().Page("/Offices/" + group.PageId));
+                }
             }
             Assert.AreEqual(onHome, new SiteClient().Page("/").Contains(">" + name + "<"));
         }
@@ -175,14 +179,14 @@ namespace solnovex.Tests.Site
             var sectionSlide = admin.Page("/Menugroups/SaveAniSubPage?a=Kids&b=Fun&c=Go&mgid=1001");
             Assert.AreEqual(1001, Modal(int.Parse(sectionSlide)).MenugroupId);
 
-            foreach (var update in new[] { "UpdateAni/4", "UpdateFadeSec/3", "UpSlide?a=0", "UpdateAni/5", "UpdateFadeSec/2", "UpSlide?a=1" })
+            foreach (var update in new[] { "UpdateAni/18", "UpdateFadeSec/3", "UpSlide?a=0", "UpdateAni/5", "UpdateFadeSec/2", "UpSlide?a=1" })
             {
                 Assert.AreEqual("OK", admin.Page("/Menugroups/" + update));
                 if (update == "UpSlide?a=0")
                 {
                     using (var db = new pbwebEnt())
                     {
-                        Assert.AreEqual("4", db.Modals.Single(m => m.Title == "Intro Timer").Maintext);
+                        Assert.AreEqual("18", db.Modals.Single(m => m.Title == "Intro Timer").Maintext);
                         Assert.AreEqual("3", db.Modals.Single(m => m.Title == "FadeSec").Maintext);
                         Assert.AreEqual("0", db.Authors.Single(a => a.FirstName == "Slide").Summary);
                     }
@@ -244,6 +248,7 @@ namespace solnovex.Tests.Site
                 png = db.Extlinks.Find(1).Img;
             }
             var image = new Dictionary<string, byte[]> { { "Img", png } };
+            new SiteClient().Page("/");
             try
             {
                 admin.PostFiles("/Menugroups/Add_Feed", image, "FeedModel.EnableFeed", "Home", "FeedModel.Enb", "1", "FeedModel.Title", "Spring news",
@@ -257,6 +262,7 @@ namespace solnovex.Tests.Site
                     CollectionAssert.AreEqual(png, home.Img);
                     Assert.AreEqual("https://twitter.com/clinic?a=1&b=2", db.Feeds.Single(f => f.EnableFeed == "Twitter").TwitterUrl);
                 }
+                StringAssert.Contains(">Spring news</a>", new SiteClient().Page("/"));
 
                 admin.Post("/Menugroups/Add_Feed2", "FeedModel.Title", "Summer news", "FeedModel.Contents", "Longer hours", "FeedModel.Enb", "0");
                 using (var db = new pbwebEnt())
@@ -333,10 +339,10 @@ namespace solnovex.Tests.Site
             var form = admin.Page("/Modals/Edit/14");
             StringAssert.Contains("name=\"ConcactPhone\" value=\"555-0101,Appointments\"", form);
 
-            EditModal("3", null, "LocationHours", "8am,6pm,Open", "ConcactPhone", "555-0102,Desk");
-            EditModal("4", null, "modalEmails", "desk@example.org");
-            EditModal("2", new Dictionary<string, byte[]> { { "fileImg", new byte[] { 9, 8, 7 } } }, "modalTitle", "Appointments");
-            EditModal("0", null, "Title", "Appointments Desk", "Summary", "Call us", "Maintext", "Notes");
+            EditModal("3", null, 14, "LocationHours", "8am,6pm,Open", "ConcactPhone", "555-0102,Desk");
+            EditModal("4", null, 14, "modalEmails", "desk@example.org");
+            EditModal("2", new Dictionary<string, byte[]> { { "fileImg", new byte[] { 9, 8, 7 } } }, 14, "modalTitle", "Appointments");
+            EditModal("0", null, 14, "Title", "Appointments Desk", "Summary", "Call us", "Maintext", "Notes");
             using (var db = new pbwebEnt())
             {
                 var modal = db.Modals.Find(14);
@@ -348,6 +354,10 @@ namespace solnovex.Tests.Site
                 Assert.AreEqual("Appointments Desk", db.Menugroups.Find(986).Name);
             }
             StringAssert.Contains("<strong>Appointments Desk</strong> Call us", new SiteClient().Page("/"));
+
+            EditModal("4", null, 12, "modalEmails", "front@example.org");
+            StringAssert.Contains("mailto:front@example.org", new SiteClient().Page("/"));
+            EditModal("4", null, 12, "modalEmails", "info@example.org, appointments@example.org, billing@example.org, sys_webmaster@example.org");
         }
 
         [TestCase("Facebook", 1, "window.fbPixelId")]
@@ -382,11 +392,11 @@ namespace solnovex.Tests.Site
             Assert.AreEqual("/Menugroups", Location(response), "menutype " + menutype);
         }
 
-        private void EditModal(string imgnull, Dictionary<string, byte[]> files, params string[] fields)
+        private void EditModal(string imgnull, Dictionary<string, byte[]> files, int id, params string[] fields)
         {
             var all = new[] { "imgnull", imgnull, "menucollapse", "" }.Concat(fields).ToArray();
-            var response = files == null ? admin.Post("/Modals/Edit/14", all) : admin.PostFiles("/Modals/Edit/14", files, all);
-            Assert.AreEqual("/Modals/Edit/14", Location(response), "imgnull " + imgnull);
+            var response = files == null ? admin.Post("/Modals/Edit/" + id, all) : admin.PostFiles("/Modals/Edit/" + id, files, all);
+            Assert.AreEqual("/Modals/Edit/" + id, Location(response), "imgnull " + imgnull);
         }
 
         private static void AssertTarget(pbwebEnt db, Menugroup group, string title)

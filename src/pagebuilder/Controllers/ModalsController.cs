@@ -362,7 +362,7 @@ namespace pagebuilder.Controllers
             {
                 if (parentMenuGroup.Name == "Footer")
                 {
-                    parentMenuGroup = db.Menugroups.FirstOrDefault(m => m.Id == parentMenuGroup.ParentId);
+                    parentMenuGroup = db.Menugroups.FirstOrDefault(m => m.Id == parentMenuGroup.ParentId) ?? parentMenuGroup;
                 }
                 ClearParentMenu(parentMenuGroup);
             }

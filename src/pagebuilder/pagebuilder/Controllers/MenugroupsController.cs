@@ -363,7 +363,7 @@ namespace pagebuilder.Controllers
                         Type = 1,
                         Enb = 1,
                         PageId = PageEntity.Id,
-                        SubHomeMain = PageEntity.Id,
+                        SubHomeMain = _MenuParent.SubHomeMain,
                     };
                     db.Menugroups.Add(MenugroupsPage);
                     break;
@@ -1539,9 +1539,7 @@ namespace pagebuilder.Controllers
             AniMax.Maintext = id.ToString();
             db.SaveChanges();
 
-            var menuGroup = db.Menugroups.FirstOrDefault(m => m.ModalId == id);
-            var parentMenuGroup = db.Menugroups.FirstOrDefault(m => m.Id == menuGroup.ParentId);
-            if (parentMenuGroup != null) ClearParentMenu(parentMenuGroup);
+            RemoveOutputCacheItem("Index", "Home");
 
             return Content("OK");
         }
@@ -1709,6 +1707,7 @@ namespace pagebuilder.Controllers
 
                         if(result == 1)
                         {
+                            Utils.Common.ReCache();
                             return RedirectToAction("Index", "Menugroups");
                         }
                     }
@@ -1728,6 +1727,7 @@ namespace pagebuilder.Controllers
 
                         if (result == 1)
                         {
+                            Utils.Common.ReCache();
                             return RedirectToAction("Index", "Menugroups");
                         }
                     }
