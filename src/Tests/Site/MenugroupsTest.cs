@@ -184,6 +184,10 @@ namespace solnovex.Tests.Site
                 Assert.AreEqual("OK", admin.Page("/Menugroups/" + update));
                 if (update == "UpSlide?a=0")
                 {
+                    var home = new SiteClient().Page("/");
+                    StringAssert.Contains("<section class=\"carousel\" data-timer=\"18000\" data-fade=\"3s\">", home);
+                    StringAssert.Contains("<strong>Welcome</strong> Caring for our community</p>", home);
+                    StringAssert.DoesNotContain("<figure>", home);
                     using (var db = new pbwebEnt())
                     {
                         Assert.AreEqual("18", db.Modals.Single(m => m.Title == "Intro Timer").Maintext);
@@ -197,7 +201,9 @@ namespace solnovex.Tests.Site
         [Test]
         public void SiteWideMetaChangesEveryPage()
         {
+            new SiteClient().Page("/");
             Assert.AreEqual("OK", admin.Page("/Menugroups/UpdateAllMeta?a=kw&b=desc"));
+            StringAssert.Contains("<meta name=\"keywords\" content=\"kw\"", new SiteClient().Page("/"));
             using (var db = new pbwebEnt())
             {
                 Assert.AreEqual("kw@desc", db.Modals.Find(3).Maintext);
@@ -221,7 +227,8 @@ namespace solnovex.Tests.Site
             visitor.Page("/Offices/15");
             try
             {
-                StringAssert.Contains("\"success\":true", Body(admin.Post("/Menugroups/UpdateMaintenanceModeDetails", "Title", "Closed today", "Message", "Back tomorrow", "BgColor", "#aa0000")));
+                StringAssert.Contains("\"success\":true", Body(admin.PostFiles("/Menugroups/UpdateMaintenanceModeDetails", new Dictionary<string, byte[]> { { "maintenanceModeBgImage", new byte[] { 1, 2, 3 } } },
+                    "Title", "Closed today", "Message", "Back tomorrow", "BgColor", "#aa0000")));
                 StringAssert.Contains("\"status\":\"ON\"", admin.Page("/Menugroups/SetMaintenanceModeState?isOnState=true"));
                 foreach (var path in new[] { "/", "/Offices/15", "/SubHome/Index/70" })
                 {
@@ -230,6 +237,7 @@ namespace solnovex.Tests.Site
                 var maintenance = visitor.Page("/Maintenance");
                 StringAssert.Contains("<h1>Closed today</h1>", maintenance);
                 StringAssert.Contains("#aa0000", maintenance);
+                StringAssert.Contains("<img src=\"data:image/png;base64,AQID\"", maintenance);
             }
             finally
             {
@@ -271,6 +279,7 @@ namespace solnovex.Tests.Site
                     Assert.AreEqual("Summer news", home.Title);
                     Assert.AreEqual(0, home.Enb);
                 }
+                StringAssert.DoesNotContain("Summer news", new SiteClient().Page("/"));
             }
             finally
             {

@@ -17,6 +17,8 @@ namespace solnovex.Tests.Site
             var home = visitor.Page("/");
             StringAssert.Contains("href=\"/Offices/12\">Team", home);
             StringAssert.Contains("title=\"Facebook\"><img src=\"/Home/RetrieveImage/6\"", home);
+            StringAssert.Contains("<img src=\"/Home/RetrieveImage/8\" alt=\"Hero Image\"", home);
+            StringAssert.Contains("<img src=\"data:image/jpeg;base64,", home);
             StringAssert.Contains("href=\"/Offices/53\">Telemedicine</a>", home);
             StringAssert.Contains("href=\"/Offices/15\">About Us</a>", home);
             StringAssert.Contains("href=\"https://example.org/annual-report.pdf\">", home);
@@ -45,6 +47,10 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("href=\"/Offices/44\">Careers</a>", page);
             StringAssert.Contains("href=\"/Offices/20\">Primary Care</a>", page);
             StringAssert.Contains("<strong>Main Campus</strong>", page);
+            StringAssert.Contains("href=\"https://doctors.example.org\">Find a Doctor</a>", page);
+            StringAssert.Contains("title=\"Facebook\"><img src=\"/Home/RetrieveImage/6\"", page);
+            StringAssert.Contains("<article id=\"page-content\" hidden=\"hidden\">", page);
+            StringAssert.Contains("post(\"/Pages/PageNeedsPasswordPrompt\", \"pageId=17\"", page);
             StringAssert.Contains("<h1>Our History</h1>", visitor.Page("/Pages/Detail/17"));
         }
 
@@ -71,6 +77,14 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("new entry text", section);
             StringAssert.Contains("<link rel=\"icon\" href=\"/Home/RetrieveImage/22\"", section);
             StringAssert.Contains("title=\"Home Logo\"", section);
+            StringAssert.Contains("<img src=\"/Home/RetrieveImage/24\" alt=\"Hero Image\"", section);
+            StringAssert.Contains("<img src=\"/Home/RetrieveImage/23\" alt=\"Quick Links Logo\"", section);
+            StringAssert.DoesNotContain(">Quick Links Logo</a>", section);
+
+            var sectionPage = visitor.Page("/Offices/71");
+            StringAssert.Contains("href=\"/Content/PdfFiles/patient-guide.pdf\">Patient Guide</a>", sectionPage);
+            StringAssert.DoesNotContain(">Telemedicine</a>", sectionPage);
+            StringAssert.Contains("title=\"Home Logo\"><img src=\"/Home/RetrieveImage/25\"", sectionPage);
         }
 
         [Test]

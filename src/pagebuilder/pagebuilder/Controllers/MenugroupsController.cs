@@ -1550,6 +1550,7 @@ namespace pagebuilder.Controllers
 
             AniMax.Maintext = id.ToString();
             db.SaveChanges();
+            RemoveOutputCacheItem("Index", "Home");
 
             return Content("OK");
         }
@@ -1568,6 +1569,7 @@ namespace pagebuilder.Controllers
             }
 
             db.SaveChanges();
+            Utils.Common.ReCache();
 
             return Content("OK");
         }
@@ -1578,6 +1580,7 @@ namespace pagebuilder.Controllers
 
             slide.Summary = a;
             db.SaveChanges();
+            RemoveOutputCacheItem("Index", "Home");
 
             return Content("OK");
         }
