@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using static solnovex.Tests.Site.SiteClient;
 
 namespace solnovex.Tests.Site
@@ -22,6 +23,9 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("About Us (20)", manager);
             StringAssert.Contains("<td>editor</td>", manager);
             StringAssert.Contains("name=\"isOnState\"", manager);
+            CollectionAssert.IsSubsetOf(new[] { "SaveAni", "SaveAniSubPage", "UpdateTextAni", "TrashAni", "UpdateAni", "UpdateFadeSec", "UpSlide", "UpdateAllMeta",
+                "Sort", "Qlink", "ApiPassword", "ReplacePassword", "LockContent", "UnLockContent", "EnableLocking", "DisableLocking", "CheckPage", "UpdateRes1", "UpdateRes2" },
+                Regex.Matches(manager, "action=\"/Menugroups/(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList());
             var pageId = NextId(db => db.Pages.Max(p => p.Id));
             StringAssert.Contains("name=\"PageId\" value=\"" + pageId + "\"", manager);
 
