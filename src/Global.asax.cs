@@ -20,5 +20,18 @@ namespace pagebuilder
                 type => (type.IsInterface || type.IsAbstract) && !container.IsRegistered(type) ? null : container.Resolve(type),
                 type => container.ResolveAll(type));
         }
+
+        protected void Application_PostRequestHandlerExecute()
+        {
+            if (Response.Cookies.Count > 0)
+            {
+                Response.Cache.AddValidationCallback(RefuseCachedCookies, null);
+            }
+        }
+
+        private static void RefuseCachedCookies(HttpContext context, object data, ref HttpValidationStatus status)
+        {
+            status = HttpValidationStatus.Invalid;
+        }
     }
 }

@@ -115,14 +115,19 @@ namespace solnovex.Tests.Site
             var pagesRepository = new PagesRepository();
             pagesRepository.ChangePagePassword(17, "family");
             pagesRepository.ChangePagePassword(18, "family");
+            var reader = new SiteClient();
+            reader.Page("/Pages/Detail/18");
 
-            Assert.AreEqual("true", Body(visitor.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
-            StringAssert.Contains("ERROR: Password is not Correct", Body(visitor.Post("/Pages/VerifyPassword", "Id", "17", "Password", "wrong")));
-            Assert.AreEqual("true", Body(visitor.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
-            StringAssert.Contains("SUCCESS: Password Verified", Body(visitor.Post("/Pages/VerifyPassword", "Id", "17", "Password", "family")));
-            Assert.AreEqual("false", Body(visitor.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
-            Assert.AreEqual("false", Body(visitor.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "18")));
-            Assert.AreEqual("true", Body(new SiteClient().Post("/Pages/PageNeedsPasswordPrompt", "pageId", "18")));
+            Assert.AreEqual("true", Body(reader.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
+            StringAssert.Contains("ERROR: Password is not Correct", Body(reader.Post("/Pages/VerifyPassword", "Id", "17", "Password", "wrong")));
+            Assert.AreEqual("true", Body(reader.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
+            StringAssert.Contains("SUCCESS: Password Verified", Body(reader.Post("/Pages/VerifyPassword", "Id", "17", "Password", "family")));
+            Assert.AreEqual("false", Body(reader.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "17")));
+            Assert.AreEqual("false", Body(reader.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "18")));
+
+            var stranger = new SiteClient();
+            stranger.Page("/Pages/Detail/18");
+            Assert.AreEqual("true", Body(stranger.Post("/Pages/PageNeedsPasswordPrompt", "pageId", "18")));
         }
 
         [Test]
