@@ -10,12 +10,8 @@ namespace Npgsql
     {
         private static readonly Dictionary<PrimitiveTypeKind, string> StoreTypeNames = new Dictionary<PrimitiveTypeKind, string>
         {
-            { PrimitiveTypeKind.Int16, "int2" },
             { PrimitiveTypeKind.Int32, "int4" },
-            { PrimitiveTypeKind.Int64, "int8" },
             { PrimitiveTypeKind.Boolean, "bool" },
-            { PrimitiveTypeKind.Double, "float8" },
-            { PrimitiveTypeKind.Decimal, "numeric" },
             { PrimitiveTypeKind.String, "text" },
             { PrimitiveTypeKind.Binary, "bytea" },
             { PrimitiveTypeKind.DateTime, "timestamp" }
@@ -62,8 +58,6 @@ namespace Npgsql
                     return TypeUsage.CreateBinaryTypeUsage(type, false);
                 case PrimitiveTypeKind.DateTime:
                     return TypeUsage.CreateDateTimeTypeUsage(type, null);
-                case PrimitiveTypeKind.Decimal:
-                    return TypeUsage.CreateDecimalTypeUsage(type, 18, 2);
                 default:
                     return TypeUsage.CreateDefaultTypeUsage(type);
             }

@@ -26,12 +26,8 @@ namespace Npgsql
 
         private static readonly Dictionary<PrimitiveTypeKind, NpgsqlDbType> DbTypes = new Dictionary<PrimitiveTypeKind, NpgsqlDbType>
         {
-            { PrimitiveTypeKind.Int16, NpgsqlDbType.Smallint },
             { PrimitiveTypeKind.Int32, NpgsqlDbType.Integer },
-            { PrimitiveTypeKind.Int64, NpgsqlDbType.Bigint },
             { PrimitiveTypeKind.Boolean, NpgsqlDbType.Boolean },
-            { PrimitiveTypeKind.Double, NpgsqlDbType.Double },
-            { PrimitiveTypeKind.Decimal, NpgsqlDbType.Numeric },
             { PrimitiveTypeKind.String, NpgsqlDbType.Text },
             { PrimitiveTypeKind.Binary, NpgsqlDbType.Bytea },
             { PrimitiveTypeKind.DateTime, NpgsqlDbType.Timestamp }
@@ -506,33 +502,12 @@ namespace Npgsql
             {
                 case "ToLower":
                     return "lower(" + a[0] + ")";
-                case "ToUpper":
-                    return "upper(" + a[0] + ")";
-                case "Trim":
-                    return "btrim(" + a[0] + ")";
-                case "LTrim":
-                    return "ltrim(" + a[0] + ")";
-                case "RTrim":
-                    return "rtrim(" + a[0] + ")";
-                case "Length":
-                    return "char_length(" + a[0] + ")";
-                case "Concat":
-                    return "(" + a[0] + " || " + a[1] + ")";
                 case "Contains":
                     return "(strpos(" + a[0] + ", " + a[1] + ") > 0)";
                 case "StartsWith":
                     return "(left(" + a[0] + ", char_length(" + a[1] + ")) = " + a[1] + ")";
-                case "EndsWith":
-                    return "(right(" + a[0] + ", char_length(" + a[1] + ")) = " + a[1] + ")";
                 case "IndexOf":
                     return "strpos(" + a[1] + ", " + a[0] + ")";
-                case "Substring":
-                    return "substr(" + a[0] + ", " + a[1] + ", " + a[2] + ")";
-                case "Left":
-                case "Right":
-                case "Replace":
-                case "Reverse":
-                    return e.Function.Name.ToLowerInvariant() + "(" + string.Join(", ", a) + ")";
                 default:
                     throw new NotSupportedException("Function " + e.Function.FullName);
             }
