@@ -31,6 +31,10 @@ namespace solnovex.BusinessService
         public List<Menugroup> RetrieveChildMenuGroupsOfPage(int pageId)
         {
             Nullable<int> menugroupId = this.pagesRepository.GetMenuGroupIdOfPage(pageId);
+            if (menugroupId == null)
+            {
+                return new List<Menugroup>();
+            }
             List<int> children = this.menugroupRepository.GetChildrenMenuGroupIds(menugroupId.Value);
             List<Menugroup> menugroups = this.menugroupRepository.GetMenugroups(children);
             return menugroups;

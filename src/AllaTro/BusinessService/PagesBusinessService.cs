@@ -98,7 +98,7 @@ namespace solnovex.BusinessService
             System.Console.WriteLine("In PagesBusinessService#VerifyPagePassword");
             System.Console.WriteLine("Now verifying password for Page: " + pageId);
             var pg = RetrievePage(pageId);
-            bool verified = pg.Password.Equals(passwordEntry);
+            bool verified = pg?.Password != null && pg.Password.Equals(passwordEntry);
             System.Console.WriteLine("Finished verifying password");
             System.Console.WriteLine("Exiting PagesBusinessService#VerifyPagePassword");
             return verified;

@@ -38,10 +38,26 @@ namespace solnovex.Tests.Services
             var children = new[] { "Take advantage of PririDex's iSelectMD - Telemedicine, available 24 hours a day", "Virtual Visits FAQ" };
             CollectionAssert.AreEqual(children, service.RetrieveChildMenuGroupsOfMenugroup(67).Select(m => m.Name));
             CollectionAssert.AreEqual(children, service.RetrieveChildMenuGroupsOfPage(53).Select(m => m.Name));
+            CollectionAssert.IsEmpty(service.RetrieveChildMenuGroupsOfPage(99999));
 
             var repository = new MenugroupRepository();
             CollectionAssert.AreEqual(new[] { 67, 68, 69 }, repository.GetCurrentMenuGroupAndDescendantMenuGroupIds(67, 1));
             CollectionAssert.AreEqual(new[] { 67, 68, 69, 75 }, repository.GetCurrentMenuGroupAndDescendantMenuGroupIds(67, 2));
+            using (var db = new pbwebEnt())
+            {
+                var grandchild = db.Menugroups.Add(new Menugroup { Name = "Night Visits", PageId = 57, ParentId = 68, Type = 1 });
+                db.SaveChanges();
+                try
+                {
+                    CollectionAssert.AreEqual(new[] { 67, 68, 69, grandchild.Id, 75 }, repository.GetCurrentMenuGroupAndDescendantMenuGroupIds(67, 2));
+                }
+                finally
+                {
+                    db.Menugroups.Remove(grandchild);
+                    db.SaveChanges();
+                    Site.AdminPagesTest.RestartIds(db, "Menugroups");
+                }
+            }
         }
 
         [Test]
@@ -73,6 +89,7 @@ namespace solnovex.Tests.Services
 
             Assert.IsTrue(service.VerifyPagePassword(17, "family"));
             Assert.IsFalse(service.VerifyPagePassword(17, "Family"));
+            Assert.IsFalse(service.VerifyPagePassword(99999, "family"));
         }
 
         [Test]

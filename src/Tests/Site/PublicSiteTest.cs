@@ -241,8 +241,8 @@ namespace solnovex.Tests.Site
             Assert.AreEqual(HttpStatusCode.NotFound, admin.Post("/Pages/Delete/99999").StatusCode);
 
             var noPassword = visitor.Post("/Pages/VerifyPassword", "Id", "20", "Password", "x");
-            Assert.AreEqual(HttpStatusCode.InternalServerError, noPassword.StatusCode);
-            StringAssert.Contains("ERROR: Password not verified", Body(noPassword));
+            Assert.AreEqual(HttpStatusCode.OK, noPassword.StatusCode);
+            StringAssert.Contains("ERROR: Password is not Correct", Body(noPassword));
             Assert.AreEqual("{\"success\":false,\"message\":\"Error\"}", Body(admin.Post("/Menugroups/DeleteSecurityAccount", "account_id", "99999")));
 
             var editor = new SiteClient();

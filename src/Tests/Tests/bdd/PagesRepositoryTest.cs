@@ -109,6 +109,8 @@ namespace solnovex.Tests.DataAccess
             List<Page> pages = pageRepository.GetPageViaStartsWith("T", 0);
             Assert.True(pages.Any(pg => pg.Title == "Team"));
             Assert.True(pages.Any(pg => pg.Title == "Take advantage of PririDex's iSelectMD - Telemedicine, available 24 hours a day"));
+            Assert.True(new ExtlinkRepository().GetExtLinksViaStartsWith("portal").Any(e => e.Title == "Patient Portal"));
+            Assert.True(new PdfRepository().GetPdfsViaStartsWith("guide").Any(p => p.Title == "Patient Guide"));
 
         }
 

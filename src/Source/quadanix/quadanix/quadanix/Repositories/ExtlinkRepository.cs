@@ -47,7 +47,7 @@ namespace pagebuilder.Repositories
         {
             var extLinks = db.Extlinks.Where(pg => pg.Title.ToLower().Contains(searchTerm.ToLower())).ToList();
 
-            if (extLinks.Count > 0)
+            if (extLinks.Count > 0 && numberOfPages > 0)
             {
                 extLinks = extLinks.Take(numberOfPages).ToList();
 

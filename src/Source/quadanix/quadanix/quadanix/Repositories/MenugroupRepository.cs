@@ -23,6 +23,7 @@ namespace pagebuilder.Repositories
             List<int> menuGroupIds = new List<int>();
             int countLimit = depth;
             int counter = 1;
+            int remainingInLevel = 1;
             Queue<int?> mgQueue = new Queue<int?>();
 
             mgQueue.Enqueue(menuGroupId);
@@ -31,6 +32,7 @@ namespace pagebuilder.Repositories
             while (mgQueue.Any() && counter <= countLimit)
             {
                 int? queueItem = mgQueue.Dequeue();               
+                remainingInLevel--;
 
                 var children = GetChildrenMenuGroupIds(queueItem);
 
@@ -41,8 +43,12 @@ namespace pagebuilder.Repositories
                         mgQueue.Enqueue(item);
                         menuGroupIds.Add(item);
                     }
+                }
 
+                if (remainingInLevel == 0)
+                {
                     counter++;
+                    remainingInLevel = mgQueue.Count;
                 }
             }
 

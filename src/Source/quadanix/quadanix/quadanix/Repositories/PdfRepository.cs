@@ -12,7 +12,7 @@ namespace pagebuilder.Repositories
         {
             var pdfs = db.Pdfs.Where(pdf => pdf.Title.ToLower().Contains(searchTerm.ToLower())).ToList();
 
-            if (pdfs.Count > 0)
+            if (pdfs.Count > 0 && numberOfPages > 0)
             {
                 pdfs = pdfs.Take(numberOfPages).ToList();
             }

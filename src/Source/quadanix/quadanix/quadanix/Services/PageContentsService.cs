@@ -2,6 +2,7 @@ using pagebuilder.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Transactions;
 
 namespace pagebuilder.Services
 {
@@ -54,6 +55,7 @@ namespace pagebuilder.Services
             {
                 try
                 {
+                    using var scope = new TransactionScope();
                     int? pageId = contents.FirstOrDefault().PageId;
 
                     var queryContents = dbContext.PageContents.Where(x => x.PageId == pageId);
@@ -80,6 +82,7 @@ namespace pagebuilder.Services
                     }
 
                     Insert(savingModelList);
+                    scope.Complete();
                 }
                 catch (Exception ex)
                 {
