@@ -37,6 +37,7 @@ namespace pagebuilder.Controllers
             return Redirect("Index");
         }
 
+        [HttpPost]
         public ActionResult Update(string name)
         {
             var fb = db.Authors.Where(s=>s.Id == 1).FirstOrDefault();

@@ -315,6 +315,32 @@ namespace solnovex.Tests.Site
         }
 
         [Test]
+        public void RestrictedUsersCannotReadOrChangeAccounts()
+        {
+            var editor = new SiteClient();
+            editor.Post("/Account/Login", "username", "editor", "password", "editor");
+            var notAuthorized = "{\"success\":false,\"message\":\"Not Authorized\"}";
+            Assert.AreEqual(notAuthorized, Body(editor.Post("/Menugroups/GetAccount", "account_id", "1")));
+            Assert.AreEqual(notAuthorized, Body(editor.Post("/Menugroups/DeleteSecurityAccount", "account_id", "1")));
+            Assert.AreEqual(notAuthorized, Body(editor.Post("/Menugroups/UpdateSecurityAccount", "username", "editor", "password", "",
+                "area1", "Full Access", "restriction1", "Full Access")));
+            Assert.AreEqual(notAuthorized, Body(editor.Post("/Menugroups/CreateSecurityAccount", "username", "helper", "password", Encrypt("h"),
+                "area1", "Full Access", "restriction1", "Full Access")));
+            Assert.AreEqual("Not Authorized", editor.Page("/Menugroups/UpdateRes1?id=2&a=Full+Access"));
+            Assert.AreEqual("Not Authorized", editor.Page("/Menugroups/UpdateRes2?id=2&a=Full+Access"));
+            Assert.AreEqual(HttpStatusCode.Forbidden, editor.Post("/Menugroups/Edit_User", "user_id", "2", "restriction1", "Full Access", "restriction1a", "Full Access").StatusCode);
+            Assert.AreEqual(HttpStatusCode.Forbidden, editor.Post("/Menugroups/Add_User", "username", "helper", "restriction1a", "Full Access").StatusCode);
+            Assert.AreEqual(HttpStatusCode.Forbidden, editor.Post("/Menugroups/DeleteUser", "idToDelete", "1").StatusCode);
+
+            var self = User("editor");
+            Assert.AreEqual("Pages", self.Area1);
+            Assert.AreEqual("None", self.Restriction1);
+            Assert.AreEqual("None", self.Restriction2);
+            Assert.IsNotNull(User("admin"));
+            Assert.IsNull(User("helper"));
+        }
+
+        [Test]
         public void SecurityAccountsAreManagedThroughJson()
         {
             StringAssert.Contains("\"Name\":\"About Us\"", Body(admin.Post("/Menugroups/GetLevel2List")));
@@ -388,7 +414,9 @@ namespace solnovex.Tests.Site
                 StringAssert.Contains("<script>var saved" + controller + ";</script>", new SiteClient().Page("/Offices/20"));
                 if (controller == "Facebook")
                 {
-                    Assert.AreEqual("OK", admin.Page("/Facebook/Update?name=updated"));
+                    Assert.AreEqual(HttpStatusCode.NotFound, admin.Get("/Facebook/Update?name=by-link").StatusCode);
+                    Assert.AreEqual("<script>var saved" + controller + ";</script>", Author(authorId));
+                    Assert.AreEqual("OK", Body(admin.Post("/Facebook/Update", "name", "updated")));
                     Assert.AreEqual("updated", Author(authorId));
                 }
             }

@@ -39,10 +39,8 @@ namespace pagebuilder.Controllers
 
 
 
-            using (System.IO.MemoryStream ms2 = new System.IO.MemoryStream(pagesImg1))
-            {
-                pagesImg1a = Image.FromStream(ms2, true, true);
-            }
+            System.IO.MemoryStream ms2 = new System.IO.MemoryStream(pagesImg1);
+            pagesImg1a = Image.FromStream(ms2, true, true);
 
             byteCount = pagesImg1.Length;
             if (column == "Page.Img")

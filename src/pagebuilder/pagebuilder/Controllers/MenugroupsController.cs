@@ -40,6 +40,12 @@ namespace pagebuilder.Controllers
             }
         }
 
+        private bool HasFullAccess()
+        {
+            var user = GetCurrentUser;
+            return user != null && user.Area1 == "Full Access" && user.Restriction1 == "Full Access";
+        }
+
         public ActionResult Index()
         {
             ViewBag.PageEdit = true;
@@ -299,7 +305,7 @@ namespace pagebuilder.Controllers
                 var file2 = file;
                 var fileName = System.Text.RegularExpressions.Regex.Replace(file2.FileName, @" ", "-");
                 var filename = Path.GetFileName(fileName);
-                var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/Content/PdfFiles/"), fileName);
+                var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/Content/PdfFiles/"), filename);
                 file2.SaveAs(path);
 
                 if (model.PdfModel.ExLink.Contains("/Content/PdfFiles/"))
@@ -307,7 +313,7 @@ namespace pagebuilder.Controllers
                     model.PdfModel.ExLink = System.Text.RegularExpressions.Regex.Replace(model.PdfModel.ExLink, @" ", "-");
                 }
 
-                model.PdfModel.FileName = fileName;
+                model.PdfModel.FileName = filename;
             }
             else
             {
@@ -565,7 +571,7 @@ namespace pagebuilder.Controllers
 
                     if (PdfFileToSave.ContentLength > 0)
                     {
-                        FilePath = System.Text.RegularExpressions.Regex.Replace(PdfFileToSave.FileName, @" ", "-");
+                        FilePath = Path.GetFileName(System.Text.RegularExpressions.Regex.Replace(PdfFileToSave.FileName, @" ", "-"));
 
                         var filename2 = Path.GetFileName(FilePath);
                         var path2 = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/Content/PdfFiles/"), FilePath);
@@ -1386,6 +1392,10 @@ namespace pagebuilder.Controllers
         [HttpPost, ActionName("DeleteUser")]
         public ActionResult DeleteUser()
         {
+            if (!HasFullAccess())
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             int id = int.Parse(Request["idToDelete"]);
 
             if (id == 0)
@@ -1857,6 +1867,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public JsonResult GetAccount()
         {
+            if (!HasFullAccess())
+            {
+                return Json(new { success = false, message = "Not Authorized" });
+            }
             try
             {
                 int id = Convert.ToInt32(System.Web.HttpContext.Current.Request.Form["account_id"]);
@@ -1875,6 +1889,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public JsonResult DeleteSecurityAccount()
         {
+            if (!HasFullAccess())
+            {
+                return Json(new { success = false, message = "Not Authorized" });
+            }
             int id = Convert.ToInt32(System.Web.HttpContext.Current.Request.Form["account_id"]);
             try
             {
@@ -1897,6 +1915,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public JsonResult UpdateSecurityAccount()
         {
+            if (!HasFullAccess())
+            {
+                return Json(new { success = false, message = "Not Authorized" });
+            }
             string username = System.Web.HttpContext.Current.Request.Form["username"];
             string password = System.Web.HttpContext.Current.Request.Form["password"];
             string area1 = System.Web.HttpContext.Current.Request.Form["area1"];
@@ -1938,6 +1960,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public JsonResult CreateSecurityAccount()
         {
+            if (!HasFullAccess())
+            {
+                return Json(new { success = false, message = "Not Authorized" });
+            }
             string username = System.Web.HttpContext.Current.Request.Form["username"];
             string password = System.Web.HttpContext.Current.Request.Form["password"];
             string area1 = System.Web.HttpContext.Current.Request.Form["area1"];
@@ -1991,8 +2017,8 @@ namespace pagebuilder.Controllers
 
         public static string DecryptStringAES(string cipherText)
         {
-            var keybytes = Encoding.UTF8.GetBytes("YOUR_16_BYTE_KEY");
-            var iv = Encoding.UTF8.GetBytes("YOUR_16_BYTE_IV_");
+            var keybytes = Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["AesKey"]);
+            var iv = Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["AesIV"]);
 
             var encrypted = Convert.FromBase64String(cipherText);
             var decriptedFromJavascript = DecryptStringFromBytes(encrypted, keybytes, iv);
@@ -2082,6 +2108,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public ActionResult Edit_User()
         {
+            if (!HasFullAccess())
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             var user_id = Convert.ToInt16(Request["user_id"]);
 
             var user = db.Users.Where(x => x.Id == user_id).FirstOrDefault();
@@ -2126,6 +2156,10 @@ namespace pagebuilder.Controllers
         [HttpPost]
         public ActionResult Add_User()
         {
+            if (!HasFullAccess())
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             try
             {
                 var user = new User();
@@ -2173,6 +2207,10 @@ namespace pagebuilder.Controllers
         public ContentResult UpdateRes1(int id, string a)
         {
 
+            if (!HasFullAccess())
+            {
+                return Content("Not Authorized");
+            }
             var user = db.Users.Where(x => x.Id== id).FirstOrDefault();
 
             user.Restriction1 = a;
@@ -2184,6 +2222,10 @@ namespace pagebuilder.Controllers
 
         public ContentResult UpdateRes2(int id, string a)
         {
+            if (!HasFullAccess())
+            {
+                return Content("Not Authorized");
+            }
             var user = db.Users.Where(x => x.Id == id).FirstOrDefault();
 
             user.Restriction2 = a;

@@ -359,12 +359,9 @@ namespace pagebuilder.Controllers
   {
    byte[] imgg = image;
    Image imgToResize = null;
-   using (var ms = new MemoryStream(imgg))
-   {
-    imgToResize = Image.FromStream(ms,
-              true, // use embedded color management
-              true); // validate image data
-   }
+   imgToResize = Image.FromStream(new MemoryStream(imgg),
+             true, // use embedded color management
+             true); // validate image data
    var ogsize = imgg.Length;
    if (column == "Page.Img")
    {
