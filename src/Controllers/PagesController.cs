@@ -62,7 +62,8 @@ namespace pagebuilder.Controllers
                 IsParent = item.IsParent,
                 Type = item.Type,
                 ExtlinkId = item.ExtlinkId,
-                PdfId = item.PdfId
+                PdfId = item.PdfId,
+                SortOrder = item.SortOrder
             }).OrderBy(s => s.SortOrder).ToList();
 
             var pdfItems = pdf.Select(item => new PdfViewModel
@@ -145,6 +146,7 @@ namespace pagebuilder.Controllers
                     ExtlinkId = item.ExtlinkId,
                     PdfId = item.PdfId,
                     ModalId = item.ModalId,
+                    SortOrder = item.SortOrder
                 }).OrderBy(s => s.SortOrder).ToList();
 
             var Locations = menugroup
@@ -229,6 +231,7 @@ namespace pagebuilder.Controllers
                     ParentId = item.ParentId,
                     IsParent = item.IsParent,
                     ModalId = item.ModalId,
+                    SortOrder = item.SortOrder
                 }).OrderBy(s => s.SortOrder).ToList();
 
             foreach (var menuItem in ContactsItems)
@@ -330,6 +333,7 @@ namespace pagebuilder.Controllers
                     ExtlinkId = item.ExtlinkId,
                     PdfId = item.PdfId,
                     ModalId = item.ModalId,
+                    SortOrder = item.SortOrder
                 }).OrderBy(s => s.SortOrder).ToList();
 
             //**************************************************************************************

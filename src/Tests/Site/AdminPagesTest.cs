@@ -67,6 +67,25 @@ namespace solnovex.Tests.Site
             {
                 EditPage(12, "Team", "The people who care for you.", "Our team", "team", "Doctors", "<p>Our doctors work in every clinic.</p>");
             }
+
+            using (var db = new pbwebEnt())
+            {
+                var loose = db.Pages.Add(new Page { Title = "Loose Notice" });
+                db.SaveChanges();
+                try
+                {
+                    StringAssert.Contains("value=\"Loose Notice\"", admin.Page("/Pages/Edit/" + loose.Id));
+                    EditPage(loose.Id, "Loose Notice", "In no menu.", "Notice", "notice", "When", "<p>Monday.</p>");
+                    StringAssert.Contains("<p>Monday.</p>", visitor().Page("/Offices/" + loose.Id));
+                }
+                finally
+                {
+                    db.PageContents.RemoveRange(db.PageContents.Where(c => c.PageId == loose.Id));
+                    db.Pages.Remove(loose);
+                    db.SaveChanges();
+                    RestartIds(db, "Pages");
+                }
+            }
         }
 
         [Test]

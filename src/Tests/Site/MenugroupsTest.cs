@@ -126,6 +126,25 @@ namespace solnovex.Tests.Site
                 Assert.AreEqual(6, db.Extlinks.Count(e => e.MenugroupId == pageId));
             }
             StringAssert.Contains("href=\"/SubHome/Index/" + pageId + "\">Dental Care</a>", new SiteClient().Page("/"));
+
+            var innerId = NextId(db => db.Pages.Max(p => p.Id));
+            PostMenu(40, "fileImg", "PageModel.Title", "Braces", "PageModel.Publish", "1", "menuparent", SectionItemId(pageId), "menuid", SectionItemId(pageId), "PageId", innerId.ToString());
+            using (var db = new pbwebEnt())
+            {
+                db.Extlinks.RemoveRange(db.Extlinks.Where(e => e.MenugroupId == innerId && (e.Title == "Company Logo" || e.Title == "Footer Logo" || e.Title == "Favicon")));
+                db.SaveChanges();
+            }
+            var inner = new SiteClient().Page("/SubHome/Index/" + innerId);
+            StringAssert.Contains("<strong>Braces</strong>", inner);
+            StringAssert.Contains("/Offices/" + pageId + "'>Dental Care</a>", inner);
+        }
+
+        private static string SectionItemId(int pageId)
+        {
+            using (var db = new pbwebEnt())
+            {
+                return db.Menugroups.Single(m => m.PageId == pageId).Id.ToString();
+            }
         }
 
         [Test]

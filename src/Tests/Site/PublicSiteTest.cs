@@ -1,6 +1,7 @@
 using NUnit.Framework;
 using pagebuilder.Model;
 using pagebuilder.Repositories;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using static solnovex.Tests.Site.SiteClient;
@@ -34,6 +35,30 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("<meta name=\"keywords\" content=\"clinic, health, care\"", home);
             StringAssert.Contains("window.gaMeasurementId", home);
             StringAssert.Contains("Clinic news", visitor.Page("/Home/Index"));
+
+            var admin = new SiteClient(loggedIn: true);
+            var mainCampusItemId = 985;
+            using (var db = new pbwebEnt())
+            {
+                db.Database.ExecuteSqlCommand("SELECT setval(pg_get_serial_sequence('dbo.\"Modals\"', 'Id'), " + (mainCampusItemId - 1) + ")");
+            }
+            admin.PostFiles("/Menugroups/Index", new Dictionary<string, byte[]> { { "ModalFileImg", new byte[] { 1 } } }, "menutype", "26",
+                "ModalModel.Title", "Clinic Areas", "menuparent", "2", "menuid", "2", "ModalPanelContentSingle", "Walk in", "ModalId", mainCampusItemId.ToString());
+            try
+            {
+                StringAssert.Contains("<strong>Main Campus</strong>", visitor.Page("/"));
+            }
+            finally
+            {
+                using (var db = new pbwebEnt())
+                {
+                    admin.Post("/Menugroups/Delete/" + db.Menugroups.Single(m => m.Name == "Clinic Areas").Id);
+                    db.Modals.Remove(db.Modals.Find(mainCampusItemId));
+                    db.SaveChanges();
+                    AdminPagesTest.RestartIds(db, "Modals");
+                    AdminPagesTest.RestartIds(db, "Menugroups");
+                }
+            }
         }
 
         [Test]
@@ -52,6 +77,22 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("<article id=\"page-content\" hidden=\"hidden\">", page);
             StringAssert.Contains("post(\"/Pages/PageNeedsPasswordPrompt\", \"pageId=17\"", page);
             StringAssert.Contains("<h1>Our History</h1>", visitor.Page("/Pages/Detail/17"));
+
+            using (var db = new pbwebEnt())
+            {
+                var loose = db.Pages.Add(new Page { Title = "Loose Notice", Summary = "In no menu." });
+                db.SaveChanges();
+                try
+                {
+                    StringAssert.Contains("<h1>Loose Notice</h1>", visitor.Page("/Offices/" + loose.Id));
+                }
+                finally
+                {
+                    db.Pages.Remove(loose);
+                    db.SaveChanges();
+                    AdminPagesTest.RestartIds(db, "Pages");
+                }
+            }
         }
 
         [Test]
@@ -156,7 +197,10 @@ namespace solnovex.Tests.Site
             foreach (var path in new[] { "/Home/Qlink/0", "/SubHome/Qlink/0", "/Menugroups/Qlink/0" })
             {
                 QuickLinks(admin, path.Replace("/0", "/1"), 1);
+                StringAssert.Contains("<h2>Quick Links</h2>", visitor.Page("/"));
+                StringAssert.Contains("/Account/Login?ReturnUrl=", Location(visitor.Get(path)));
                 QuickLinks(admin, path, 0);
+                StringAssert.DoesNotContain("<h2>Quick Links</h2>", visitor.Page("/"));
             }
             QuickLinks(admin, "/Menugroups/Qlink/1", 1);
             StringAssert.Contains("<h2>Quick Links</h2>", visitor.Page("/"));
@@ -185,10 +229,38 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("name=\"a\"", visitor.Page("/Home/RepURL"));
             StringAssert.Contains("name=\"b\"", visitor.Page("/SubHome/RepURL"));
 
-            Assert.AreEqual(HttpStatusCode.OK, visitor.Post("/Home/RepUrl2", "a", "a laptop", "b", "a tablet").StatusCode);
-            StringAssert.Contains("A phone or a tablet.", SubContentOf(63));
-            visitor.Page("/SubHome/RepUrl2?a=a+tablet&b=a+laptop");
+            StringAssert.Contains("/Account/Login?ReturnUrl=", Location(visitor.Post("/Home/RepUrl2", "a", "a laptop", "b", "a tablet")));
+            StringAssert.Contains("/Account/Login?ReturnUrl=", Location(visitor.Get("/SubHome/RepUrl2?a=a+laptop&b=a+tablet")));
             StringAssert.Contains("A phone or a laptop.", SubContentOf(63));
+
+            var admin = new SiteClient(loggedIn: true);
+            StringAssert.Contains("A phone or a laptop.", visitor.Page("/Offices/63"));
+            int emptyId;
+            using (var db = new pbwebEnt())
+            {
+                var empty = db.Pages.Add(new Page { Title = "Empty Notice" });
+                db.SaveChanges();
+                emptyId = empty.Id;
+            }
+            try
+            {
+                Assert.AreEqual(HttpStatusCode.OK, admin.Post("/Home/RepUrl2", "a", "a laptop", "b", "a tablet").StatusCode);
+                StringAssert.Contains("A phone or a tablet.", SubContentOf(63));
+                StringAssert.Contains("A phone or a tablet.", visitor.Page("/Offices/63"));
+                admin.Page("/SubHome/RepUrl2?a=a+tablet&b=a+laptop");
+                StringAssert.Contains("A phone or a laptop.", SubContentOf(63));
+                admin.Page("/Home/RepUrl2?a=&b=x");
+                admin.Page("/SubHome/RepUrl2?a=&b=x");
+            }
+            finally
+            {
+                using (var db = new pbwebEnt())
+                {
+                    db.Pages.Remove(db.Pages.Find(emptyId));
+                    db.SaveChanges();
+                    AdminPagesTest.RestartIds(db, "Pages");
+                }
+            }
         }
 
         private static string SubContentOf(int pageId)
@@ -234,6 +306,8 @@ namespace solnovex.Tests.Site
             Assert.AreEqual(HttpStatusCode.BadRequest, visitor.Get("/Pages/Detail").StatusCode);
             Assert.AreEqual(HttpStatusCode.NotFound, visitor.Get("/Offices/99999").StatusCode);
             Assert.AreEqual(HttpStatusCode.NotFound, visitor.Get("/Content/PdfFiles/99999").StatusCode);
+            Assert.AreEqual(HttpStatusCode.NotFound, visitor.Get("/SubHome/Index").StatusCode);
+            Assert.AreEqual(HttpStatusCode.NotFound, visitor.Get("/SubHome/Index/99999").StatusCode);
             Assert.AreEqual(HttpStatusCode.BadRequest, admin.Get("/Modals/Edit").StatusCode);
             Assert.AreEqual(HttpStatusCode.NotFound, admin.Get("/Modals/Edit/99999").StatusCode);
             Assert.AreEqual(HttpStatusCode.BadRequest, admin.Get("/Menugroups/Delete").StatusCode);

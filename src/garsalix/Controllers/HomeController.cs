@@ -969,7 +969,7 @@ namespace pagebuilder.Controllers
                      {              
                       newids.Add(aatools[n].Trim());
                      }
-                    ViewData[id] = newids;
+                    ViewData["Modal" + id] = newids;
                  }
              }
 
@@ -1057,6 +1057,7 @@ namespace pagebuilder.Controllers
         }
 
         // This function sets the status of the menugroup1
+        [Authorize]
         public ContentResult Qlink(int id)
         {
             using (var entities = new pbwebEnt())
@@ -1070,6 +1071,7 @@ namespace pagebuilder.Controllers
               
               }
 
+              Common.ReCache();
               return Content("true");
         }
 
@@ -1111,6 +1113,7 @@ namespace pagebuilder.Controllers
 
 
 
+        [Authorize]
         public ActionResult RepUrl2(string a, string b)
         {
             using (var entities = new pbwebEnt())
@@ -1122,6 +1125,10 @@ namespace pagebuilder.Controllers
 
                     string bb = "";
                     bb = professor.SubContent;
+                    if (string.IsNullOrEmpty(bb) || string.IsNullOrEmpty(a))
+                    {
+                        continue;
+                    }
                     bb = bb.Replace(a, b);
 
                     var u = db.Pages
@@ -1132,6 +1139,7 @@ namespace pagebuilder.Controllers
 
                 }
             }
+            Common.ReCache();
             return View("RepURL");
         }
         

@@ -59,10 +59,11 @@ namespace pagebuilder.Controllers
                     }
                     Menugroup menugroup = db.Menugroups.Where(p => p.PageId == id).FirstOrDefault();
 
-                    ViewBag.Chk = menugroup.SubHome;
-                    if (menugroup.SubHome != 1)
+                    ViewBag.Chk = menugroup?.SubHome;
+                    if (menugroup?.SubHome != 1)
                     {
                         List<string> li= new List<string>() ;
+                        page.SubContent = page.SubContent ?? "";
                         string defaut = page.SubContent.ToString();
 
                         List<PageContent> cList = pageContentsService.GetPageConntentByPageId(page.Id);

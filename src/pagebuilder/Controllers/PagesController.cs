@@ -38,7 +38,7 @@ namespace pagebuilder.Controllers
                 return HttpNotFound();
             }
 
-            var chk = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault();
+            var chk = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault() ?? new Menugroup();
             if (chk.SubHomeMain != null)
             {
 
@@ -979,7 +979,7 @@ namespace pagebuilder.Controllers
                 SortOrder = item.SortOrder
             }).ToList();
 
-            var menuC = pageMenugroups[0];
+            var menuC = pageMenugroups.FirstOrDefault() ?? new MenugroupViewModel();
 
             ViewBag.Parent = pageMenugroups;
 
@@ -1016,7 +1016,7 @@ namespace pagebuilder.Controllers
             {
 
                 List<string> data1 = new List<string>();
-                string strData = retrievedPage.SubContent.ToString();
+                string strData = retrievedPage.SubContent?.ToString();
 
                 ViewBag.Subcontent = retrievedPage.SubContent;
                 var pageContents = pageContentsService.GetPageConntentByPageId((int)id);

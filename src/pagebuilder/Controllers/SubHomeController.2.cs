@@ -122,7 +122,7 @@ namespace pagebuilder.Controllers
                     else
                     {
                         var cond2 = db.Menugroups.Where(s => s.Name == ParentMenuName && s.SubHome == 0).FirstOrDefault();
-                        if (cond2.SubHome > 0)
+                        if (cond2?.SubHome > 0)
                         {
                             if (cond2.SubHome.ToString() == null)
                             {

@@ -162,6 +162,7 @@ namespace pagebuilder.Controllers
 
 
 
+        [Authorize]
         public ContentResult Qlink(int id)
         {
             using (var db = new Model.pbwebEnt())
@@ -170,6 +171,7 @@ namespace pagebuilder.Controllers
                 q.Enb = id;
                 db.SaveChanges();
             }
+            Utils.Common.ReCache();
             var s1 = "true";
             return Content(s1);
         }
@@ -212,6 +214,7 @@ namespace pagebuilder.Controllers
         }
 
 
+        [Authorize]
         public ActionResult RepUrl2(string a, string b)
         {
             using (var context = new pbwebEnt())
@@ -221,6 +224,10 @@ namespace pagebuilder.Controllers
                 {
                     var s1 = "";
                     s1 = professor.SubContent;
+                    if (string.IsNullOrEmpty(s1) || string.IsNullOrEmpty(a))
+                    {
+                        continue;
+                    }
                     s1 = s1.Replace(a, b);
                     Page user = db.Pages.FirstOrDefault(s => s.Id == professor.Id);
                     user.SubContent = s1;
@@ -228,6 +235,7 @@ namespace pagebuilder.Controllers
                 }
             }
 
+            Utils.Common.ReCache();
             return View("RepURL");
         }
 

@@ -96,6 +96,7 @@ namespace pagebuilder.Controllers
             ViewBag.ExLinkItems2 = extLinkItems2;
 
             var modalmain_id = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault();
+            if (id == null || modalmain_id == null) return HttpNotFound();
             var locationmenuid = db.Menugroups.Where(s => s.ParentId == modalmain_id.Id && s.Name == "Homepage Tiles").FirstOrDefault();
             int newid = locationmenuid.Id;
 
@@ -970,25 +971,31 @@ namespace pagebuilder.Controllers
                     {
                         mod.Add(maintextvarlist[p].Trim());
                     }
-                    ViewData[IdOfModal] = mod;
+                    ViewData["Modal" + IdOfModal] = mod;
                 }
             }
 
             GetParentMenuSubHome(id);
 
             var newCompanyLogo = db.Extlinks.Where(s => s.Title.Equals("Company Logo") && s.MenugroupId == id).FirstOrDefault();
-            string newCompanyLogoBase64 = Convert.ToBase64String(newCompanyLogo.Img);
-            ViewBag.NewCompanyLogo = string.Format("data:image/png;base64,{0}", newCompanyLogoBase64);
+            if (newCompanyLogo != null)
+            {
+                string newCompanyLogoBase64 = Convert.ToBase64String(newCompanyLogo.Img);
+                ViewBag.NewCompanyLogo = string.Format("data:image/png;base64,{0}", newCompanyLogoBase64);
+            }
 
             var newFooterLogo = db.Extlinks.Where(s => s.Title.Equals("Footer Logo") && s.MenugroupId == id).FirstOrDefault();
-            string newFooterLogoBase64 = Convert.ToBase64String(newFooterLogo.Img);
-            ViewBag.NewFooterLogo = string.Format("data:image/png;base64,{0}", newFooterLogoBase64);
-            ViewBag.fLogoId = newFooterLogo.Id;
-            ViewBag.fLogoIcon = newFooterLogo.Icon;
-            ViewBag.fLogoTitle = newFooterLogo.Title;
+            if (newFooterLogo != null)
+            {
+                string newFooterLogoBase64 = Convert.ToBase64String(newFooterLogo.Img);
+                ViewBag.NewFooterLogo = string.Format("data:image/png;base64,{0}", newFooterLogoBase64);
+                ViewBag.fLogoId = newFooterLogo.Id;
+                ViewBag.fLogoIcon = newFooterLogo.Icon;
+                ViewBag.fLogoTitle = newFooterLogo.Title;
+            }
 
             var ExLinkLogo = db.Extlinks.Where(s => s.Title.Equals("Favicon") && s.MenugroupId == id).FirstOrDefault();
-            ViewBag.Favicon = ExLinkLogo.Id;
+            ViewBag.Favicon = ExLinkLogo?.Id;
 
             return View();
         }

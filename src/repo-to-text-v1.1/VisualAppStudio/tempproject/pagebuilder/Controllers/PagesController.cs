@@ -54,7 +54,7 @@ namespace pagebuilder.Controllers
     return HttpNotFound();
    }
 
-   Menugroup pageMenu = db.Menugroups.Where(p => p.PageId == id).FirstOrDefault();
+   Menugroup pageMenu = db.Menugroups.Where(p => p.PageId == id).FirstOrDefault() ?? new Menugroup();
 
    if (pageMenu.SubHome != 1)
    {
