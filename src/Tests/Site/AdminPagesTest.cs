@@ -68,24 +68,12 @@ namespace solnovex.Tests.Site
                 EditPage(12, "Team", "The people who care for you.", "Our team", "team", "Doctors", "<p>Our doctors work in every clinic.</p>");
             }
 
-            using (var db = new pbwebEnt())
+            WithPage(new Page { Title = "Loose Notice" }, looseId =>
             {
-                var loose = db.Pages.Add(new Page { Title = "Loose Notice" });
-                db.SaveChanges();
-                try
-                {
-                    StringAssert.Contains("value=\"Loose Notice\"", admin.Page("/Pages/Edit/" + loose.Id));
-                    EditPage(loose.Id, "Loose Notice", "In no menu.", "Notice", "notice", "When", "<p>Monday.</p>");
-                    StringAssert.Contains("<p>Monday.</p>", visitor().Page("/Offices/" + loose.Id));
-                }
-                finally
-                {
-                    db.PageContents.RemoveRange(db.PageContents.Where(c => c.PageId == loose.Id));
-                    db.Pages.Remove(loose);
-                    db.SaveChanges();
-                    RestartIds(db, "Pages");
-                }
-            }
+                StringAssert.Contains("value=\"Loose Notice\"", admin.Page("/Pages/Edit/" + looseId));
+                EditPage(looseId, "Loose Notice", "In no menu.", "Notice", "notice", "When", "<p>Monday.</p>");
+                StringAssert.Contains("<p>Monday.</p>", visitor().Page("/Offices/" + looseId));
+            });
         }
 
         [Test]
@@ -187,6 +175,26 @@ namespace solnovex.Tests.Site
             Assert.AreEqual("1", admin.Page("/Menugroups/ReplacePassword?a=api-password&b=new-password"));
             Assert.AreEqual("1", admin.Page("/Menugroups/ApiPassword?a=new-password"));
             Assert.AreEqual("1", admin.Page("/Menugroups/ReplacePassword?a=new-password&b=api-password"));
+        }
+
+        public static void WithPage(Page page, Action<int> use)
+        {
+            using (var db = new pbwebEnt())
+            {
+                db.Pages.Add(page);
+                db.SaveChanges();
+                try
+                {
+                    use(page.Id);
+                }
+                finally
+                {
+                    db.PageContents.RemoveRange(db.PageContents.Where(c => c.PageId == page.Id));
+                    db.Pages.Remove(page);
+                    db.SaveChanges();
+                    RestartIds(db, "Pages");
+                }
+            }
         }
 
         public static void RestartIds(pbwebEnt db, string table)

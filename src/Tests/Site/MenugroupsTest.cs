@@ -117,9 +117,11 @@ namespace solnovex.Tests.Site
             var section = new SiteClient().Page("/SubHome/Index/" + pageId);
             StringAssert.Contains("<strong>Dental Care</strong>", section);
             StringAssert.Contains("new entry text", section);
+            string sectionItemId;
             using (var db = new pbwebEnt())
             {
                 var item = db.Menugroups.Single(m => m.PageId == pageId);
+                sectionItemId = item.Id.ToString();
                 Assert.AreEqual(1, item.SubHome);
                 CollectionAssert.AreEquivalent(new[] { "Quick Links", "Homepage Tiles", "Header", "Footer" },
                     db.Menugroups.Where(m => m.ParentId == item.Id).Select(m => m.Name).ToList());
@@ -128,7 +130,7 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("href=\"/SubHome/Index/" + pageId + "\">Dental Care</a>", new SiteClient().Page("/"));
 
             var innerId = NextId(db => db.Pages.Max(p => p.Id));
-            PostMenu(40, "fileImg", "PageModel.Title", "Braces", "PageModel.Publish", "1", "menuparent", SectionItemId(pageId), "menuid", SectionItemId(pageId), "PageId", innerId.ToString());
+            PostMenu(40, "fileImg", "PageModel.Title", "Braces", "PageModel.Publish", "1", "menuparent", sectionItemId, "menuid", sectionItemId, "PageId", innerId.ToString());
             using (var db = new pbwebEnt())
             {
                 db.Extlinks.RemoveRange(db.Extlinks.Where(e => e.MenugroupId == innerId && (e.Title == "Company Logo" || e.Title == "Footer Logo" || e.Title == "Favicon")));
@@ -137,14 +139,6 @@ namespace solnovex.Tests.Site
             var inner = new SiteClient().Page("/SubHome/Index/" + innerId);
             StringAssert.Contains("<strong>Braces</strong>", inner);
             StringAssert.Contains("/Offices/" + pageId + "'>Dental Care</a>", inner);
-        }
-
-        private static string SectionItemId(int pageId)
-        {
-            using (var db = new pbwebEnt())
-            {
-                return db.Menugroups.Single(m => m.PageId == pageId).Id.ToString();
-            }
         }
 
         [Test]

@@ -78,21 +78,8 @@ namespace solnovex.Tests.Site
             StringAssert.Contains("post(\"/Pages/PageNeedsPasswordPrompt\", \"pageId=17\"", page);
             StringAssert.Contains("<h1>Our History</h1>", visitor.Page("/Pages/Detail/17"));
 
-            using (var db = new pbwebEnt())
-            {
-                var loose = db.Pages.Add(new Page { Title = "Loose Notice", Summary = "In no menu." });
-                db.SaveChanges();
-                try
-                {
-                    StringAssert.Contains("<h1>Loose Notice</h1>", visitor.Page("/Offices/" + loose.Id));
-                }
-                finally
-                {
-                    db.Pages.Remove(loose);
-                    db.SaveChanges();
-                    AdminPagesTest.RestartIds(db, "Pages");
-                }
-            }
+            AdminPagesTest.WithPage(new Page { Title = "Loose Notice", Summary = "In no menu." },
+                looseId => StringAssert.Contains("<h1>Loose Notice</h1>", visitor.Page("/Offices/" + looseId)));
         }
 
         [Test]
@@ -235,14 +222,7 @@ namespace solnovex.Tests.Site
 
             var admin = new SiteClient(loggedIn: true);
             StringAssert.Contains("A phone or a laptop.", visitor.Page("/Offices/63"));
-            int emptyId;
-            using (var db = new pbwebEnt())
-            {
-                var empty = db.Pages.Add(new Page { Title = "Empty Notice" });
-                db.SaveChanges();
-                emptyId = empty.Id;
-            }
-            try
+            AdminPagesTest.WithPage(new Page { Title = "Empty Notice" }, emptyId =>
             {
                 Assert.AreEqual(HttpStatusCode.OK, admin.Post("/Home/RepUrl2", "a", "a laptop", "b", "a tablet").StatusCode);
                 StringAssert.Contains("A phone or a tablet.", SubContentOf(63));
@@ -251,16 +231,7 @@ namespace solnovex.Tests.Site
                 StringAssert.Contains("A phone or a laptop.", SubContentOf(63));
                 admin.Page("/Home/RepUrl2?a=&b=x");
                 admin.Page("/SubHome/RepUrl2?a=&b=x");
-            }
-            finally
-            {
-                using (var db = new pbwebEnt())
-                {
-                    db.Pages.Remove(db.Pages.Find(emptyId));
-                    db.SaveChanges();
-                    AdminPagesTest.RestartIds(db, "Pages");
-                }
-            }
+            });
         }
 
         private static string SubContentOf(int pageId)
