@@ -121,7 +121,7 @@ namespace solnovex.Tests.Site
                 var first = db.Pages.Add(new Page { Title = "Old Notice", SubContent = "" });
                 var second = db.Pages.Add(new Page { Title = "Old Offer", SubContent = "" });
                 db.SaveChanges();
-                db.Menugroups.Add(new Menugroup { Name = "Old Notice", PageId = first.Id, ParentId = 16, Type = 1 });
+                db.Menugroups.Add(new Menugroup { Name = "Notices", PageId = first.Id, ParentId = 16, Type = 1 });
                 db.SaveChanges();
                 byGet = first.Id;
                 byPost = second.Id;
@@ -133,7 +133,7 @@ namespace solnovex.Tests.Site
             {
                 Assert.IsNull(db.Pages.Find(byGet));
                 Assert.IsNull(db.Pages.Find(byPost));
-                Assert.IsFalse(db.Menugroups.Any(m => m.Name == "Old Notice"));
+                Assert.IsFalse(db.Menugroups.Any(m => m.PageId == byGet));
                 RestartIds(db, "Pages");
             }
         }

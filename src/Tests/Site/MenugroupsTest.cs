@@ -373,17 +373,22 @@ namespace solnovex.Tests.Site
             var updated = User("auditor");
             Assert.AreEqual("n3w", updated.Password);
             Assert.AreEqual("Full Access", updated.Restriction2);
+            Assert.AreEqual("{\"success\":false,\"message\":\"Error\"}", Body(admin.Post("/Menugroups/UpdateSecurityAccount", "username", "auditor",
+                "password", NotTheCipher, "area1", "Full Access", "restriction1", "Full Access")));
+            Assert.AreEqual("n3w", User("auditor").Password);
 
             StringAssert.Contains("Account Deleted Successfully", Body(admin.Post("/Menugroups/DeleteSecurityAccount", "account_id", updated.Id.ToString())));
             Assert.IsNull(User("auditor"));
         }
 
         [Test]
-        public void DecryptStringAESReadsTheBrowsersCipherTextOrSaysKeyError()
+        public void DecryptStringAESReadsTheBrowsersCipherTextOrThrows()
         {
             Assert.AreEqual("pass word", MenugroupsController.DecryptStringAES(Encrypt("pass word")));
-            Assert.AreEqual("keyError", MenugroupsController.DecryptStringAES(Convert.ToBase64String(Encoding.UTF8.GetBytes("not the cipher!!"))));
+            Assert.Throws<CryptographicException>(() => MenugroupsController.DecryptStringAES(NotTheCipher));
         }
+
+        static readonly string NotTheCipher = Convert.ToBase64String(Encoding.UTF8.GetBytes("not the cipher!!"));
 
         [Test]
         public void ModalIsEditedCaseByCase()

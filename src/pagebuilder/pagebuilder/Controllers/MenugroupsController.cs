@@ -2069,7 +2069,7 @@ namespace pagebuilder.Controllers
                 }
                 catch
                 {
-                    plaintext = "keyError";
+                    throw;
                 }
             }
             return plaintext;

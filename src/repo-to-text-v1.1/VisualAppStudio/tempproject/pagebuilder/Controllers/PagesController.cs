@@ -313,7 +313,7 @@ namespace pagebuilder.Controllers
 
    string deltitle = pages.Title;
    Menugroup menude = db.Menugroups
-      .Where(d => d.Name.Equals(deltitle))
+      .Where(d => d.PageId == id)
       .FirstOrDefault();
 
    db.Pages.Remove(pageget);
