@@ -22,8 +22,8 @@ build() {
 }
 
 postgres() {
-    # lock files left by a killed server name a PID that another process may hold by now
-    pg_isready -q -h 127.0.0.1 || pgrep -x postgres >/dev/null ||
+    # lock files left by a killed server (its processes gone or zombies) name a PID that another process may hold by now
+    pg_isready -q -h 127.0.0.1 || pgrep -r D,R,S,T -x postgres >/dev/null ||
         $SUDO rm -f /var/run/postgresql/.s.PGSQL.5432.lock /var/lib/postgresql/15/main/postmaster.pid
     $SUDO pg_ctlcluster 15 main start >/dev/null 2>&1 || true
     for attempt in $(seq 1 60); do
