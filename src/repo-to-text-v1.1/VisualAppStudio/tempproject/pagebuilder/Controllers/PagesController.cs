@@ -311,7 +311,6 @@ namespace pagebuilder.Controllers
       .Where(s => s.Id == id)
       .FirstOrDefault();
 
-   string deltitle = pages.Title;
    Menugroup menude = db.Menugroups
       .Where(d => d.PageId == id)
       .FirstOrDefault();
