@@ -1,661 +1,576 @@
 using pagebuilder.Model;
+using pagebuilder.Repositories;
+using pagebuilder.Services;
 using pagebuilder.ViewModel;
+using solnovex.BusinessService;
+using solnovex.DataTransferObject;
+using solnovex.Utils;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Data.Entity;
 using System.Linq;
+using System.Net;
 using System.Web;
 using System.Web.Mvc;
-using System.Data.Entity;
+using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Drawing;
 
 namespace pagebuilder.Controllers
 {
-    public partial class PagesController : CustomController
+ public partial class PagesController : CustomController
+ {
+  private readonly PagesBusinessService pagesBusinessService;
+  private readonly PageContentsService pageContentsService;
+  private readonly PagesRepository pagesRepository;
+  private readonly MenuGroupsBusinessService menuGroupsBusinessService;
+
+  public PagesController(PagesBusinessService pagesBusinessService, PageContentsService pageContentsService, PagesRepository pagesRepository, MenuGroupsBusinessService menuGroupsBusinessService)
+  {
+   this.pagesBusinessService = pagesBusinessService;
+   this.pageContentsService = pageContentsService;
+   this.pagesRepository = pagesRepository;
+   this.menuGroupsBusinessService = menuGroupsBusinessService;
+  }
+
+  [AcceptVerbs("POST")]
+  [Authorize]
+  [ActionName("Edit")]
+  public ActionResult EditPost(int? id, PageViewModel model, int? imgnull)
+  {
+   ViewBag.PageEdit = true;
+   ViewBag.Class = "admin";
+   ViewBag.PagePanelActive = "active";
+   if (!id.HasValue)
+   {
+    return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
+   }
+
+   Page pages = db.Pages.Find(id);
+   if (pages == null)
+   {
+    return HttpNotFound();
+   }
+
+   Menugroup pageMenu = db.Menugroups.Where(p => p.PageId == id).FirstOrDefault() ?? new Menugroup();
+
+   if (pageMenu.SubHome != 1)
+   {
+    pages.SubContent = Request["subcontent"];
+    var subcontentpost = Request.Form.GetValues("subcontent");
+    var subcontent_enab = Request.Form.GetValues("enablecontent");
+
+    var trackSubcontent = new List<string>();
+    var allSubContents = pageContentsService.GetSubContents(subcontentpost, subcontent_enab, pages.Id);
+
+    pageContentsService.SavePageContent(
+        pageContentsService.GetPageContents(pages.Id, allSubContents)
+        );
+
+    int in_iter = 0;
+    foreach (var item in subcontentpost)
     {
-        [Route("Index")]
-        [HttpGet]
-        [Authorize]
-        public ActionResult Index()
-        {
-            ViewBag.PageEdit = true;
-            ViewBag.Footer = false;
-            ViewBag.Class = "admin";
-            ViewBag.PagePanelActive = "active";
-            //**************************************************************************************
-            // Get Pages Contents
-            //**************************************************************************************
-            var page = db.Pages.ToList();
-            var menugroup = db.Menugroups.ToList();
-            var pdf = db.Pdfs.ToList();
-            var modal = db.Modals.ToList();
-            var extLink = db.Extlinks.ToList();
-            var pageItems = page.Select(item => new PageViewModel
-            {
-                Id = item.Id,
-                Title = item.Title,
-                Summary = item.Summary,
-                ShowSum = item.ShowSum,
-                Maintext = item.Maintext,
-                Created = item.Created,
-                MetaDescription = item.MetaDescription,
-                MetaKeywords = item.MetaKeywords,
-                Publish = item.Publish,
-                AuthorId = item.AuthorId,
-                ImageId = item.ImageId,
-                NavbarId = item.NavbarId,
-                SidenavId = item.SidenavId,
-                Img = item.Img,
-                PageUrl = item.PageUrl,
-                SubContent = item.SubContent,
-                menuitems = item.menuitems,
-                ImgHome = item.ImgHome
-            }).ToList();
+     in_iter = in_iter + 1;
+     if (in_iter % 2 == 0)
+     {
 
-            var menuItems = menugroup.Select(item => new MenugroupViewModel
-            {
-                Id = item.Id,
-                Name = item.Name,
-                PageId = item.PageId,
-                ParentId = item.ParentId,
-                IsParent = item.IsParent,
-                Type = item.Type,
-                ExtlinkId = item.ExtlinkId,
-                PdfId = item.PdfId,
-                SortOrder = item.SortOrder
-            }).OrderBy(s => s.SortOrder).ToList();
+      if (item.ToString() == "" || item.ToString() == " ")
+      {
+       trackSubcontent.Add("** Add Subtitle **");
+      }
+      else
+      {
+       trackSubcontent.Add(item.ToString());
+      }
 
-            var pdfItems = pdf.Select(item => new PdfViewModel
-            {
-                Id = item.Id,
-                Title = item.Title,
-                Summary = item.Summary,
-                Publish = item.Publish,
-                Img = item.Img,
-                FileName = item.FileName,
-                NavbarId = item.NavbarId,
-                IsExternal = item.IsExternal,
-                ExLink = item.ExLink
-            }).ToList();
-
-            var exLinkItems = extLink.Select(item => new ExtlinkViewModel
-            {
-                Id = item.Id,
-                Title = item.Title,
-                UrlLink = item.UrlLink,
-                Img = item.Img,
-                NavbarId = item.NavbarId,
-                IsExternal = item.IsExternal,
-                Icon = item.Icon,
-                Alignment = item.Alignment,
-            }).ToList();
-
-            var news = page.Select(item => new PageViewModel
-            {
-                Id = item.Id,
-                Title = item.Title,
-                Summary = item.Summary,
-                Publish = item.Publish,
-                ImageId = item.ImageId,
-                Img = item.Img,
-            }).ToList();
-
-            var modalItems = modal.Select(item => new ModalViewModel
-            {
-                Id = item.Id,
-                Title = item.Title,
-                Summary = item.Summary,
-                Maintext = item.Maintext,
-                NavbarId = item.NavbarId,
-                Img = item.Img,
-                Icon = item.Icon,
-            }).ToList();
-
-            var Footer = menugroup
-                .Where(s => s.Name == "Footer")
-                .Select(item => new MenugroupViewModel 
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    Type = item.Type,
-                    ExtlinkId = item.ExtlinkId,
-                    PdfId = item.PdfId,
-                    ModalId = item.ModalId
-                }).ToList();
-
-            int FooterParentId = 0;
-            if (Footer.Count > 0)
-            {
-                FooterParentId = Footer[0].Id;
-            }
-
-            var FooterItems = menugroup
-                .Where(s => s.ParentId == FooterParentId)
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    Type = item.Type,
-                    ExtlinkId = item.ExtlinkId,
-                    PdfId = item.PdfId,
-                    ModalId = item.ModalId,
-                    SortOrder = item.SortOrder
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            var Locations = menugroup
-                .Where(s => s.Name == "Locations")
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    ModalId = item.ModalId,
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            int FooterLocationId = 0;
-            if (Locations.Count > 0)
-            {
-                FooterLocationId = Locations[0].Id;
-            }
-
-            var LocationsItems = menugroup
-                .Where(s => s.ParentId == FooterLocationId)
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    ModalId = item.ModalId
-                }).ToList();
-
-            foreach (var menuItem in LocationsItems)
-            {
-                int itemId = Convert.ToInt32(menuItem.ModalId);
-                string menuName = menuItem.Id.ToString();
-                var LocationDetails = modal
-                    .Where(s => s.Id == itemId)
-                    .Select(item => new ModalViewModel
-                    {
-                        Id = item.Id,
-                        Title = item.Title,
-                        Summary = item.Summary,
-                        Hours = item.Hours,
-                        Phone = item.Phone,
-                        Email = item.Email,
-                        Google = item.Google,
-                        Maintext = item.Maintext,
-                        NavbarId = item.NavbarId,
-                        Img = item.Img,
-                        Icon = item.Icon,
-                    }).ToList();
-
-                ViewData[menuName] = LocationDetails;
-            }
-
-            List<MenugroupViewModel> Contacts = menugroup
-                .Where(s => s.Name == "Contacts" && s.Type == 4)
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    ModalId = item.ModalId
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            int FooterContactId = 0;
-            if (Contacts.Count > 0)
-            {
-                FooterContactId = Contacts[0].Id;
-            }
-
-            List<MenugroupViewModel> ContactsItems = menugroup
-                .Where(s => s.ParentId == FooterContactId)
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    ModalId = item.ModalId,
-                    SortOrder = item.SortOrder
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            foreach (var menuItem in ContactsItems)
-            {
-                int itemId = Convert.ToInt32(menuItem.ModalId);
-                string menuName = menuItem.Id.ToString();
-                var ContactDetails = modal
-                    .Where(s => s.Id == itemId)
-                    .Select(item => new ModalViewModel
-                    {
-                        Id = item.Id,
-                        Title = item.Title,
-                        Summary = item.Summary,
-                        Hours = item.Hours,
-                        Phone = item.Phone,
-                        Email = item.Email,
-                        Google = item.Google,
-                        Maintext = item.Maintext,
-                        NavbarId = item.NavbarId,
-                        Img = item.Img,
-                        Icon = item.Icon,
-                    }).ToList();
-
-                ViewData[menuName] = ContactDetails;
-            }
-
-            //**************************************************************************************
-            //  Emails
-            //**************************************************************************************
-            var Emails = menugroup
-                .Where(s => s.Name == "Emails")
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    ModalId = item.ModalId
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            int FooterEmailId = 0;
-            if (Emails.Count > 0)
-            {
-                FooterEmailId = Emails[0].ModalId.Value;
-            }
-
-            var EmailItems = modal
-                .Where(s => s.Id == FooterEmailId)
-                .Select(item => new ModalViewModel
-                {
-                    Id = item.Id,
-                    Title = item.Title,
-                    Summary = item.Summary,
-                    Hours = item.Hours,
-                    Phone = item.Phone,
-                    Email = item.Email,
-                    Google = item.Google,
-                    Maintext = item.Maintext,
-                    NavbarId = item.NavbarId,
-                    Img = item.Img,
-                    Icon = item.Icon,
-                }).ToList();
-
-            //**************************************************************************************
-            //  Headers
-            //**************************************************************************************
-            var Header = menugroup
-                .Where(s => s.Name == "Header")
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    Type = item.Type,
-                    ExtlinkId = item.ExtlinkId,
-                    PdfId = item.PdfId,
-                    ModalId = item.ModalId
-                }).ToList();
-
-            int HeaderParentId = 0;
-            if (Header.Count > 0)
-            {
-                HeaderParentId = Header[0].Id;
-            }
-
-            var HeaderItems = menugroup
-                .Where(s => s.ParentId == HeaderParentId)
-                .Select(item => new MenugroupViewModel
-                {
-                    Id = item.Id,
-                    Name = item.Name,
-                    PageId = item.PageId,
-                    ParentId = item.ParentId,
-                    IsParent = item.IsParent,
-                    Type = item.Type,
-                    ExtlinkId = item.ExtlinkId,
-                    PdfId = item.PdfId,
-                    ModalId = item.ModalId,
-                    SortOrder = item.SortOrder
-                }).OrderBy(s => s.SortOrder).ToList();
-
-            //**************************************************************************************
-            // Get Company Logo
-            //**************************************************************************************
-            var banner = extLink.Select(s => new
-            {
-                s.Title,
-                s.Img,
-                s.ImagePercentage,
-                s.Alignment
-            }).Where(s => s.Title == "Company Logo").First();
-            int logoPercentage;
-            try { logoPercentage = banner.ImagePercentage.Value; }
-            catch (Exception) { logoPercentage = 100; }
-
-            var ql = extLink.Select(s => new
-            {
-                s.Title,
-                s.Img,
-                s.ImagePercentage
-            }).Where(s => s.Title == "Quick Links Logo").First();
-            int qlPercentage;
-            try { qlPercentage = ql.ImagePercentage.Value; }
-            catch (Exception) { qlPercentage = 100; }
-
-            var footer = db.Extlinks.Select(s => new
-            {
-                s.Title,
-                s.Img,
-                s.ImagePercentage,
-                s.BannerColor,
-            }).Where(s => s.Title == "Footer Logo").First();
-            int footerPercentage;
-            try { footerPercentage = footer.ImagePercentage.Value; }
-            catch (Exception) { footerPercentage = 100; }
-            string BannerColor;
-            try { BannerColor = footer.BannerColor; }
-            catch (Exception) { BannerColor = "#000000"; }
-
-
-            //**************************************************************************************
-            // Get Company Logo Size
-            //**************************************************************************************
-            double targetH = 425, targetL = 300, refH = 170, footerW, footerH, footerL, footerHt;
-            try
-            {
-                var imgFooter = new MemoryStream(banner.Img);
-                var imgSrcFooter = Image.FromStream(imgFooter);
-                footerW = imgSrcFooter.Width;
-                footerH = imgSrcFooter.Height;
-                footerL = imgSrcFooter.Width;
-                footerHt = imgSrcFooter.Height;
-            }
-            catch
-            {
-                footerW = 0;
-                footerH = 0;
-                footerL = 0;
-                footerHt = 0;
-            }
-
-            if (footerW > footerH)
-            {
-                //Landscape
-                footerW = targetH;
-                footerH = (targetH / footerL) * footerHt;
-            }
-            else if (footerW < footerH)
-            {
-                //Protrait
-                footerW = (targetL / footerHt) * footerL;
-                footerH = targetL;
-            }
-            else
-            {
-                //Square
-                footerW = refH;
-                footerH = refH;
-            }
-
-            double gwFooterPercentage = logoPercentage / 100.0;
-            double gFooterPercentage = logoPercentage / 141.6666;
-            double footerLogoW = footerW * gwFooterPercentage;
-            double footerLogoH = footerH * gwFooterPercentage;
-
-            double footerLogoWmini = footerW * gFooterPercentage;
-            double footerLogoHmini = footerH * gFooterPercentage;
-
-
-
-            string footerLogoWidth = footerLogoW + "px";
-            string footerLogoHeight = footerLogoH + "px";
-
-            string footerLogoWidthMini = footerLogoWmini + "px";
-            string footerLogoHeightMini = footerLogoHmini + "px";
-
-            string TopOffset = ((refH - footerLogoH) / 2 + 10).ToString() + "px";
-            string TopOffsetMini = (120 - footerLogoHmini + 10).ToString() + "px";
-            string TopOffsetMiniMid = ((120 - footerLogoHmini) / 2 + 10).ToString() + "px";
-
-            //**************************************************************************************
-            // Get Side Nav Logo Size
-            //**************************************************************************************
-            double targetSideNavLogoW = 270, targetSideNavLogoH = 120, refSideNavLogo = 90, sideNavLogoW, sideNavLogoH, sideNavLogoL, sideNavLogoHt;
-            try
-            {
-                var imgQuicLk = new MemoryStream(ql.Img);
-                var imgSrcQuickLinks = Image.FromStream(imgQuicLk);
-                sideNavLogoW = imgSrcQuickLinks.Width;
-                sideNavLogoH = imgSrcQuickLinks.Height;
-                sideNavLogoL = imgSrcQuickLinks.Width;
-                sideNavLogoHt = imgSrcQuickLinks.Height;
-            }
-            catch
-            {
-                sideNavLogoW = 0;
-                sideNavLogoH = 0;
-                sideNavLogoL = 0;
-                sideNavLogoHt = 0;
-            }
-
-            if (sideNavLogoW > sideNavLogoH)
-            {
-                //Landscape
-                sideNavLogoW = targetSideNavLogoW;
-                sideNavLogoH = (targetSideNavLogoW / sideNavLogoL) * sideNavLogoHt;
-            }
-            else if (sideNavLogoW < sideNavLogoH)
-            {
-                //Protrait
-                sideNavLogoW = (targetSideNavLogoH / sideNavLogoHt) * sideNavLogoL;
-                sideNavLogoH = targetSideNavLogoH;
-            }
-            else
-            {
-                //Square
-                sideNavLogoW = refSideNavLogo;
-                sideNavLogoH = refSideNavLogo;
-            }
-
-            double sgwPercentage = qlPercentage / 100.0;
-            double sideNavLogoWA = (sideNavLogoW * sgwPercentage);
-            double sideNavLogoHA = (sideNavLogoH * sgwPercentage);
-
-            string sideNavLogoW1 = sideNavLogoWA + "px";
-            string sideNavLogoH1 = sideNavLogoHA + "px";
-
-            string sideNavTopOffsetSideBar1, sideNavTopOffsetSideBar2, sideNavTopOffsetSideBar3;
-            if (banner.Alignment != 2)
-            {
-                sideNavTopOffsetSideBar1 = (52 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-
-                sideNavTopOffsetSideBar2 = (27 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-                sideNavTopOffsetSideBar3 = (100 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-            }
-            else
-            {
-                sideNavTopOffsetSideBar1 = (52 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-
-                sideNavTopOffsetSideBar2 = (72 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-                sideNavTopOffsetSideBar3 = (72 + (45 - sideNavLogoHA / 2)).ToString() + "px";
-            }
-
-            string sideNavTopOffsetSideNav = (45 - sideNavLogoHA / 2).ToString() + "px";
-
-            //**************************************************************************************
-            // Footer Logo Size
-            //**************************************************************************************
-            double footerBaseWidthHeight = 70;
-            double footerLWidthHeight = footerPercentage / 100.0;
-            double footerBaseWidthHeightA = (footerBaseWidthHeight * footerLWidthHeight);
-            string footerTopOffset = ((60 - footerBaseWidthHeightA) / 2).ToString() + "px";
-            string footerLogoWidthHeight = footerBaseWidthHeightA.ToString() + "px";
-
-            ViewBag.MenuFooter = Footer;
-            ViewBag.MenuFooterItems = FooterItems;
-            ViewBag.ModalItems = modalItems;
-            ViewBag.SubMenus = menuItems;
-            ViewBag.PdfItems = pdfItems;
-            ViewBag.ExLinkItems = exLinkItems;
-            ViewBag.PageItems = news;
-            ViewBag.Location = LocationsItems;
-            ViewBag.Contact = ContactsItems;
-            ViewBag.MenuHeaderItems = HeaderItems;
-            var icon = extLink
-                .Where(s => s.Title == "Favicon").FirstOrDefault();
-
-            ViewBag.Favicon = icon.Id;
-            var companyLogo = extLink
-                .Where(s => s.Title == "Company Logo").FirstOrDefault();
-            int imgSize = Convert.ToInt32(companyLogo.ImagePercentage);
-            if (imgSize >= 70)
-            {
-                ViewBag.lpercent = "28%";
-                ViewBag.lp = 25;
-            }
-            else if (imgSize >= 65 && imgSize < 70)
-            {
-                ViewBag.lpercent = "23%";
-                ViewBag.lp = 20;
-            }
-            else
-            {
-                ViewBag.lp = 15;
-                ViewBag.lpercent = "18%";
-            }
-            ViewBag.ExLinkBanner = BannerColor;
-            ViewBag.ExLinkCompLogoPer = logoPercentage;
-            ViewBag.ExLinkSideNavLogoPer = qlPercentage;
-            ViewBag.ExLinkFooterLogoPer = footerPercentage;
-            ViewBag.CompLogoWActual = footerL;
-            ViewBag.CompLogoHActual = footerHt;
-            ViewBag.CompLogoWidth = footerLogoW;
-            ViewBag.CompLogoHeight = footerLogoH;
-            ViewBag.CompLogoWidthMini = footerLogoWmini;
-            ViewBag.CompLogoHeightMini = footerLogoHmini;
-
-            ViewBag.CompLogoWidthStr = footerLogoWidth;
-            ViewBag.CompLogoHeightStr = footerLogoHeight;
-            ViewBag.CompLogoWidthMiniStr = footerLogoWidthMini;
-            ViewBag.CompLogoHeightMiniStr = footerLogoHeightMini;
-            ViewBag.CompTopOffset = TopOffset;
-            ViewBag.CompTopOffsetMini = TopOffsetMini;
-            ViewBag.CompTopOffsetMiniMid = TopOffsetMiniMid;
-
-            ViewBag.SideNavLogoWStr = sideNavLogoW1;
-            ViewBag.SideNavLogoHStr = sideNavLogoH1;
-            ViewBag.SideNavLogoWidth = sideNavLogoWA;
-            ViewBag.SideNavLogoHeight = sideNavLogoHA;
-            ViewBag.SideNavTopOffsetSideBar1 = sideNavTopOffsetSideBar1;
-            ViewBag.SideNavTopOffsetSideBar2 = sideNavTopOffsetSideBar2;
-            ViewBag.SideNavTopOffsetSideBar3 = sideNavTopOffsetSideBar3;
-            ViewBag.SideNavTopOffsetSideNav = sideNavTopOffsetSideNav;
-            ViewBag.FooterLogoWidthHeightStr = footerLogoWidthHeight;
-            ViewBag.FooterLogoWidthHeight = footerBaseWidthHeightA;
-            ViewBag.FooterTopOffset = footerTopOffset;
-            ViewBag.LogoAlign = companyLogo.Alignment;
-
-            foreach (var item in EmailItems)
-            {
-                if (item.Email != null)
-                {
-                    var email1 = new List<string>();
-                    var email2 = new List<string>();
-                    var email3 = new List<string>();
-                    var email4 = new List<string>();
-                    var email5 = new List<string>();
-                    var email6 = new List<string>();
-
-                    var Sysemail = new List<string>();
-                    var myEmail = item.Email.ToString();
-                    string[] myEmails = myEmail.Split(',');
-                    for (var i = 0; i < myEmails.Length; i++)
-                    {
-                        if (myEmails[i].Trim().Contains("sys_"))
-                        {
-                            Sysemail.Add(myEmails[i].Trim());
-                        }
-                        else
-                        {
-                            if (i == 0 || i == 1 || i == 2)
-                            {
-                                email1.Add(myEmails[i].Trim());
-                            }
-                            if (i == 3 || i == 4 || i == 5)
-                            {
-                                email2.Add(myEmails[i].Trim());
-                            }
-                            if (i == 6 || i == 7 || i == 8)
-                            {
-                                email3.Add(myEmails[i].Trim());
-                            }
-                            if (i == 9 || i == 10 || i == 11)
-                            {
-                                email4.Add(myEmails[i].Trim());
-                            }
-                            if (i == 12 || i == 13 || i == 14)
-                            {
-                                email5.Add(myEmails[i].Trim());
-                            }
-                            if (i == 15 || i == 16 || i == 17)
-                            {
-                                email6.Add(myEmails[i].Trim());
-                            }
-                        }
-                    }
-                    ViewBag.Email1 = email1;
-                    ViewBag.Email2 = email2;
-                    ViewBag.Email3 = email3;
-                    ViewBag.Email4 = email4;
-                    ViewBag.Email5 = email5;
-                    ViewBag.Email6 = email6;
-                    ViewBag.Sysemail = Sysemail;
-                }
-                else
-                {
-                    ViewBag.Email1 = null;
-                    ViewBag.Email2 = null;
-                    ViewBag.Email3 = null;
-                    ViewBag.Email4 = null;
-                    ViewBag.Email5 = null;
-                    ViewBag.Email6 = null;
-                    ViewBag.Sysemail = null;
-                }
-            }
-
-            foreach (var item in modalItems)
-            {
-                if (item.Maintext != null)
-                {
-                    var ModalPanel = new List<string>();
-                    var myModalPanel = item.Maintext.ToString();
-                    string[] myModalPanels = myModalPanel.Split(',');
-                    for (var i = 0; i < myModalPanels.Length; i++)
-                    {
-                        ModalPanel.Add(myModalPanels[i].Trim());
-                    }
-                    ViewBag.ModalPanel = ModalPanel;
-                }
-            }
-            return View(pageItems);
-        }
+      trackSubcontent.Add("_TWC_");
+     }
+     else
+     {
+      if (item.ToString() == "" || item.ToString() == " ")
+      {
+       trackSubcontent.Add("** Add Content **");
+      }
+      else
+      {
+       trackSubcontent.Add(item.ToString());
+      }
+      trackSubcontent.Add("_ONC_");
+     }
     }
+
+    pages.SubContent = string.Join("", trackSubcontent.ToArray());
+   }
+
+   if (imgnull == 0)
+   {
+    if (TryUpdateModel(pages, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "menuitems", "ImgHome" }))
+    {
+
+     db.Entry(pages).State = EntityState.Modified;
+    }
+    if (model.MetaKeywords == "" || model.MetaKeywords == null || model.MetaDescription == "" || model.MetaDescription == null)
+    {
+     // Get the parent page
+     int? pId = 0;
+     pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
+     if (pId < 3)
+     {
+      var modalget = db.Modals.Where(s => s.Title.Equals("Homepage Contents")).FirstOrDefault();
+      string modalstring = modalget.Maintext;
+      string[] nonchange = modalstring.Split('@');
+      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in getmultiple)
+      {
+       var mId = item.Value;
+       if (mId != 0)
+       {
+        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        up.MetaDescription = nonchange[1];
+        up.MetaKeywords = nonchange[0];
+       }
+      }
+
+     }
+     else
+     {
+      // Find Parent Page and get all meta details of Parent
+      var getmeta = db.Pages.Where(s => s.Id == pId).FirstOrDefault();
+      // Get the current page's meta Description and Keywords and update
+      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in getmultiple)
+      {
+       var mId = item.Value;
+       if (mId != 0)
+       {
+        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        up.MetaDescription = getmeta.MetaDescription;
+        up.MetaKeywords = getmeta.MetaKeywords;
+       }
+      }
+     }
+    }
+    else
+    {
+     var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+     foreach (var item in getmultiple)
+     {
+      var mId = item.Value;
+      if (mId != 0)
+      {
+       var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+       up.MetaDescription = model.MetaDescription;
+       up.MetaKeywords = model.MetaKeywords;
+      }
+     }
+    }
+
+   }
+
+   if (imgnull == 1)
+   {
+    HttpPostedFileBase file = Request.Files["upload"];
+    byte[] img = ConvertToBytes(file);
+
+    pages.ImgHome = Resize(img, "Page.ImgHome");
+    pages.Img = Resize(img, "Page.Img");
+
+    if (TryUpdateModel(pages, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "Img", "menuitems", "ImgHome" }))
+    {
+     db.Entry(pages).State = EntityState.Modified;
+    }
+    if (model.MetaKeywords == "" || model.MetaKeywords == null || model.MetaDescription == "" || model.MetaDescription == null)
+    {
+     // Get the parent page
+     int? pId = 0;
+     pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
+     if (pId < 3)
+     {
+      var modalget = db.Modals.Where(s => s.Title.Equals("Homepage Contents")).FirstOrDefault();
+      string modalstring = modalget.Maintext;
+      string[] nonchange = modalstring.Split('@');
+      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in getmultiple)
+      {
+       var mId = item.Value;
+       if (mId != 0)
+       {
+        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        up.MetaDescription = nonchange[1];
+        up.MetaKeywords = nonchange[0];
+       }
+      }
+
+     }
+     else
+     {
+      // Find Parent Page and get all meta details of Parent
+      var getmeta = db.Pages.Where(s => s.Id == pId).FirstOrDefault();
+      // Get the current page's meta Description and Keywords and update
+      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in getmultiple)
+      {
+       var mId = item.Value;
+       if (mId != 0)
+       {
+        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        up.MetaDescription = getmeta.MetaDescription;
+        up.MetaKeywords = getmeta.MetaKeywords;
+       }
+      }
+     }
+    }
+    else
+    {
+     var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+     foreach (var item in getmultiple)
+     {
+      var mId = item.Value;
+      if (mId != 0)
+      {
+       var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+       up.MetaDescription = model.MetaDescription;
+       up.MetaKeywords = model.MetaKeywords;
+      }
+     }
+    }
+   }
+
+   db.SaveChanges();
+
+   if (pageMenu != null)
+   {
+    try
+    {
+     pageMenu.Name = model.Title;
+     pageMenu.Enb = Convert.ToInt32(model.Publish);
+     db.Entry(pageMenu).State = EntityState.Modified;
+     db.SaveChanges();
+    }
+    catch (Exception) { }
+   }
+
+   // Now Clear the Output which was recently changed - otherwise the updates don't show
+   RemoveOutputCacheItem("Detail", "Pages", new { id });
+   RemoveOutputCacheItem("PageImages", "Pages", new { id });
+   RemoveOutputCacheItem("RetrieveImage", "Pages", new { id });
+
+   if (pageMenu.SubHome == 1)
+   {
+    RemoveOutputCacheItem("Index", "Subhome", new { id });
+   }
+
+   var v = db.Menugroups.Where(m => m.Id == pageMenu.ParentId).FirstOrDefault();
+   if (v != null)
+   {
+    ClearParentMenu(v);
+   }
+   return RedirectToAction("Edit/" + id, "Pages", new
+   {
+    menucollapse = Request["menucollapse"]
+   });
+  }
+
+  public static Image resizeImage(Image imgToResize, Size size)
+  {
+   return (Image)(new Bitmap(imgToResize, size));
+  }
+
+  private void PopulatePagesDropDownList(object selectedPage = null)
+  {
+   var pagesQuery = from p in db.Pages
+       where p.Publish == 1
+       orderby p.Title
+       select p;
+   ViewBag.PageID = new SelectList(pagesQuery, "Id", "Title", selectedPage);
+  }
+  private void PopulateMenuDropDownList(object selectedMenu = null)
+  {
+   var menuQuery = from p in db.Menugroups
+       where p.IsParent == 1
+       orderby p.Name
+       select p;
+   ViewBag.MenuParents = new SelectList(menuQuery, "Id", "Name", selectedMenu);
+  }
+
+  [Authorize]
+  [Route("Index")]
+  [HttpGet]
+  public ActionResult Delete(int? id)
+  {
+   Page pageget = db.Pages.Find(id);
+   if (pageget == null)
+   {
+    return HttpNotFound();
+   }
+
+   // Selects pages collection with id 
+   Page pages = db.Pages
+      .Where(s => s.Id == id)
+      .FirstOrDefault();
+
+   Menugroup menude = db.Menugroups
+      .Where(d => d.PageId == id)
+      .FirstOrDefault();
+
+   db.Pages.Remove(pageget);
+   if (menude != null)
+   {
+    db.Menugroups.Remove(menude);
+   }
+
+   db.SaveChanges();
+
+   return RedirectToAction("Index");
+  }
+
+
+  [HttpPost]
+  [Authorize]
+  [ActionName("Delete")]
+  public ActionResult DeletePost(int id)
+  {
+   if (id == 0)
+   {
+    return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
+   }
+   Page pages = db.Pages.Find(id);
+   if (pages == null)
+   {
+    return HttpNotFound();
+   }
+   db.Pages.Remove(pages);
+   db.SaveChanges();
+   return RedirectToAction("Index");
+  }
+
+  internal static byte[] ConvertToBytes(HttpPostedFileBase image)
+  {
+   byte[] imageBytes = null;
+   BinaryReader reader = new BinaryReader(image.InputStream);
+   imageBytes = reader.ReadBytes((int)image.ContentLength);
+   return imageBytes;
+  }
+
+  static byte[] Resize(byte[] image, string column)
+  {
+   byte[] imgg = image;
+   Image imgToResize = null;
+   imgToResize = Image.FromStream(new MemoryStream(imgg),
+             true, // use embedded color management
+             true); // validate image data
+   var ogsize = imgg.Length;
+   if (column == "Page.Img")
+   {
+    if (ogsize > 30000)
+    {
+     // Now resize the image - means width of 420
+     double oWidth = imgToResize.Width;
+     double oHeight = imgToResize.Height;
+     double wFactor = 420.0 / oWidth;
+     double hFactor = 200.0 / oHeight;
+     double factor = Math.Min(wFactor, hFactor);
+     imgToResize = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
+     // Save the image
+     byte[] ImageByteArray;
+     using (var ms = new MemoryStream())
+     {
+      ImageCodecInfo myImageCodecInfo;
+      ImageCodecInfo[] arrayICI = ImageCodecInfo.GetImageEncoders();
+      ImageCodecInfo imageCodecInfoJpeg = null;
+      foreach (ImageCodecInfo ici in arrayICI)
+      {
+       if (ici.MimeType == "image/jpeg")
+       {
+        imageCodecInfoJpeg = ici;
+        break;
+       }
+      }
+      myImageCodecInfo = imgg.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
+      EncoderParameters myEncoderParameters = new EncoderParameters(1);
+      myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
+      imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
+      ImageByteArray = ms.ToArray();
+
+     }
+     return ImageByteArray;
+    }
+    return imgg;
+   }
+   else
+   {
+    if (ogsize > 100000)
+    {
+     // Now resize the image - means width of 1366
+     double oWidth = imgToResize.Width;
+     double oHeight = imgToResize.Height;
+     double wFactor = 1366.0 / oWidth;
+     double hFactor = 720.0 / oHeight;
+     double factor = Math.Min(wFactor, hFactor);
+     imgToResize = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
+     // Save the image
+     byte[] ImageByteArray;
+     using (var ms = new MemoryStream())
+     {
+      ImageCodecInfo myImageCodecInfo;
+      ImageCodecInfo[] arrayICI = ImageCodecInfo.GetImageEncoders();
+      ImageCodecInfo imageCodecInfoJpeg = null;
+      foreach (ImageCodecInfo ici in arrayICI)
+      {
+       if (ici.MimeType == "image/jpeg")
+       {
+        imageCodecInfoJpeg = ici;
+        break;
+       }
+      }
+      myImageCodecInfo = imgg.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
+      EncoderParameters myEncoderParameters = new EncoderParameters(1);
+      myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
+      imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
+      ImageByteArray = ms.ToArray();
+
+     }
+     return ImageByteArray;
+    }
+
+    return imgg;
+   }
+
+  }
+
+
+  [HttpPost]
+  [Authorize]
+  public ActionResult AddPassword(Page page)
+  {
+   Console.WriteLine("Now adding a password for Page pageId: " + page.Id);
+   string msgToReturn = "ERROR: Password not Created / Changed";
+   try
+   {
+    pagesBusinessService.MassChangePagePassword(page.Id, page.Password);
+    ClearCachedPageValidationDetails(page.Id);
+    msgToReturn = "SUCCESS: Password was Created / Changed";
+   }
+   catch (Exception ex)
+   {
+    Console.WriteLine(ex);
+    Response.StatusCode = 500;
+    msgToReturn = "ERROR: Password not Created / Changed: " + ex.Message;
+   }
+
+   Console.WriteLine("Now sending Response from `PagesController#AddPassword`");
+   return Json(new { message = msgToReturn });
+  }
+
+
+  // This will not check if the actual user has the right to edit page 
+  [HttpPost]
+  public ContentResult listdesc(int id)
+  {
+   List<int?> pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+   string stringList = string.Join(", ", pageAndDescendantPagesIds);
+   return Content(stringList.ToString());
+  }
+
+
+  [HttpPost]
+  public ActionResult PageNeedsPasswordPrompt(int pageId)
+  {
+   bool needsPromptingForPassword = true;
+   try
+   {
+
+    var cachedSuccessfulPageValidations = GetCachedSuccessfulPageValidations();
+    needsPromptingForPassword = pagesBusinessService.VerifyPageNeedsPasswordPrompt(pageId, cachedSuccessfulPageValidations);
+
+    if (needsPromptingForPassword == false)
+    {
+     CachePageValidation(pageId);
+    }
+   }
+   catch (Exception)
+   {
+    Response.StatusCode = 500;
+   }
+
+   return Json(needsPromptingForPassword);
+  }
+
+  [HttpPost]
+  public ActionResult VerifyPassword(Page page)
+  {
+   string msgToReturn = "ERROR: Password not verified";
+   try
+   {
+    bool isPagePasswordVerified = pagesBusinessService.VerifyPagePassword(page.Id, page.Password);
+
+    msgToReturn = isPagePasswordVerified == true ? "SUCCESS: Password Verified" : "ERROR: Password is not Correct. Enter a Different Password";
+    if (isPagePasswordVerified == true)
+    {
+     CachePageValidation(page.Id);
+    }
+
+   }
+   catch (Exception)
+   {
+    Response.StatusCode = 500;
+   }
+
+   return Json(new { message = msgToReturn });
+  }
+
+  public ActionResult QueryForPage(string pageTitleSearchTerm)
+  {
+   List<QueriedPageVO> foundPages = new List<QueriedPageVO>();
+   try
+   {
+
+    foundPages = pagesBusinessService.RetrievePagesViaTitleStartsWith(pageTitleSearchTerm);
+   }
+   catch (Exception)
+   {
+    Response.StatusCode = 500;
+   }
+
+   return Json(foundPages, JsonRequestBehavior.AllowGet);
+  }
+
+  private void ClearCachedPageValidationDetails(int pageId)
+  {
+   var allPagesAndDescendantsIds = pagesBusinessService.RetrieveCurrentPageAndChildrenPagesIds(pageId);
+   foreach (var currentPageId in allPagesAndDescendantsIds)
+   {
+    if (currentPageId.HasValue)
+    {
+
+     var pageValidationKey = PagesUtils.CachedPageValidationKeyOf(currentPageId);
+     Session.Remove(pageValidationKey);
+    }
+   }
+  }
+
+  private List<PageValidationVO> GetCachedSuccessfulPageValidations()
+  {
+   var pageValidationVoList = new List<PageValidationVO>();
+
+   foreach (string key in Session.Keys)
+   {
+    if (key.Contains("CachedPageValidation"))
+    {
+     var pageValidation = Session[key] as PageValidationVO;
+     pageValidationVoList.Add(pageValidation);
+    }
+   }
+   return pageValidationVoList;
+  }
+
+  private void CachePageValidation(int pageId)
+  {
+   var pageValidationKey = PagesUtils.CachedPageValidationKeyOf(pageId);
+   var pageValidationVO = pagesBusinessService.CreateCachedPageValidationVO(pageId);
+   Session[pageValidationKey] = pageValidationVO;
+  }
+ }
 }

@@ -1,157 +1,263 @@
-using pagebuilder.Model;
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Web;
-using System.Web.Configuration;
 using System.Web.Mvc;
-using System.Web.UI;
+using pagebuilder.Model;
+using pagebuilder.ViewModel;
+using solnovex.BusinessService;
+using System.Data;
+using System.IO;
+using pagebuilder.Repositories;
+using System.Web.Configuration;
+using System.Xml.XPath;
+using System.Security.Policy;
+using System.Web.Caching;
+
 
 namespace pagebuilder.Controllers
 {
     public partial class SubHomeController : Controller
     {
-        public void GetParentMenuSubHome_3(int? pageId)
+
+        readonly pbwebEnt db = new pbwebEnt();
+        readonly PagesBusinessService pagesBusinessService = new PagesBusinessService();
+        readonly MenuGroupsBusinessService menuGroupsBusinessService = new MenuGroupsBusinessService();
+        readonly PagesRepository pagesRepository = new PagesRepository();
+        //GET Slider Img
+
+
+        public ActionResult RetrieveImage(int id)
         {
-            var rowsPage = db.Pages.Find(pageId);
-
-            int ParentId = Convert.ToInt32(rowsPage.SidenavId);
-
-            var menuGroups = db.Menugroups.Select(s => new {
-                s.Id,
-                s.Name,
-                s.ParentId,
-                s.IsParent,
-                s.Type,
-                s.PageId,
-                s.PdfId,
-                s.ExtlinkId,
-                s.ModalId
-            }).Where(s => s.PageId == pageId).ToList();
-
-            if (menuGroups.Count>0)
+            byte[] cover = GetImageFromDataBase(id);
+            if (cover != null)
             {
-                try
-                {
-                    ParentId = Convert.ToInt32(menuGroups[0].ParentId);
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex.Message);
-                }
+                return File(cover, "image/jpg");
+            }
+            else
+            {
+                return null;
             }
 
-            List<string> todoItems = new List<string>();
-
-            int breadcrumblevel = 1;
-            var title = rowsPage.Title;
-            string url = Convert.ToString(rowsPage.Id);
-            bool isTrue = true;
-            var menugroupid = "";
-            if (!string.IsNullOrEmpty(Request.QueryString["pageparent"]))
+        }
+        //GET Slider Img
+        public byte[] GetImageFromDataBase(Int32 Id)
+        {
+            var q = from temp in db.Extlinks where temp.Id == Id select temp.Img;
+            byte[] cover = q.First();
+            return cover;
+        }
+        //GET MODAL Img
+        public ActionResult ModalImages(int id)
+        {
+            byte[] cover = GetModalImageFromDataBase(id);
+            if (cover != null)
             {
+                return File(cover, "image/jpg");
+            }
+            else
+            {
+                return null;
+            }
 
-                if (isTrue == true)
+        }
+
+        public byte[] GetModalImageFromDataBase(Int32 Id)
+        {
+            var q = from temp in db.Modals where temp.Id == Id select temp.Img;
+            byte[] cover = q.First();
+            return cover;
+        }
+
+
+        [HttpGet]
+        public JsonResult GetModal(int? id, string href)
+        {
+            try
+            {
+                List<Menugroup> oModalList = GetModalList(id);
+                List<string> newModalList = new List<string>();
+                foreach (Menugroup modalItem in oModalList)
                 {
-                    var menuGroupsNew = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId }).Where(s => s.Id == ParentId).ToList();
+                    //*** Menu navigation to page or homepage, pdf, ext ***//
+                    int menuItem = modalItem.Type == null ? 0 : Convert.ToInt32(modalItem.Type);
+                    int menuId = modalItem.Id;
 
-                    if (!string.IsNullOrEmpty(Request.QueryString["pageparent"]))
+                    switch (menuItem)
                     {
-                        menugroupid = Request.QueryString["pageparent"];
-                        ParentId = Convert.ToInt32(menugroupid);
-                    }
-                    else
-                    {
-                        menugroupid = menuGroupsNew[0].PageId.ToString();
-                    }
-                    url = url + "?pageparent=" + menugroupid;
+                        case 1:
+                            {
+                                //PAGE AND HOMEPAGE
+                                Page oPage = GetPageInfo(modalItem.PageId);
+                                if (oPage != null)
+                                {
+                                    if (modalItem.SubHome == 1)
+                                    {
+                                        newModalList.Add("<li><a style='color: #0b5ca8; ' href='" + href + "SubHome/Index/" + oPage.Id + "'>" + oPage.Title + "</a></li>");
+                                    }
+                                    else
+                                    {
+                                        newModalList.Add("<li><a style='color: #0b5ca8; ' href='" + href + "Offices/" + oPage.Id + "'>" + oPage.Title + "</a></li>");
+                                    }
+                                }
 
+                                break;
+
+                            }
+                        case 2:
+                            {
+                                //PDF
+                                Pdf oPdf = GetPdfInfo(modalItem.PdfId);
+                                if (oPdf != null)
+                                {
+                                    newModalList.Add("<li><a style='color: #0b5ca8;' href='" + oPdf.ExLink + "' data-external='" + oPdf.IsExternal + "'><span>" + oPdf.Title + "</span></a></li>");
+                                }
+                                break;
+                            }
+                        case 3:
+                            {
+                                //EXT
+                                Extlink oExt = GetExtInfo(modalItem.ExtlinkId);
+                                if (oExt != null)
+                                {
+                                    newModalList.Add("<li><a style='color: #0b5ca8;' href='" + oExt.UrlLink + "' data-external='" + oExt.IsExternal + "'><span>" + oExt.Title + "</span></a></li>");
+                                }
+                                break;
+                            }
+
+                    }
                 }
-
-
-
+                return Json(newModalList, JsonRequestBehavior.AllowGet);
             }
-
-            todoItems.Insert(0, ("<li><a><strong>" + HttpUtility.HtmlEncode(rowsPage.Title) + "</strong></a>"));
-
-            if (menugroupid != "")
+            catch (Exception)
             {
-                int menuGroupsId = Convert.ToInt32(menugroupid);
-
-                var mng = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.PageId == menuGroupsId).ToList();
-
-
-                var menuGroupsName = mng[0].Name;
-                var menuGroupsID = Convert.ToString(mng[0].PageId);
-                ParentId = Convert.ToInt32(mng[0].ParentId);
-                todoItems.Insert(0, ("<li><a class='bmenus' href='" + HttpUtility.HtmlEncode(menuGroupsID) + "'>" + HttpUtility.HtmlEncode(menuGroupsName) + "</a></li>"));
-
+                var error = "Error";
+                return Json(new { success = false, message = error });
             }
 
-            int k = 0;
+        }
 
-            while (ParentId > 0)
+        //*** Look up function ***//
+        public Page GetPageInfo(int? id)
+        {
+            var result = db.Pages.Where(d => d.Id == id && d.Publish == 1).FirstOrDefault();
+            return result;
+
+        }
+        public Extlink GetExtInfo(int? id)
+        {
+            var result = db.Extlinks.Where(d => d.Id == id).FirstOrDefault();
+            return result;
+        }
+        public Pdf GetPdfInfo(int? id)
+        {
+            var result = db.Pdfs.Where(d => d.Id == id && d.Publish == 1).FirstOrDefault();
+            return result;
+        }
+        public List<Menugroup> GetModalList(int? id)
+        {
+            var result = db.Menugroups.Where(d => d.ParentId == id).OrderBy(x => x.SortOrder).ToList();
+            return result;
+        }
+
+
+
+        [Authorize]
+        public ContentResult Qlink(int id)
+        {
+            using (var db = new Model.pbwebEnt())
             {
+                var q = db.Menugroups.FirstOrDefault(s => s.Id == 1);
+                q.Enb = id;
+                db.SaveChanges();
+            }
+            Utils.Common.ReCache();
+            var s1 = "true";
+            return Content(s1);
+        }
 
-                breadcrumblevel = breadcrumblevel + 1;
-                var mng1 = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.Id == ParentId).ToList();
+        public ContentResult GetPdfLink(int id)
+        {
+            var s1 = "";
+            using (var db = new Model.pbwebEnt())
+            {
+                var q = db.Pdfs.FirstOrDefault(s => s.Id == id);
+                s1 = q.ExLink;
+            }
+            return Content(s1);
+        }
 
-                var menuGroupsName1 = mng1[0].Name;
-                var menuGroupsID1 = Convert.ToString(mng1[0].PageId);
+        public ContentResult GetAllid(int id)
+        {
 
-                if (mng1[0].SubHome == 1)
+            var menuid = "";
+
+            var pages = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+            foreach (var page in pages)
+            {
+                if (page.Value != 0)
                 {
-                    var hosturl = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/Offices" }, StringSplitOptions.None)[0];
-                    menuGroupsID1 = (hosturl + "/SubHome/Index/" + mng1[0].PageId);
-
-                    ViewBag.chk2 = menuGroupsID1;
+                    var subid = (Convert.ToString(page.Value));
+                    menuid = menuid + ":" + subid;
                 }
-
-                if (menuGroupsName1 == "Homepage Tiles") { k = k + 1; }
-
-                if (k == 1)
-                {
-                    if (menuGroupsName1 != "Homepage Tiles")
-                    {
-                        todoItems.Insert(0, ("<li><a class='bmenus 1' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
-                    }
-
-                }
-                else if (k == 2)
-                {
-                    menuGroupsName1= ConfigurationManager.AppSettings["CompanyName"];
-                    todoItems.Insert(0, ("<li><a class='bmenus 2' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
-                }
-                else
-                {
-                    todoItems.Insert(0, ("<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
-                }
-
-
-                if (mng1[0].ParentId == null)
-                {
-                    ParentId = 0;
-                }
-                if (mng1[0].ParentId > 0)
-                {
-                    ParentId = Convert.ToInt32(mng1[0].ParentId);
-                }
-                else
-                {
-                    ParentId = 0;
-                }
-
             }
 
 
 
-            var itemStrings = string.Join("", todoItems);
+            return Content(menuid);
+        }
 
-            string testHtml = "<ul class='bcrumbs'>" + itemStrings + "</ul>";
+        public ActionResult RepURL()
+        {
 
-            ViewBag.PageBreadCrumbs = (testHtml);
+            return View();
+        }
+
+
+        [Authorize]
+        public ActionResult RepUrl2(string a, string b)
+        {
+            using (var context = new pbwebEnt())
+            {
+                List<Page> regs = context.Pages.ToList();
+                foreach (Page professor in regs)
+                {
+                    var s1 = "";
+                    s1 = professor.SubContent;
+                    if (string.IsNullOrEmpty(s1) || string.IsNullOrEmpty(a))
+                    {
+                        continue;
+                    }
+                    s1 = s1.Replace(a, b);
+                    Page user = db.Pages.FirstOrDefault(s => s.Id == professor.Id);
+                    user.SubContent = s1;
+                    db.SaveChanges();
+                }
+            }
+
+            Utils.Common.ReCache();
+            return View("RepURL");
+        }
+
+        public ActionResult About()
+        {
+            ViewBag.Message = "Your application description page.";
+
+            return View();
+        }
+
+        public ActionResult Contact()
+        {
+            ViewBag.Message = "Your contact page.";
+
+            return View();
+        }
+
+        public PartialViewResult HomeTile(int menu_type, int menu_id)
+        {
+            return PartialView();
         }
 
     }
+
 }

@@ -31,7 +31,7 @@ namespace pagebuilder.Controllers
 {
     public partial class PagesController : CustomController
     {
-        internal static byte[] ky(byte[] image, string column)
+        internal static byte[] ResizeToJpeg(byte[] image, string column)
         {
             byte[] pagesImg1 = image;
             Image pagesImg1a = null;
