@@ -38,12 +38,12 @@ namespace pagebuilder.Controllers
                 return HttpNotFound();
             }
 
-            var chk = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault() ?? new Menugroup();
-            if (chk.SubHomeMain != null)
+            var pageMenu = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault() ?? new Menugroup();
+            if (pageMenu.SubHomeMain != null)
             {
 
-                ViewBag.NewSide = chk.SubHomeMain;
-                var ql_id = db.Menugroups.Where(s => s.SubHomeMain == chk.SubHomeMain && s.Name == "Quick Links").FirstOrDefault();
+                ViewBag.NewSide = pageMenu.SubHomeMain;
+                var ql_id = db.Menugroups.Where(s => s.SubHomeMain == pageMenu.SubHomeMain && s.Name == "Quick Links").FirstOrDefault();
                 ViewBag.NewSide2 = ql_id.Id;
 
                 var SubMenus3 = db.Menugroups.Where(s => s.ParentId == ql_id.Id).Select(item => new MenugroupViewModel
@@ -74,7 +74,7 @@ namespace pagebuilder.Controllers
 
 
             //All PARENTS
-            if (chk.SubHomeMain > 0)
+            if (pageMenu.SubHomeMain > 0)
             {
                 GetParentMenuSubHome(Convert.ToInt32(id));
             }
@@ -209,7 +209,7 @@ namespace pagebuilder.Controllers
                 ModalId = item.ModalId
             }).ToList();
 
-            var fLoc = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Locations" && s.SubHomeMain == chk.SubHomeMain).Select(item => new MenugroupViewModel
+            var fLoc = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Locations" && s.SubHomeMain == pageMenu.SubHomeMain).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -237,10 +237,10 @@ namespace pagebuilder.Controllers
             }).ToList();
 
 
-            foreach (var modalid in fLocModal)
+            foreach (var menuItem in fLocModal)
             {
-                var itemId = Convert.ToInt32(modalid.ModalId);
-                var viewDataKey = modalid.Id.ToString();
+                var itemId = Convert.ToInt32(menuItem.ModalId);
+                var viewDataKey = menuItem.Id.ToString();
 
                 var ModalFooterNewLoc = db.Modals.Where(s => s.Id == itemId).Select(item => new ModalViewModel
                 {
@@ -261,7 +261,7 @@ namespace pagebuilder.Controllers
                 ViewData[viewDataKey] = ModalFooterNewLoc;
             }
 
-            var fCon = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Contacts" && s.SubHomeMain == chk.SubHomeMain).Select(item => new MenugroupViewModel
+            var fCon = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Contacts" && s.SubHomeMain == pageMenu.SubHomeMain).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -288,10 +288,10 @@ namespace pagebuilder.Controllers
                 ModalId = item.ModalId
             }).ToList();
 
-            foreach (var modalid in fConModal)
+            foreach (var menuItem in fConModal)
             {
-                var itemId = Convert.ToInt32(modalid.ModalId);
-                var viewDataKey = modalid.Id.ToString();
+                var itemId = Convert.ToInt32(menuItem.ModalId);
+                var viewDataKey = menuItem.Id.ToString();
                 var ModalFooterNewCont = db.Modals.Where(s => s.Id == itemId).Select(item => new ModalViewModel
                 {
                     Id = item.Id,
@@ -312,11 +312,11 @@ namespace pagebuilder.Controllers
             }
 
             int header_num = 0;
-            ViewBag.chk = chk.SubHomeMain;
+            ViewBag.chk = pageMenu.SubHomeMain;
 
-            if (chk.SubHomeMain > 0)
+            if (pageMenu.SubHomeMain > 0)
             {
-                header_num = (int)chk.SubHomeMain;
+                header_num = (int)pageMenu.SubHomeMain;
             }
             else
             {
@@ -361,7 +361,7 @@ namespace pagebuilder.Controllers
             }).ToList();
 
 
-            var MenuHeaderROItems = db.Menugroups.Where(s => s.Name == "Quick Links Logo" && s.SubHomeMain == chk.SubHomeMain).Select(item => new MenugroupViewModel
+            var MenuHeaderROItems = db.Menugroups.Where(s => s.Name == "Quick Links Logo" && s.SubHomeMain == pageMenu.SubHomeMain).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -377,7 +377,7 @@ namespace pagebuilder.Controllers
 
             ViewBag.QLlogo = MenuHeaderROItems;
 
-            var ExLinkQL = db.Extlinks.Where(s => s.Title == "Quick Links Logo" && s.MenugroupId == chk.SubHomeMain).Select(item => new ExtlinkViewModel
+            var ExLinkQL = db.Extlinks.Where(s => s.Title == "Quick Links Logo" && s.MenugroupId == pageMenu.SubHomeMain).Select(item => new ExtlinkViewModel
             {
                 Id = item.Id,
                 Title = item.Title,
@@ -392,7 +392,7 @@ namespace pagebuilder.Controllers
             ViewBag.ExLinkQL = ExLinkQL;
 
 
-            var MenugroupIdsHeaderIcon = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.SubHomeMain == chk.SubHomeMain && s.Name == "Header Icons").Select(item => new MenugroupViewModel
+            var MenugroupIdsHeaderIcon = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.SubHomeMain == pageMenu.SubHomeMain && s.Name == "Header Icons").Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -426,7 +426,7 @@ namespace pagebuilder.Controllers
             }).ToList();
 
             //Email
-            var fEmail = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Emails" && s.SubHomeMain == chk.SubHomeMain).Select(item => new MenugroupViewModel
+            var fEmail = db.Menugroups.OrderBy(s => s.SortOrder).Where(s => s.Name == "Emails" && s.SubHomeMain == pageMenu.SubHomeMain).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -465,7 +465,7 @@ namespace pagebuilder.Controllers
             int cLogoWPercentageMini = logoMini.ImagePercentage ?? 100;
 
             var logoFooter = db.Extlinks.Where(s => s.Title == "Footer Logo" 
-                && (s.MenugroupId == chk.SubHomeMain || s.MenugroupId == null) ).FirstOrDefault();
+                && (s.MenugroupId == pageMenu.SubHomeMain || s.MenugroupId == null) ).FirstOrDefault();
             int cLogoWPercentageFooter;
 
             try
@@ -692,10 +692,10 @@ namespace pagebuilder.Controllers
 
             ViewBag.ModalEmail = ModalEmail;
 
-            foreach (var modalid in ModalEmail)
+            foreach (var modal in ModalEmail)
             {
 
-                if (modalid.Email != null)
+                if (modal.Email != null)
                 {
                     var Email1 = new List<string>();
                     var Email2 = new List<string>();
@@ -705,7 +705,7 @@ namespace pagebuilder.Controllers
                     var Email6 = new List<string>();
                     var Sysemail = new List<string>();
 
-                    string strData = modalid.Email.ToString();
+                    string strData = modal.Email.ToString();
                     string[] strSplit = strData.Split(',');
 
                     for (var i = 0; i < strSplit.Length; i++)
@@ -814,9 +814,9 @@ namespace pagebuilder.Controllers
 
             var quickLinksQuery2 = menuGroupsBusinessService.GetQuicklinksMenugroups();
             var quickLinksQuery3 = menuGroupsBusinessService.GetQuicklinksMenugroups();
-            if (chk.SubHomeMain != null)
+            if (pageMenu.SubHomeMain != null)
             {
-                var SubMenuId = db.Menugroups.Where(s => s.SubHomeMain == chk.SubHomeMain && s.Name == "Quick Links").FirstOrDefault();
+                var SubMenuId = db.Menugroups.Where(s => s.SubHomeMain == pageMenu.SubHomeMain && s.Name == "Quick Links").FirstOrDefault();
                 quickLinksQuery3 = menuGroupsBusinessService.GetQuicklinksMenugroupsSubHome(SubMenuId.Id) ;
             }
 
@@ -1012,33 +1012,31 @@ namespace pagebuilder.Controllers
             }
 
             ViewBag.ShowSum = retrievedPage.ShowSum == null ? 0 : retrievedPage.ShowSum; 
-            if (chk.SubHome != 1)
+            if (pageMenu.SubHome != 1)
             {
 
                 List<string> data1 = new List<string>();
                 string strData = retrievedPage.SubContent?.ToString();
 
                 ViewBag.Subcontent = retrievedPage.SubContent;
-                var pageContents = pageContentsService.GetPageConntentByPageId((int)id);
+                var pageContents = pageContentsService.GetPageContentByPageId((int)id);
 
                 if (pageContents.Any())
                 {
                     retrievedPage.PageContents = pageContents;
                 }
 
-                var normalSplit = string.Join("", new string[] { retrievedPage.SubContent });
+                var subContent = string.Join("", new string[] { retrievedPage.SubContent });
 
-                var test7Data = normalSplit;
-
-                if (test7Data.IndexOf("_TWC_") <= -1 &&  test7Data.IndexOf("<html>") > -1)
+                if (subContent.IndexOf("_TWC_") <= -1 &&  subContent.IndexOf("<html>") > -1)
                 {
-                    if (test7Data.IndexOf(",<html>") > -1)
+                    if (subContent.IndexOf(",<html>") > -1)
                     {
-                        test7Data = test7Data.Replace(",<html>", "_ONC_<html>").Replace("</html>", "</html>_TWC_").Trim().Replace("_TWC__TWC_", "_TWC_");
+                        subContent = subContent.Replace(",<html>", "_ONC_<html>").Replace("</html>", "</html>_TWC_").Trim().Replace("_TWC__TWC_", "_TWC_");
                     }
                     else
                     {
-                        test7Data = test7Data.Replace("<html>", "_ONC_<html>").Replace("</html>", "</html>_TWC_").Trim().Replace("_TWC__TWC_", "_TWC_");
+                        subContent = subContent.Replace("<html>", "_ONC_<html>").Replace("</html>", "</html>_TWC_").Trim().Replace("_TWC__TWC_", "_TWC_");
                     }
 
                 }
@@ -1050,7 +1048,7 @@ namespace pagebuilder.Controllers
 
                 List<SubContentItem> subContentItems = new List<SubContentItem>();
 
-                foreach (var part in test7Data.Split(new[] { "_TWC_" }, StringSplitOptions.None))
+                foreach (var part in subContent.Split(new[] { "_TWC_" }, StringSplitOptions.None))
                 {
 
                     if(part != "")
@@ -1119,12 +1117,12 @@ namespace pagebuilder.Controllers
 
 
 
-            if (chk.SubHomeMain > 0)
+            if (pageMenu.SubHomeMain > 0)
             {
 
 
 
-                var LOGO = db.Extlinks.Where(s => s.Title.Equals("Company Logo") && s.MenugroupId == chk.SubHomeMain).FirstOrDefault();
+                var LOGO = db.Extlinks.Where(s => s.Title.Equals("Company Logo") && s.MenugroupId == pageMenu.SubHomeMain).FirstOrDefault();
                 var logoB64 = LOGO.Img;
                 var logoB64str = Convert.ToBase64String(logoB64);
 
@@ -1135,7 +1133,7 @@ namespace pagebuilder.Controllers
 
 
 
-                var fLOGO = db.Extlinks.Where(s => s.Title.Equals("Footer Logo") && s.MenugroupId == chk.SubHomeMain).FirstOrDefault();
+                var fLOGO = db.Extlinks.Where(s => s.Title.Equals("Footer Logo") && s.MenugroupId == pageMenu.SubHomeMain).FirstOrDefault();
                 var flogoB64 = fLOGO.Img;
                 var flogoB64str = Convert.ToBase64String(flogoB64);
 
@@ -1144,14 +1142,14 @@ namespace pagebuilder.Controllers
                 ViewBag.fLogoIcon = fLOGO.Icon;
                 ViewBag.fLogoTitle = fLOGO.Title;
 
-                var fav = db.Extlinks.Where(s => s.Title.Equals("Favicon") && s.MenugroupId == chk.SubHomeMain).FirstOrDefault();
+                var fav = db.Extlinks.Where(s => s.Title.Equals("Favicon") && s.MenugroupId == pageMenu.SubHomeMain).FirstOrDefault();
                 ViewBag.Favicon = fav.Id;
 
 
 
             }
 
-            ViewBag.Chk = chk.SubHomeMain;
+            ViewBag.Chk = pageMenu.SubHomeMain;
 
             return View(retrievedPage);
 

@@ -62,14 +62,14 @@ namespace pagebuilder.Controllers
                     ViewBag.Chk = menugroup?.SubHome;
                     if (menugroup?.SubHome != 1)
                     {
-                        List<string> li= new List<string>() ;
+                        List<string> subContentParts= new List<string>() ;
                         page.SubContent = page.SubContent ?? "";
-                        string defaut = page.SubContent.ToString();
+                        string storedSubContent = page.SubContent;
 
-                        List<PageContent> cList = pageContentsService.GetPageConntentByPageId(page.Id);
-                        if (cList.Any())
+                        List<PageContent> pageContents = pageContentsService.GetPageContentByPageId(page.Id);
+                        if (pageContents.Any())
                         {
-                            page.PageContents = cList;
+                            page.PageContents = pageContents;
                         }
 
                         if (page.SubContent.IndexOf("_TWC_") < 0)
@@ -90,22 +90,22 @@ namespace pagebuilder.Controllers
                         }
                         else
                         {
-                            string[] splits = defaut.Split(',');
+                            string[] splits = storedSubContent.Split(',');
                             int count = 0;
                             foreach (string split in splits)
                             {
                                 count = count + 1;
                                 if (count % 2 == 0)
                                 { 
-                                    li.Add(split.Trim()); li.Add("_TWC_"); }
+                                    subContentParts.Add(split.Trim()); subContentParts.Add("_TWC_"); }
                                 else
                                 {
-                                    li.Add(split.Trim());
-                                    li.Add("_ONC_");
+                                    subContentParts.Add(split.Trim());
+                                    subContentParts.Add("_ONC_");
                                 }
 
                             }
-                            ViewBag.Subcontent = String.Join("", li.ToArray());
+                            ViewBag.Subcontent = String.Join("", subContentParts.ToArray());
                         }
                     }
 

@@ -33,35 +33,34 @@ namespace pagebuilder.Controllers
     {
         internal static byte[] ResizeToJpeg(byte[] image, string column)
         {
-            byte[] pagesImg1 = image;
-            Image pagesImg1a = null;
+            Image imgToResize = null;
             int byteCount = 0;
 
 
 
-            System.IO.MemoryStream ms2 = new System.IO.MemoryStream(pagesImg1);
-            pagesImg1a = Image.FromStream(ms2, true, true);
+            System.IO.MemoryStream ms = new System.IO.MemoryStream(image);
+            imgToResize = Image.FromStream(ms, true, true);
 
-            byteCount = pagesImg1.Length;
+            byteCount = image.Length;
             if (column == "Page.Img")
             {
                 if (byteCount <= 30000)
                 {
-                    return pagesImg1;
+                    return image;
                 }
                 else
                 {
 
-                    double istwi2 = Convert.ToDouble(pagesImg1a.Width);
-                    double istheht2 = Convert.ToDouble(pagesImg1a.Height);
-                    double isdofin2 = 420 / istwi2;
-                    double isheright2 = 200 / istheht2;
+                    double oWidth = imgToResize.Width;
+                    double oHeight = imgToResize.Height;
+                    double wFactor = 420 / oWidth;
+                    double hFactor = 200 / oHeight;
                     //Calculating new width and height    
-                    double lec2 = Math.Min(isdofin2, isheright2);
-                    pagesImg1a = resizeImage(pagesImg1a, new System.Drawing.Size((int)(lec2 * istwi2), (int)(lec2 * istheht2)));
+                    double factor = Math.Min(wFactor, hFactor);
+                    imgToResize = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
 
-                    byte[] binaryres3;
-                    using (MemoryStream origin = new MemoryStream())
+                    byte[] ImageByteArray;
+                    using (MemoryStream output = new MemoryStream())
                     {
 
                         ImageCodecInfo[] codecs = ImageCodecInfo.GetImageEncoders();
@@ -73,34 +72,34 @@ namespace pagebuilder.Controllers
                         }
 
                         EncoderParameters ep = new EncoderParameters(1);
-                        ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)11);
-                        pagesImg1a.Save(origin, ici, ep);
-                        binaryres3 = origin.ToArray();
+                        ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
+                        imgToResize.Save(output, ici, ep);
+                        ImageByteArray = output.ToArray();
 
                     }
-                    return binaryres3;
+                    return ImageByteArray;
                 }
             }
             else
             {
                 if (byteCount <= 100000)
                 {
-                    return pagesImg1;
+                    return image;
                 }
                 else
                 {
 
                     //Calculating new width and height   
-                    double istwi2 = Convert.ToDouble(pagesImg1a.Width);
-                    double istheht2 = Convert.ToDouble(pagesImg1a.Height);
-                    double isdofin2 = 1366 / istwi2;
-                    double isheright2 = 720 / istheht2;
+                    double oWidth = imgToResize.Width;
+                    double oHeight = imgToResize.Height;
+                    double wFactor = 1366 / oWidth;
+                    double hFactor = 720 / oHeight;
 
-                    double lec2 = Math.Min(isdofin2, isheright2);
-                    pagesImg1a = resizeImage(pagesImg1a, new System.Drawing.Size((int)(lec2 * istwi2), (int)(lec2 * istheht2)));
+                    double factor = Math.Min(wFactor, hFactor);
+                    imgToResize = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
 
-                    byte[] binaryres3;
-                    using (MemoryStream origin = new MemoryStream())
+                    byte[] ImageByteArray;
+                    using (MemoryStream output = new MemoryStream())
                     {
                         ImageCodecInfo[] codecs = ImageCodecInfo.GetImageEncoders();
                         ImageCodecInfo ici = null;
@@ -111,12 +110,12 @@ namespace pagebuilder.Controllers
                         }
 
                         EncoderParameters ep = new EncoderParameters(1);
-                        ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)11);
-                        pagesImg1a.Save(origin, ici, ep);
-                        binaryres3 = origin.ToArray();
+                        ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
+                        imgToResize.Save(output, ici, ep);
+                        ImageByteArray = output.ToArray();
 
                     }
-                    return binaryres3;
+                    return ImageByteArray;
                 }
             }
 

@@ -48,8 +48,8 @@ namespace pagebuilder.Controllers
     return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
    }
 
-   Page pages = db.Pages.Find(id);
-   if (pages == null)
+   Page page = db.Pages.Find(id);
+   if (page == null)
    {
     return HttpNotFound();
    }
@@ -58,15 +58,15 @@ namespace pagebuilder.Controllers
 
    if (pageMenu.SubHome != 1)
    {
-    pages.SubContent = Request["subcontent"];
+    page.SubContent = Request["subcontent"];
     var subcontentpost = Request.Form.GetValues("subcontent");
     var subcontent_enab = Request.Form.GetValues("enablecontent");
 
     var trackSubcontent = new List<string>();
-    var allSubContents = pageContentsService.GetSubContents(subcontentpost, subcontent_enab, pages.Id);
+    var allSubContents = pageContentsService.GetSubContents(subcontentpost, subcontent_enab, page.Id);
 
     pageContentsService.SavePageContent(
-        pageContentsService.GetPageContents(pages.Id, allSubContents)
+        pageContentsService.GetPageContents(page.Id, allSubContents)
         );
 
     int in_iter = 0;
@@ -101,35 +101,34 @@ namespace pagebuilder.Controllers
      }
     }
 
-    pages.SubContent = string.Join("", trackSubcontent.ToArray());
+    page.SubContent = string.Join("", trackSubcontent.ToArray());
    }
 
    if (imgnull == 0)
    {
-    if (TryUpdateModel(pages, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "menuitems", "ImgHome" }))
+    if (TryUpdateModel(page, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "menuitems", "ImgHome" }))
     {
 
-     db.Entry(pages).State = EntityState.Modified;
+     db.Entry(page).State = EntityState.Modified;
     }
     if (model.MetaKeywords == "" || model.MetaKeywords == null || model.MetaDescription == "" || model.MetaDescription == null)
     {
      // Get the parent page
-     int? pId = 0;
-     pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
+     int? pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
      if (pId < 3)
      {
       var modalget = db.Modals.Where(s => s.Title.Equals("Homepage Contents")).FirstOrDefault();
       string modalstring = modalget.Maintext;
-      string[] nonchange = modalstring.Split('@');
-      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-      foreach (var item in getmultiple)
+      string[] homeMeta = modalstring.Split('@');
+      var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in pageAndDescendantPagesIds)
       {
        var mId = item.Value;
        if (mId != 0)
        {
-        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-        up.MetaDescription = nonchange[1];
-        up.MetaKeywords = nonchange[0];
+        var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        descendantPage.MetaDescription = homeMeta[1];
+        descendantPage.MetaKeywords = homeMeta[0];
        }
       }
 
@@ -139,30 +138,30 @@ namespace pagebuilder.Controllers
       // Find Parent Page and get all meta details of Parent
       var getmeta = db.Pages.Where(s => s.Id == pId).FirstOrDefault();
       // Get the current page's meta Description and Keywords and update
-      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-      foreach (var item in getmultiple)
+      var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in pageAndDescendantPagesIds)
       {
        var mId = item.Value;
        if (mId != 0)
        {
-        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-        up.MetaDescription = getmeta.MetaDescription;
-        up.MetaKeywords = getmeta.MetaKeywords;
+        var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        descendantPage.MetaDescription = getmeta.MetaDescription;
+        descendantPage.MetaKeywords = getmeta.MetaKeywords;
        }
       }
      }
     }
     else
     {
-     var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-     foreach (var item in getmultiple)
+     var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+     foreach (var item in pageAndDescendantPagesIds)
      {
       var mId = item.Value;
       if (mId != 0)
       {
-       var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-       up.MetaDescription = model.MetaDescription;
-       up.MetaKeywords = model.MetaKeywords;
+       var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+       descendantPage.MetaDescription = model.MetaDescription;
+       descendantPage.MetaKeywords = model.MetaKeywords;
       }
      }
     }
@@ -174,32 +173,31 @@ namespace pagebuilder.Controllers
     HttpPostedFileBase file = Request.Files["upload"];
     byte[] img = ConvertToBytes(file);
 
-    pages.ImgHome = Resize(img, "Page.ImgHome");
-    pages.Img = Resize(img, "Page.Img");
+    page.ImgHome = Resize(img, "Page.ImgHome");
+    page.Img = Resize(img, "Page.Img");
 
-    if (TryUpdateModel(pages, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "Img", "menuitems", "ImgHome" }))
+    if (TryUpdateModel(page, "", new string[] { "Title", "Summary", "ShowSum", "Maintext", "Created", "MetaDescription", "MetaKeywords", "Publish", "AuthorId", "ImageId", "NavbarId", "SidenavId", "Img", "menuitems", "ImgHome" }))
     {
-     db.Entry(pages).State = EntityState.Modified;
+     db.Entry(page).State = EntityState.Modified;
     }
     if (model.MetaKeywords == "" || model.MetaKeywords == null || model.MetaDescription == "" || model.MetaDescription == null)
     {
      // Get the parent page
-     int? pId = 0;
-     pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
+     int? pId = Convert.ToInt32(pagesRepository.GetParentPageId(id));
      if (pId < 3)
      {
       var modalget = db.Modals.Where(s => s.Title.Equals("Homepage Contents")).FirstOrDefault();
       string modalstring = modalget.Maintext;
-      string[] nonchange = modalstring.Split('@');
-      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-      foreach (var item in getmultiple)
+      string[] homeMeta = modalstring.Split('@');
+      var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in pageAndDescendantPagesIds)
       {
        var mId = item.Value;
        if (mId != 0)
        {
-        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-        up.MetaDescription = nonchange[1];
-        up.MetaKeywords = nonchange[0];
+        var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        descendantPage.MetaDescription = homeMeta[1];
+        descendantPage.MetaKeywords = homeMeta[0];
        }
       }
 
@@ -209,30 +207,30 @@ namespace pagebuilder.Controllers
       // Find Parent Page and get all meta details of Parent
       var getmeta = db.Pages.Where(s => s.Id == pId).FirstOrDefault();
       // Get the current page's meta Description and Keywords and update
-      var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-      foreach (var item in getmultiple)
+      var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+      foreach (var item in pageAndDescendantPagesIds)
       {
        var mId = item.Value;
        if (mId != 0)
        {
-        var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-        up.MetaDescription = getmeta.MetaDescription;
-        up.MetaKeywords = getmeta.MetaKeywords;
+        var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+        descendantPage.MetaDescription = getmeta.MetaDescription;
+        descendantPage.MetaKeywords = getmeta.MetaKeywords;
        }
       }
      }
     }
     else
     {
-     var getmultiple = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
-     foreach (var item in getmultiple)
+     var pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
+     foreach (var item in pageAndDescendantPagesIds)
      {
       var mId = item.Value;
       if (mId != 0)
       {
-       var up = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
-       up.MetaDescription = model.MetaDescription;
-       up.MetaKeywords = model.MetaKeywords;
+       var descendantPage = db.Pages.Where(s => s.Id == mId).FirstOrDefault();
+       descendantPage.MetaDescription = model.MetaDescription;
+       descendantPage.MetaKeywords = model.MetaKeywords;
       }
      }
     }
@@ -262,10 +260,10 @@ namespace pagebuilder.Controllers
     RemoveOutputCacheItem("Index", "Subhome", new { id });
    }
 
-   var v = db.Menugroups.Where(m => m.Id == pageMenu.ParentId).FirstOrDefault();
-   if (v != null)
+   var parentMenu = db.Menugroups.Where(m => m.Id == pageMenu.ParentId).FirstOrDefault();
+   if (parentMenu != null)
    {
-    ClearParentMenu(v);
+    ClearParentMenu(parentMenu);
    }
    return RedirectToAction("Edit/" + id, "Pages", new
    {
@@ -275,7 +273,7 @@ namespace pagebuilder.Controllers
 
   public static Image resizeImage(Image imgToResize, Size size)
   {
-   return (Image)(new Bitmap(imgToResize, size));
+   return new Bitmap(imgToResize, size);
   }
 
   private void PopulatePagesDropDownList(object selectedPage = null)
@@ -311,14 +309,14 @@ namespace pagebuilder.Controllers
       .Where(s => s.Id == id)
       .FirstOrDefault();
 
-   Menugroup menude = db.Menugroups
+   Menugroup pageMenu = db.Menugroups
       .Where(d => d.PageId == id)
       .FirstOrDefault();
 
    db.Pages.Remove(pageget);
-   if (menude != null)
+   if (pageMenu != null)
    {
-    db.Menugroups.Remove(menude);
+    db.Menugroups.Remove(pageMenu);
    }
 
    db.SaveChanges();
@@ -336,12 +334,12 @@ namespace pagebuilder.Controllers
    {
     return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
    }
-   Page pages = db.Pages.Find(id);
-   if (pages == null)
+   Page page = db.Pages.Find(id);
+   if (page == null)
    {
     return HttpNotFound();
    }
-   db.Pages.Remove(pages);
+   db.Pages.Remove(page);
    db.SaveChanges();
    return RedirectToAction("Index");
   }
@@ -350,18 +348,17 @@ namespace pagebuilder.Controllers
   {
    byte[] imageBytes = null;
    BinaryReader reader = new BinaryReader(image.InputStream);
-   imageBytes = reader.ReadBytes((int)image.ContentLength);
+   imageBytes = reader.ReadBytes(image.ContentLength);
    return imageBytes;
   }
 
   static byte[] Resize(byte[] image, string column)
   {
-   byte[] imgg = image;
    Image imgToResize = null;
-   imgToResize = Image.FromStream(new MemoryStream(imgg),
+   imgToResize = Image.FromStream(new MemoryStream(image),
              true, // use embedded color management
              true); // validate image data
-   var ogsize = imgg.Length;
+   var ogsize = image.Length;
    if (column == "Page.Img")
    {
     if (ogsize > 30000)
@@ -388,7 +385,7 @@ namespace pagebuilder.Controllers
         break;
        }
       }
-      myImageCodecInfo = imgg.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
+      myImageCodecInfo = image.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
       EncoderParameters myEncoderParameters = new EncoderParameters(1);
       myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
       imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
@@ -397,7 +394,7 @@ namespace pagebuilder.Controllers
      }
      return ImageByteArray;
     }
-    return imgg;
+    return image;
    }
    else
    {
@@ -425,7 +422,7 @@ namespace pagebuilder.Controllers
         break;
        }
       }
-      myImageCodecInfo = imgg.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
+      myImageCodecInfo = image.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
       EncoderParameters myEncoderParameters = new EncoderParameters(1);
       myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
       imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
@@ -435,7 +432,7 @@ namespace pagebuilder.Controllers
      return ImageByteArray;
     }
 
-    return imgg;
+    return image;
    }
 
   }
@@ -471,7 +468,7 @@ namespace pagebuilder.Controllers
   {
    List<int?> pageAndDescendantPagesIds = pagesRepository.GetCurrentPageAndDescendantPagesIds(id, 5);
    string stringList = string.Join(", ", pageAndDescendantPagesIds);
-   return Content(stringList.ToString());
+   return Content(stringList);
   }
 
 
@@ -557,7 +554,7 @@ namespace pagebuilder.Controllers
 
    foreach (string key in Session.Keys)
    {
-    if (key.Contains("CachedPageValidation"))
+    if (key.Contains(PagesUtils.CACHED_PAGED_VALIDATION_STRING))
     {
      var pageValidation = Session[key] as PageValidationVO;
      pageValidationVoList.Add(pageValidation);

@@ -43,7 +43,7 @@ namespace pagebuilder.Services
             return latestPageId;
         }
 
-        public List<PageContent> GetPageConntentByPageId(int pageId)
+        public List<PageContent> GetPageContentByPageId(int pageId)
         {
             var pageContents = dbContext.PageContents.Where(x => x.PageId == pageId).ToList();
 
