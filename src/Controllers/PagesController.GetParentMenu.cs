@@ -76,79 +76,79 @@ namespace pagebuilder.Controllers
                 var Modalmenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId }).Where(s => s.PageId == modalId).ToList();
 
                 var modaltitle = Modalmenugroups[0].Name;
-                var modapageID = Convert.ToString(Modalmenugroups[0].PageId);
+                var modalPageID = Convert.ToString(Modalmenugroups[0].PageId);
                 ParentId = Convert.ToInt32(Modalmenugroups[0].ParentId);
-                linkArray.Insert(0, "<li><a class='bmenus' href='" + HttpUtility.HtmlAttributeEncode(modapageID) + "'>" + HttpUtility.HtmlEncode(modaltitle) + "</a></li>");
+                linkArray.Insert(0, "<li><a class='bmenus' href='" + HttpUtility.HtmlAttributeEncode(modalPageID) + "'>" + HttpUtility.HtmlEncode(modaltitle) + "</a></li>");
             }
-            var id = 0;
+            var homepageTilesCount = 0;
             while (ParentId > 0)
             {
                 index += 1;
                 var menugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome }).Where(s => s.Id == ParentId).ToList();
 
-                var pnname = menugroups[0].Name;
-                var pnpageID = Convert.ToString(menugroups[0].PageId);
+                var parentName = menugroups[0].Name;
+                var parentPageID = Convert.ToString(menugroups[0].PageId);
                 var subhome = menugroups[0].SubHome;
                 int check = 1;
 
                 if (subhome == check)
                 {
-                    pnpageID = String.Format("{0}/SubHome/Index/{1}", baseUrl, menugroups[0].PageId);
+                    parentPageID = String.Format("{0}/SubHome/Index/{1}", baseUrl, menugroups[0].PageId);
 
                 }
-                if (pnname == "Homepage Tiles")
+                if (parentName == "Homepage Tiles")
                 {
-                    id += 1;
+                    homepageTilesCount += 1;
                 }
-                if (pnname == "Homepage Tiles")
+                if (parentName == "Homepage Tiles")
                 {
-                    pnname = "Home";
-                    pnpageID = baseUrl;
+                    parentName = "Home";
+                    parentPageID = baseUrl;
 
 
                 }
-                if (pnname == "Homepage Blocks")
+                if (parentName == "Homepage Blocks")
                 {
-                    pnname = "Home";
-                    pnpageID = baseUrl;
+                    parentName = "Home";
+                    parentPageID = baseUrl;
                 }
-                if (pnname.IndexOf("Homepage") > -1)
+                if (parentName.IndexOf("Homepage") > -1)
                 {
-                    pnname = "Home";
-                    pnpageID = baseUrl;
+                    parentName = "Home";
+                    parentPageID = baseUrl;
                 }
-                if (pnname == "Departments")
+                if (parentName == "Departments")
                 {
-                    pnname = "Departments";
-                    pnpageID = "/departments";
+                    parentName = "Departments";
+                    parentPageID = "/departments";
                 }
                 if (Convert.ToInt32(menugroups[0].Type) == 4)
                 {
-                    pnpageID = "#";
+                    parentPageID = "#";
                 }
                 if (Convert.ToInt32(menugroups[0].Type) == 4)
                 {
-                    if (id < 2)
+                    if (homepageTilesCount < 2)
                     {
                         if (Convert.ToInt32(menugroups[0].IsParent) == 1)
                         {
-                            linkArray.Insert(0, @"<li><a class='bmenus 14' href='#' id='" + Convert.ToInt32(menugroups[0].Id) + @"'>" + HttpUtility.HtmlEncode(pnname) + @"</a></li>");
+                            linkArray.Insert(0, @"<li><a class='bmenus 14' href='#' id='" + Convert.ToInt32(menugroups[0].Id) + @"'>" + HttpUtility.HtmlEncode(parentName) + @"</a></li>");
                         }
                         else
                         {
-                            linkArray.Insert(0, @"<li><a class='bmenus 12 modal-bread' href='#' id='" + Convert.ToInt32(menugroups[0].Id) + @"'>" + HttpUtility.HtmlEncode(pnname) + @"</a></li>");
+                            linkArray.Insert(0, @"<li><a class='bmenus 12 modal-bread' href='#' id='" + Convert.ToInt32(menugroups[0].Id) + @"'>" + HttpUtility.HtmlEncode(parentName) + @"</a></li>");
                         }
 
                     }
                     else
                     {
-                        pnname = ConfigurationManager.AppSettings["CompanyName"];
-                        linkArray.Insert(0, @"<li><a class='bmenus 2' href='" + HttpUtility.HtmlAttributeEncode(pnpageID) + @"'>" + pnname + @"</a></li>");
+                        parentName = ConfigurationManager.AppSettings["CompanyName"];
+                        linkArray.Insert(0, @"<li><a class='bmenus 2' href='" + HttpUtility.HtmlAttributeEncode(parentPageID) + @"'>" + parentName + @"</a></li>");
                     }
                 }
                 else
                 {
-                    linkArray.Insert(0, @"<li><a class='bmenus 13' href='" + HttpUtility.HtmlAttributeEncode(pnpageID) + @"'>" + HttpUtility.HtmlEncode(pnname) + @"</a></li>");
+                    linkArray.Insert(0, @"<li><a class='bmenus 13' href='" + HttpUtility.HtmlAttributeEncode(parentPageID) + @"'>" + HttpUtility.HtmlEncode(parentName) + @"</a></li>");
                 }
                 if (menugroups[0].ParentId != null)
                 {
@@ -165,7 +165,7 @@ namespace pagebuilder.Controllers
                 }
             }
 
-            if (id >= 2)
+            if (homepageTilesCount >= 2)
             {
                 linkArray.RemoveAll(u => u.Contains(">Home"));
 

@@ -49,9 +49,9 @@ namespace pagebuilder.Controllers
         }
       }
 
-      List<string> val = new List<string>();
+      List<string> breadcrumbItems = new List<string>();
 
-      int chk = 1;
+      int level = 1;
 
       string name = page.Title;
 
@@ -59,7 +59,7 @@ namespace pagebuilder.Controllers
 
       bool check = true;
 
-      string chk1 = "";
+      string pageParentId = "";
 
       if (!string.IsNullOrEmpty(Request.QueryString["pageparent"]))
       {
@@ -82,28 +82,28 @@ namespace pagebuilder.Controllers
 
           if (!string.IsNullOrEmpty(Request.QueryString["pageparent"]))
           {
-            chk1 = Request.QueryString["pageparent"];
-            ParentId = Convert.ToInt32(chk1);
+            pageParentId = Request.QueryString["pageparent"];
+            ParentId = Convert.ToInt32(pageParentId);
 
           }
           else
           {
-            chk1 = topNavAns[0].PageId.ToString();
+            pageParentId = topNavAns[0].PageId.ToString();
           }
 
-          avpagebreadcrumb += "?pageparent=" + chk1;
+          avpagebreadcrumb += "?pageparent=" + pageParentId;
          
         }
       }
 
-      val.Insert(0, @"<li><a><strong>" + HttpUtility.HtmlEncode(page.Title) + "</strong></a>");
+      breadcrumbItems.Insert(0, @"<li><a><strong>" + HttpUtility.HtmlEncode(page.Title) + "</strong></a>");
 
-      if (chk1 != "")
+      if (pageParentId != "")
       {
-        int convs = Convert.ToInt32(chk1);
+        int parentPageId = Convert.ToInt32(pageParentId);
 
         var topNavAns = (from s in db.Menugroups
-                         where s.PageId == convs
+                         where s.PageId == parentPageId
                          select new
                          {
                            s.Id,
@@ -122,24 +122,24 @@ namespace pagebuilder.Controllers
         var name1 = topNavAns[0].Name;
         var id = Convert.ToString(topNavAns[0].PageId);
         ParentId = Convert.ToInt32(topNavAns[0].ParentId);
-        var chk3 = topNavAns[0].Type;
-        if (chk3 == 4)
+        var menuType = topNavAns[0].Type;
+        if (menuType == 4)
         {
 
           var name2 = name1.Replace(" ", "_");
-          val.Insert(0, "<li><a class='bmenus 5 modal-bread' href='#' id='" + topNavAns[0].PageId + "'>" + HttpUtility.HtmlEncode(name2) + "</a></li>");
+          breadcrumbItems.Insert(0, "<li><a class='bmenus 5 modal-bread' href='#' id='" + topNavAns[0].PageId + "'>" + HttpUtility.HtmlEncode(name2) + "</a></li>");
         }
         else
         {
-          val.Insert(0, "<li><a class='bmenus skip modal-bread' " + " href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
+          breadcrumbItems.Insert(0, "<li><a class='bmenus skip modal-bread' " + " href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
         }
       }
 
-      int ch = 0;
+      int homepageTilesCount = 0;
 
       while (ParentId > 0)
       {
-        chk++;
+        level++;
 
         var topNavAns = (from s in db.Menugroups
                          where s.Id == ParentId
@@ -162,9 +162,9 @@ namespace pagebuilder.Controllers
 
         var id = Convert.ToString(topNavAns[0].PageId);
 
-        var chk3 = topNavAns[0].SubHome;
+        var subHome = topNavAns[0].SubHome;
 
-        if (chk3 == 1)
+        if (subHome == 1)
         {
 
           string urlPath = Request.Url.AbsoluteUri.ToString().Split(new[] { "/Offices" }, StringSplitOptions.None)[0];
@@ -176,33 +176,33 @@ namespace pagebuilder.Controllers
         }
         if (name1 == "Homepage Tiles")
         {
-          ch++;
+          homepageTilesCount++;
         }
 
-        if (ch == 1)
+        if (homepageTilesCount == 1)
         {
           if (name1 != "Homepage Tiles")
           {
             if (topNavAns[0].Type == 4)
             {
-              val.Insert(0, "<li><a class='bmenus 11 modal-bread' href='#' id='" + topNavAns[0].Id + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
+              breadcrumbItems.Insert(0, "<li><a class='bmenus 11 modal-bread' href='#' id='" + topNavAns[0].Id + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
             }
             else
             {
-              val.Insert(0, "<li><a class='bmenus 1' " + "href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
+              breadcrumbItems.Insert(0, "<li><a class='bmenus 1' " + "href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
             }
 
           }
 
         }
-        else if (ch == 2)
+        else if (homepageTilesCount == 2)
         {
           name1 = ConfigurationManager.AppSettings["CompanyName"];
-          val.Insert(0, "<li><a class='bmenus 2' href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + name1 + "</a></li>");
+          breadcrumbItems.Insert(0, "<li><a class='bmenus 2' href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + name1 + "</a></li>");
         }
         else
         {
-          val.Insert(0, "<li><a class='bmenus 3' " + "href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
+          breadcrumbItems.Insert(0, "<li><a class='bmenus 3' " + "href='" + HttpUtility.HtmlAttributeEncode(id) + "'>" + HttpUtility.HtmlEncode(name1) + "</a></li>");
         }
 
         if(topNavAns[0].ParentId == null)
@@ -220,10 +220,10 @@ namespace pagebuilder.Controllers
         }
       }
 
-      var breadcrumb = String.Join("", val);
+      var breadcrumb = String.Join("", breadcrumbItems);
 
-      var strnewval = "<ul class='bcrumbs'>" + breadcrumb + "</ul>";
-      ViewBag.PageBreadCrumbs = strnewval;
+      var breadcrumbHtml = "<ul class='bcrumbs'>" + breadcrumb + "</ul>";
+      ViewBag.PageBreadCrumbs = breadcrumbHtml;
     }
   }
 }

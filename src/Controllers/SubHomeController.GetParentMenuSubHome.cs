@@ -12,20 +12,20 @@ namespace pagebuilder.Controllers
     {
         public void GetParentMenuSubHome(int? pageId)
         {
-            string suburls = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/SubHome/Index" }, StringSplitOptions.None)[0];
+            string baseUrl = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/SubHome/Index" }, StringSplitOptions.None)[0];
 
             var page = db.Pages.Find(pageId);
             var parentId = Convert.ToInt32(page.SidenavId);
 
 
-            var lstmenu = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent,s.Type,s.PageId,s.PdfId,s.ExtlinkId,s.ModalId})
+            var pageMenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent,s.Type,s.PageId,s.PdfId,s.ExtlinkId,s.ModalId})
                 .Where(s => s.PageId == pageId)
                 .ToList();
-            if (lstmenu.Count > 0)
+            if (pageMenugroups.Count > 0)
             {
                 try
                 {
-                    parentId = Convert.ToInt32(lstmenu[0].ParentId);
+                    parentId = Convert.ToInt32(pageMenugroups[0].ParentId);
                 }
                 catch (Exception e)
                 {
@@ -33,74 +33,74 @@ namespace pagebuilder.Controllers
                     Console.WriteLine(e.Message);
                 }
             }
-            List<string> tics = new List<string>();
-            int ticcountr = 1;
+            List<string> breadcrumbItems = new List<string>();
+            int breadcrumbLevel = 1;
             string SubHomeName = page.Title;
             var pageid = Convert.ToString(page.Id);
             var isactive = true;
             string parenthomeurl = "";
-            tics.Insert(0, "<li><a><strong>" + HttpUtility.HtmlEncode(page.Title) + "</strong></a>");
+            breadcrumbItems.Insert(0, "<li><a><strong>" + HttpUtility.HtmlEncode(page.Title) + "</strong></a>");
             if (parenthomeurl != "")
             {
                 int parentpageid = Convert.ToInt32(parenthomeurl);
-                var cond = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId ,s.SubHome, s.SubHomeMain})
+                var parentMenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId ,s.SubHome, s.SubHomeMain})
                 .Where(s => s.PageId == parentpageid)
                 .ToList();
-                if (cond.Count > 0)
+                if (parentMenugroups.Count > 0)
                 {
-                    var name = cond[0].Name;
-                    var pgeid = Convert.ToString(cond[0].PageId);
-                    parentId = Convert.ToInt32(cond[0].ParentId);
+                    var name = parentMenugroups[0].Name;
+                    var pgeid = Convert.ToString(parentMenugroups[0].PageId);
+                    parentId = Convert.ToInt32(parentMenugroups[0].ParentId);
                     if (name == "Departments")
                     {
                         isactive = false;
-                        tics.Insert(0, "<li><a class='bmenus 7' href='#' id='" + cond[0].Id + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
+                        breadcrumbItems.Insert(0, "<li><a class='bmenus 7' href='#' id='" + parentMenugroups[0].Id + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
 
                     }
-                    else if (cond[0].Type == 4)
+                    else if (parentMenugroups[0].Type == 4)
                     {
-                        tics.Insert(0, "<li><a class='bmenus 55 modal-bread' href='#' id='" + cond[0].Id + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
+                        breadcrumbItems.Insert(0, "<li><a class='bmenus 55 modal-bread' href='#' id='" + parentMenugroups[0].Id + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
                     }
 
                     else
                     {
 
-                        tics.Insert(0, "<li><a class='bmenus 1' href='" + HttpUtility.HtmlEncode(suburls + "/Offices/" + pgeid) + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
+                        breadcrumbItems.Insert(0, "<li><a class='bmenus 1' href='" + HttpUtility.HtmlEncode(baseUrl + "/Offices/" + pgeid) + "'>" + HttpUtility.HtmlEncode(name) + "</a></li>");
                     }
                 }
 
             }
 
 
-            int tcount = 0;
+            int homepageTilesCount = 0;
             while (parentId > 0)
             {
-                ticcountr++;
-                var cond = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId,s.SubHome,s.SubHomeMain})
+                breadcrumbLevel++;
+                var parentMenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId,s.SubHome,s.SubHomeMain})
                             .Where(s => s.Id == parentId).ToList();
 
-                string ParentMenuName = cond[0].Name;
-                var pagegid = Convert.ToString(cond[0].PageId);
-                int grptype = Convert.ToInt32(cond[0].Type);
-                int id = Convert.ToInt32(cond[0].Id);
-                var submenu = cond[0].SubHome == 1;
-                ViewBag.chk2 = tcount;
+                string ParentMenuName = parentMenugroups[0].Name;
+                var pagegid = Convert.ToString(parentMenugroups[0].PageId);
+                int grptype = Convert.ToInt32(parentMenugroups[0].Type);
+                int id = Convert.ToInt32(parentMenugroups[0].Id);
+                var submenu = parentMenugroups[0].SubHome == 1;
+                ViewBag.chk2 = homepageTilesCount;
                 if (ParentMenuName == "Homepage Tiles")
                 {
-                    tcount += 1;
+                    homepageTilesCount += 1;
                 }
-                if (tcount == 1)
+                if (homepageTilesCount == 1)
                 {
                     if (ParentMenuName != "Homepage Tiles")
                     {
-                        if (cond[0].ParentId == null|| parentId==0)
+                        if (parentMenugroups[0].ParentId == null|| parentId==0)
                         {
-                            tics.Insert(0, "<li><a class='bmenus 2' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                            breadcrumbItems.Insert(0, "<li><a class='bmenus 2' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                         }
                         else
                         {
                             ParentMenuName = "1";
-                            tics.Insert(0, "<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                            breadcrumbItems.Insert(0, "<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                         }
                     }
                     else
@@ -108,7 +108,7 @@ namespace pagebuilder.Controllers
                         var url = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/SubHome" }, StringSplitOptions.None)[0];
                         pagegid = url;
                         ParentMenuName = ConfigurationManager.AppSettings["CompanyName"];
-                        tics.Insert(0, "<li><a class='bmenus 4' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                        breadcrumbItems.Insert(0, "<li><a class='bmenus 4' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                     }
                 }
                 else
@@ -117,7 +117,7 @@ namespace pagebuilder.Controllers
                     {
                         isactive = false;
                         var ParentMenuName2 = ParentMenuName.Replace(" ", "_");
-                        tics.Insert(0, "<li><a class='bmenus 5 modal-bread' href='#' id='" + id + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                        breadcrumbItems.Insert(0, "<li><a class='bmenus 5 modal-bread' href='#' id='" + id + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                     }
                     else
                     {
@@ -126,7 +126,7 @@ namespace pagebuilder.Controllers
                         {
                             if (cond2.SubHome.ToString() == null)
                             {
-                                tics.Insert(0, "<li><a class='bmenus 6' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                                breadcrumbItems.Insert(0, "<li><a class='bmenus 6' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                             }
                         }
                         else
@@ -134,11 +134,11 @@ namespace pagebuilder.Controllers
                             if (Convert.ToInt16(pagegid) == 0)
                             {
                                 isactive = false;
-                                tics.Insert(0, "<li><a class='bmenus 5' href='/departments'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                                breadcrumbItems.Insert(0, "<li><a class='bmenus 5' href='/departments'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                             }
                             else
                             {
-                                tics.Insert(0, "<li><a class='bmenus 9' href='" + HttpUtility.HtmlEncode(suburls + "/Offices/" + pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
+                                breadcrumbItems.Insert(0, "<li><a class='bmenus 9' href='" + HttpUtility.HtmlEncode(baseUrl + "/Offices/" + pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                             }
                         }
                         
@@ -146,13 +146,13 @@ namespace pagebuilder.Controllers
                     }
                 }
 
-                if (cond[0].ParentId == null)
+                if (parentMenugroups[0].ParentId == null)
                 {
                     parentId = 0;
                 }
-                if (cond[0].ParentId > 0)
+                if (parentMenugroups[0].ParentId > 0)
                 {
-                    parentId = Convert.ToInt32(cond[0].ParentId);
+                    parentId = Convert.ToInt32(parentMenugroups[0].ParentId);
 
                 }
                 else
@@ -161,10 +161,10 @@ namespace pagebuilder.Controllers
                 }
             }
 
-            string content = String.Join("", tics);
-            string div = "<ul class='bcrumbs'>" + content + "</ul>";
+            string breadcrumb = String.Join("", breadcrumbItems);
+            string breadcrumbHtml = "<ul class='bcrumbs'>" + breadcrumb + "</ul>";
 
-            ViewBag.PageBreadCrumbs = div;
+            ViewBag.PageBreadCrumbs = breadcrumbHtml;
         }
     }
 }

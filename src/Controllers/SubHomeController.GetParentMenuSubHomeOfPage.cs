@@ -14,9 +14,9 @@ namespace pagebuilder.Controllers
     {
         public void GetParentMenuSubHomeOfPage(int? pageId)
         {
-            var rowsPage = db.Pages.Find(pageId);
+            var page = db.Pages.Find(pageId);
 
-            int ParentId = Convert.ToInt32(rowsPage.SidenavId);
+            int ParentId = Convert.ToInt32(page.SidenavId);
 
             var menuGroups = db.Menugroups.Select(s => new {
                 s.Id,
@@ -42,11 +42,11 @@ namespace pagebuilder.Controllers
                 }
             }
 
-            List<string> todoItems = new List<string>();
+            List<string> breadcrumbItems = new List<string>();
 
             int breadcrumblevel = 1;
-            var title = rowsPage.Title;
-            string url = Convert.ToString(rowsPage.Id);
+            var title = page.Title;
+            string url = Convert.ToString(page.Id);
             bool isTrue = true;
             var menugroupid = "";
             if (!string.IsNullOrEmpty(Request.QueryString["pageparent"]))
@@ -73,69 +73,69 @@ namespace pagebuilder.Controllers
 
             }
 
-            todoItems.Insert(0, ("<li><a><strong>" + HttpUtility.HtmlEncode(rowsPage.Title) + "</strong></a>"));
+            breadcrumbItems.Insert(0, ("<li><a><strong>" + HttpUtility.HtmlEncode(page.Title) + "</strong></a>"));
 
             if (menugroupid != "")
             {
                 int menuGroupsId = Convert.ToInt32(menugroupid);
 
-                var mng = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.PageId == menuGroupsId).ToList();
+                var pageParentMenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.PageId == menuGroupsId).ToList();
 
 
-                var menuGroupsName = mng[0].Name;
-                var menuGroupsID = Convert.ToString(mng[0].PageId);
-                ParentId = Convert.ToInt32(mng[0].ParentId);
-                todoItems.Insert(0, ("<li><a class='bmenus' href='" + HttpUtility.HtmlEncode(menuGroupsID) + "'>" + HttpUtility.HtmlEncode(menuGroupsName) + "</a></li>"));
+                var menuGroupsName = pageParentMenugroups[0].Name;
+                var menuGroupsID = Convert.ToString(pageParentMenugroups[0].PageId);
+                ParentId = Convert.ToInt32(pageParentMenugroups[0].ParentId);
+                breadcrumbItems.Insert(0, ("<li><a class='bmenus' href='" + HttpUtility.HtmlEncode(menuGroupsID) + "'>" + HttpUtility.HtmlEncode(menuGroupsName) + "</a></li>"));
 
             }
 
-            int k = 0;
+            int homepageTilesCount = 0;
 
             while (ParentId > 0)
             {
 
                 breadcrumblevel = breadcrumblevel + 1;
-                var mng1 = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.Id == ParentId).ToList();
+                var parentMenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId, s.SubHome, s.SubHomeMain }).Where(s => s.Id == ParentId).ToList();
 
-                var menuGroupsName1 = mng1[0].Name;
-                var menuGroupsID1 = Convert.ToString(mng1[0].PageId);
+                var menuGroupsName1 = parentMenugroups[0].Name;
+                var menuGroupsID1 = Convert.ToString(parentMenugroups[0].PageId);
 
-                if (mng1[0].SubHome == 1)
+                if (parentMenugroups[0].SubHome == 1)
                 {
                     var hosturl = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/Offices" }, StringSplitOptions.None)[0];
-                    menuGroupsID1 = (hosturl + "/SubHome/Index/" + mng1[0].PageId);
+                    menuGroupsID1 = (hosturl + "/SubHome/Index/" + parentMenugroups[0].PageId);
 
                     ViewBag.chk2 = menuGroupsID1;
                 }
 
-                if (menuGroupsName1 == "Homepage Tiles") { k = k + 1; }
+                if (menuGroupsName1 == "Homepage Tiles") { homepageTilesCount = homepageTilesCount + 1; }
 
-                if (k == 1)
+                if (homepageTilesCount == 1)
                 {
                     if (menuGroupsName1 != "Homepage Tiles")
                     {
-                        todoItems.Insert(0, ("<li><a class='bmenus 1' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
+                        breadcrumbItems.Insert(0, ("<li><a class='bmenus 1' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
                     }
 
                 }
-                else if (k == 2)
+                else if (homepageTilesCount == 2)
                 {
                     menuGroupsName1= ConfigurationManager.AppSettings["CompanyName"];
-                    todoItems.Insert(0, ("<li><a class='bmenus 2' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
+                    breadcrumbItems.Insert(0, ("<li><a class='bmenus 2' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
                 }
                 else
                 {
-                    todoItems.Insert(0, ("<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
+                    breadcrumbItems.Insert(0, ("<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(menuGroupsID1) + "'>" + HttpUtility.HtmlEncode(menuGroupsName1) + "</a></li>"));
                 }
 
 
-                if (mng1[0].ParentId == null)
+                if (parentMenugroups[0].ParentId == null)
                 {
                     ParentId = 0;
                 }
-                if (mng1[0].ParentId > 0)
+                if (parentMenugroups[0].ParentId > 0)
                 {
-                    ParentId = Convert.ToInt32(mng1[0].ParentId);
+                    ParentId = Convert.ToInt32(parentMenugroups[0].ParentId);
                 }
                 else
                 {
@@ -146,11 +146,11 @@ namespace pagebuilder.Controllers
 
 
 
-            var itemStrings = string.Join("", todoItems);
+            var itemStrings = string.Join("", breadcrumbItems);
 
-            string testHtml = "<ul class='bcrumbs'>" + itemStrings + "</ul>";
+            string breadcrumbHtml = "<ul class='bcrumbs'>" + itemStrings + "</ul>";
 
-            ViewBag.PageBreadCrumbs = (testHtml);
+            ViewBag.PageBreadCrumbs = (breadcrumbHtml);
         }
 
     }
