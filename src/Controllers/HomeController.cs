@@ -46,8 +46,8 @@ namespace pagebuilder.Controllers
              .Where(s => s.Id == 1)
              .FirstOrDefault();
 
-          int htmldd = Convert.ToInt32(headerMenugroup.Enb);
-          ViewBag.Q = htmldd;
+          int quickLinksEnabled = Convert.ToInt32(headerMenugroup.Enb);
+          ViewBag.Q = quickLinksEnabled;
          
           // get header menu group
           MenugroupViewModel menuheader = db.Menugroups
@@ -70,7 +70,7 @@ namespace pagebuilder.Controllers
            int HeaderParentId = Convert.ToInt32(menuheader.Id);           
 
            // get header menu items groups
-           List<MenugroupViewModel> menugroups = db.Menugroups
+           List<MenugroupViewModel> menuHeaderItems = db.Menugroups
             .Where(s => (s.ParentId == HeaderParentId || s.ParentId == 9901))
             .OrderBy(s => s.SortOrder)
             .Select(item => new MenugroupViewModel   {
@@ -163,14 +163,14 @@ namespace pagebuilder.Controllers
 		  
 		  
 		   // get Quicklinks menu groups
-          List<MenugroupViewModel> menugroups3 = new List<MenugroupViewModel>();
+          List<MenugroupViewModel> subMenus = new List<MenugroupViewModel>();
           
 		  // get 'quicklinks' menugroup id
 		  List<MenugroupViewModel> quicklinksMenugroups = menuGroupsBusinessService.GetQuicklinksMenugroups();
-          menugroups3.AddRange(quicklinksMenugroups);
+          subMenus.AddRange(quicklinksMenugroups);
 
           
-           MenugroupViewModel hvs = db.Menugroups
+           MenugroupViewModel heroImageMenugroup = db.Menugroups
               .Where(s => s.Name == "Hero Image")
           
                .Select(item => new MenugroupViewModel
@@ -188,9 +188,9 @@ namespace pagebuilder.Controllers
                }).FirstOrDefault();
 
                       
-          menugroups3.Add(hvs);
+          subMenus.Add(heroImageMenugroup);
           // get home items child of 'Main home items' menugroup id (Id of 'Main home items' = 2)
-          List<MenugroupViewModel> menugroups2 = db.Menugroups
+          List<MenugroupViewModel> homeItemsMenugroups = db.Menugroups
             .Where(s => s.ParentId == 2 && s.Enb ==1 )
             .OrderBy(s => s.SortOrder)
             .Select(item => new MenugroupViewModel
@@ -209,7 +209,7 @@ namespace pagebuilder.Controllers
             .ToList();
          
           // shows modals for home items
-          HashSet<int> modalIdsOfHomeItemsMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(menugroups2);
+          HashSet<int> modalIdsOfHomeItemsMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(homeItemsMenugroups);
 
           List<ModalViewModel> modalsOfHomeItems = db.Modals
               .Where(modal => modalIdsOfHomeItemsMenugroups.Contains(modal.Id))
@@ -245,7 +245,7 @@ namespace pagebuilder.Controllers
               })
               .ToList();
 
-          menugroups3.AddRange(menugroupsWithHomeModals);
+          subMenus.AddRange(menugroupsWithHomeModals);
 
           HashSet<int> modalSubmenuGroupsIds = menugroupsWithHomeModals.Select(menugroup => menugroup.Id).ToHashSet();
 
@@ -268,10 +268,10 @@ namespace pagebuilder.Controllers
               })
               .ToList();
 
-          menugroups3.AddRange(childrenMenugroupsOfHomeItemsModals);
+          subMenus.AddRange(childrenMenugroupsOfHomeItemsModals);
 
           // get page ids of home menu groups
-          HashSet<int> pageIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(menugroups2);
+          HashSet<int> pageIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(homeItemsMenugroups);
           HashSet<int> pageIdsOfHomeSubMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(childrenMenugroupsOfHomeItemsModals);
           HashSet<int> pageIdsOfquicklinksMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(quicklinksMenugroups);
           HashSet<int> pageIdsForQuery = new HashSet<int>();
@@ -297,7 +297,7 @@ namespace pagebuilder.Controllers
              .ToList();
        
        //get pdf ids of home menu groups
-        HashSet<int> pdfIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(menugroups2);     // menu group indicated as 'main'
+        HashSet<int> pdfIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(homeItemsMenugroups);     // menu group indicated as 'main'
         HashSet<int> pdfIdsOfHomeSubMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(childrenMenugroupsOfHomeItemsModals);
         HashSet<int> pdfIdsOfquicklinksMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(quicklinksMenugroups);
         HashSet<int> pdfIdsForQuery = new HashSet<int>();
@@ -325,9 +325,9 @@ namespace pagebuilder.Controllers
 
 
         //get the extlink ids of home menu items
-        HashSet<int> extLinkIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(menugroups2);
+        HashSet<int> extLinkIdsOfHomeMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(homeItemsMenugroups);
         HashSet<int> extLinkIdsOfHomeSubMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(childrenMenugroupsOfHomeItemsModals);
-        HashSet<int> extLinkIdsOfHeaderMenugroup = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(menugroups);
+        HashSet<int> extLinkIdsOfHeaderMenugroup = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(menuHeaderItems);
         HashSet<int> extLinkIdsOfquicklinksMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(quicklinksMenugroups);
         HashSet<int> extLinkIdsOfheaderIconsMenugroups = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(headerIconsMenugroups);
         HashSet<int> extLinksIdsForQuery = new HashSet<int>();
@@ -358,7 +358,7 @@ namespace pagebuilder.Controllers
 
          //Query to create Footer menugroup and related items 
            
-           List<MenugroupViewModel> menugroups0 = db.Menugroups
+           List<MenugroupViewModel> menuFooter = db.Menugroups
            .Where(s => s.Name == "Footer")
                .Select(item => new MenugroupViewModel
                {
@@ -374,11 +374,11 @@ namespace pagebuilder.Controllers
                }).ToList();
 
             int FooterParentId = 0;
-            if (menugroups0.Count > 0){
-               FooterParentId = (menugroups0[0].Id);
+            if (menuFooter.Count > 0){
+               FooterParentId = (menuFooter[0].Id);
             }
            
-            List<MenugroupViewModel> menugroups1 = db.Menugroups
+            List<MenugroupViewModel> menuFooterItems = db.Menugroups
                 .Where(s => s.ParentId == FooterParentId)
                 .OrderBy(s => s.SortOrder)
                 .Select(item => new MenugroupViewModel
@@ -396,7 +396,7 @@ namespace pagebuilder.Controllers
                 .ToList();
 
 
-            List<ModalViewModel> modalOfFooterLocation = db.Modals
+            List<ModalViewModel> modalOfHomeIntro = db.Modals
             .Where(s => s.Title == "Homepage Carousel")
              .Select(item => new ModalViewModel
              {
@@ -412,7 +412,7 @@ namespace pagebuilder.Controllers
              .ToList();
           
           /* LOCATION SECTION */
-          List<MenugroupViewModel> menugroups4 = db.Menugroups
+          List<MenugroupViewModel> locationMenugroups = db.Menugroups
             .Where(s => s.Name == "Locations"  && s.SubHome ==0)
                .Select(item => new MenugroupViewModel
                {
@@ -426,11 +426,11 @@ namespace pagebuilder.Controllers
                }).ToList();
 
             int FooterLocationId = 0;
-                 if (menugroups4.Count > 0){
-                    FooterLocationId = (menugroups4[0].Id);
+                 if (locationMenugroups.Count > 0){
+                    FooterLocationId = (locationMenugroups[0].Id);
                  }
                 
-                                List<MenugroupViewModel> menugroups5 = db.Menugroups
+                                List<MenugroupViewModel> footerLocations = db.Menugroups
                   .Where(s => s.ParentId == FooterLocationId)
                   .OrderBy(s => s.SortOrder)
                   .Select(item => new MenugroupViewModel
@@ -445,7 +445,7 @@ namespace pagebuilder.Controllers
                   })
                   .ToList();
 
-                HashSet<int> locationModalIds = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(menugroups5);
+                HashSet<int> locationModalIds = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(footerLocations);
 
                 List<ModalViewModel> modalsOfFooterLocation = db.Modals
                   .Where(modal => locationModalIds.Contains(modal.Id))
@@ -465,7 +465,7 @@ namespace pagebuilder.Controllers
                   })
                   .ToList();
 
-                foreach (MenugroupViewModel menugroupViewModel in menugroups5) 
+                foreach (MenugroupViewModel menugroupViewModel in footerLocations) 
                     {
 
                     var modalViewModels = modalsOfFooterLocation.Where(modalViewModel => modalViewModel.Id == menugroupViewModel.ModalId).ToList();
@@ -474,7 +474,7 @@ namespace pagebuilder.Controllers
                     }
 
           /* CONTACT */
-          List<MenugroupViewModel> menugroups6 = db.Menugroups
+          List<MenugroupViewModel> contactMenugroups = db.Menugroups
             .Where(s => s.Name == "Contacts" && s.Type == 4 && s.SubHome ==0  )
             .OrderBy(s => s.SortOrder)
                .Select(item => new MenugroupViewModel
@@ -489,11 +489,11 @@ namespace pagebuilder.Controllers
                }).ToList();
 
             int FooterContactId = 0;
-            if (menugroups6.Count > 0){
-               FooterContactId = (menugroups6[0].Id);
+            if (contactMenugroups.Count > 0){
+               FooterContactId = (contactMenugroups[0].Id);
             }
            
-             List<MenugroupViewModel> menugroups7 = db.Menugroups
+             List<MenugroupViewModel> footerContacts = db.Menugroups
                   .Where(s => s.ParentId == FooterContactId)
                   .OrderBy(s => s.SortOrder)
                   .Select(item => new MenugroupViewModel
@@ -508,7 +508,7 @@ namespace pagebuilder.Controllers
                   })
                   .ToList();
 
-            HashSet<int> contactModalIds = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(menugroups7);
+            HashSet<int> contactModalIds = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(footerContacts);
 
             List<ModalViewModel> modalsOfFooterContact = db.Modals
               .Where(modal => contactModalIds.Contains(modal.Id))
@@ -528,7 +528,7 @@ namespace pagebuilder.Controllers
               })
               .ToList();
 
-            foreach (MenugroupViewModel menugroupViewModel in menugroups7) 
+            foreach (MenugroupViewModel menugroupViewModel in footerContacts) 
             {
 
                 var modalViewModels = modalsOfFooterContact.Where(modalViewModel => modalViewModel.Id == menugroupViewModel.ModalId).ToList();
@@ -537,7 +537,7 @@ namespace pagebuilder.Controllers
             }
 
            /* EMAIL */
-           List<MenugroupViewModel> menugroups8 = db.Menugroups
+           List<MenugroupViewModel> emailMenugroups = db.Menugroups
             .Where(s => s.Name == "Emails" && s.SubHome ==0  )
             .OrderBy(s => s.SortOrder)
                .Select(item => new MenugroupViewModel
@@ -552,8 +552,8 @@ namespace pagebuilder.Controllers
                }).ToList();
 
             int FooterEmailId = 0;
-            if (menugroups8.Count > 0){
-               FooterEmailId = (int)(menugroups8[0].ModalId);
+            if (emailMenugroups.Count > 0){
+               FooterEmailId = (int)(emailMenugroups[0].ModalId);
             }
            
             List<ModalViewModel> modalsOfFooterEmail = db.Modals
@@ -576,7 +576,7 @@ namespace pagebuilder.Controllers
           
             /* COMPANY LOGO */
             //select an extlink Img and set it's size to 100%
-            var fp = db.Extlinks
+            var companyLogo = db.Extlinks
               .Where(s => s.Title == "Company Logo")
               .Select(item => new
               {
@@ -586,16 +586,16 @@ namespace pagebuilder.Controllers
                   item.Alignment
 
               })  .First();
-            int fq;
+            int companyLogoPercentage;
             try {
-                fq = fp.ImagePercentage.Value;
+                companyLogoPercentage = companyLogo.ImagePercentage.Value;
             }
             catch (Exception) {
-                fq = 100;
+                companyLogoPercentage = 100;
             }
 
             /* QUICKLINKS IMG */
-            var fl = db.Extlinks
+            var quickLinksLogo = db.Extlinks
               .Where(s => s.Title == "Quick Links Logo")
               .Select(item => new
               {
@@ -605,18 +605,18 @@ namespace pagebuilder.Controllers
               })
               .First();
             
-            int flq;  
+            int quickLinksLogoPercentage;  
 
             try {
-                flq = fl.ImagePercentage.Value;
+                quickLinksLogoPercentage = quickLinksLogo.ImagePercentage.Value;
             }
             catch(Exception){
-                flq = 100;
+                quickLinksLogoPercentage = 100;
             }
 
             /* FOOTER LOGO */
              //select an extlink Img and set it's size to 100%
-            var fsp = db.Extlinks
+            var footerLogo = db.Extlinks
               .Where(s => s.Title == "Footer Logo")
               .Select(item => new
               {
@@ -629,22 +629,22 @@ namespace pagebuilder.Controllers
               })
               .First();
             
-             int fsq;  
+             int footerLogoPercentage;  
 
             try {
-                fsq = fsp.ImagePercentage.Value;
+                footerLogoPercentage = footerLogo.ImagePercentage.Value;
             }
             catch(Exception){
-                fsq = 100;
+                footerLogoPercentage = 100;
             }
             
-            string hfsq;  
+            string bannerColor;  
 
             try {
-                hfsq = fsp.BannerColor;
+                bannerColor = footerLogo.BannerColor;
             }
             catch(Exception){
-                hfsq = "#000000";
+                bannerColor = "#000000";
             }
 
 
@@ -667,7 +667,7 @@ namespace pagebuilder.Controllers
             double normalHeightSN=0;
             
             try{
-             System.IO.MemoryStream mStreamComp = new System.IO.MemoryStream(fp.Img);
+             System.IO.MemoryStream mStreamComp = new System.IO.MemoryStream(companyLogo.Img);
              System.Drawing.Image ImageComp = System.Drawing.Image.FromStream(mStreamComp);
              imgWidthComp = ImageComp.Width;
              imgHeightComp = ImageComp.Height;
@@ -696,7 +696,7 @@ namespace pagebuilder.Controllers
 
 
              try{
-             System.IO.MemoryStream mStreamSN = new System.IO.MemoryStream(fl.Img);
+             System.IO.MemoryStream mStreamSN = new System.IO.MemoryStream(quickLinksLogo.Img);
              System.Drawing.Image ImageSN = System.Drawing.Image.FromStream(mStreamSN);
              imgWidthSN = ImageSN.Width;
              imgHeightSN = ImageSN.Height;
@@ -726,18 +726,18 @@ namespace pagebuilder.Controllers
              
             /* VARIABLES FOR CODE IN VIEWS*/
 
-            ViewBag.ExLinkBanner = hfsq;
-            ViewBag.ExLinkCompLogoPer = fq;
-            ViewBag.ExLinkSideNavLogoPer = flq;
-            ViewBag.ExLinkFooterLogoPer = fsq;
+            ViewBag.ExLinkBanner = bannerColor;
+            ViewBag.ExLinkCompLogoPer = companyLogoPercentage;
+            ViewBag.ExLinkSideNavLogoPer = quickLinksLogoPercentage;
+            ViewBag.ExLinkFooterLogoPer = footerLogoPercentage;
             
             //COMPANY LOGO
-            double plq = (double)fq/(100);//scceeding percentage to multiply
-            double plqp = (double)fq/(141.6666);//percentage that has no scaling to calculate css left and top
-            double compHalfWidth = imgWidthComp*plq;//scaled planned width for positioning on home.html
-            double compHalfHeight = imgHeightComp*plq;//scaled planned height for positioning on home.html
-            double compHalfWidthP = imgWidthComp*plqp;//scaled without scaling factor width
-            double compHalfHeightP = imgHeightComp*plqp;//scaled withoput scaling factor height
+            double companyLogoScale = (double)companyLogoPercentage/(100);//scceeding percentage to multiply
+            double companyLogoScaleMini = (double)companyLogoPercentage/(141.6666);//percentage that has no scaling to calculate css left and top
+            double compHalfWidth = imgWidthComp*companyLogoScale;//scaled planned width for positioning on home.html
+            double compHalfHeight = imgHeightComp*companyLogoScale;//scaled planned height for positioning on home.html
+            double compHalfWidthP = imgWidthComp*companyLogoScaleMini;//scaled without scaling factor width
+            double compHalfHeightP = imgHeightComp*companyLogoScaleMini;//scaled withoput scaling factor height
             ViewBag.CompLogoWActual = normalWidthComp;
             ViewBag.CompLogoHActual = normalHeightComp;
             string compHalfWidthStr = compHalfWidth.ToString() + "px";
@@ -760,9 +760,9 @@ namespace pagebuilder.Controllers
             ViewBag.CompTopOffsetMiniMid = compTopOffsetMiniMid;
             
             //SIDE NAV LOGO
-            double pm = (double)flq/(100);
-            double compHalfWidthSN = imgWidthSN*pm;
-            double compHalfHeightSN = imgHeightSN*pm;
+            double quickLinksLogoScale = (double)quickLinksLogoPercentage/(100);
+            double compHalfWidthSN = imgWidthSN*quickLinksLogoScale;
+            double compHalfHeightSN = imgHeightSN*quickLinksLogoScale;
 
             string compHalfWidthSNStr = compHalfWidthSN.ToString() + "px";
             string compHalfHeightSNStr = compHalfHeightSN.ToString() + "px";
@@ -776,7 +776,7 @@ namespace pagebuilder.Controllers
             string compTopOffsetSideBar2;
             string compTopOffsetSideBar3;
 
-            if(fp.Alignment != 2){
+            if(companyLogo.Alignment != 2){
             compTopOffsetSideBar1 = (52 + (45 - compHalfHeightSN/2)).ToString() + "px";
             compTopOffsetSideBar2 = (26 + (45 - compHalfHeightSN/2)).ToString() + "px";
             compTopOffsetSideBar3 = (100 + (45 - compHalfHeightSN/2)).ToString() + "px";
@@ -795,8 +795,8 @@ namespace pagebuilder.Controllers
 
             //FOOTER LOD0
             int origWidthFoot = 70;//no width is supplied so the desired dimension is set here both in 'ImagePercentage' and in the css in the layout
-            double pmsq = (double)fsq/100;
-            double compHalfWidthFoot = origWidthFoot*pmsq;
+            double footerLogoScale = (double)footerLogoPercentage/100;
+            double compHalfWidthFoot = origWidthFoot*footerLogoScale;
             string compHalfWidthFootHeightStr = compHalfWidthFoot.ToString() + "px";
             string compFooterTopOffset = ((60 - compHalfWidthFoot)/2).ToString() + "px";
 
@@ -806,35 +806,35 @@ namespace pagebuilder.Controllers
 
             /* ADDITIONAL VARIABLES REQUIRED BY VIEWS FOR HOME ITEMS */
 
-            ViewBag.MenuFooter = menugroups0; //The app requires a global Model, couldn't give with these variables, so I used viewbag
+            ViewBag.MenuFooter = menuFooter; //The app requires a global Model, couldn't give with these variables, so I used viewbag
             ViewBag.MenuHeader = menuheader;
-            ViewBag.MenuFooterItems = menugroups1;
-            ViewBag.MenuHeaderItems = menugroups;
+            ViewBag.MenuFooterItems = menuFooterItems;
+            ViewBag.MenuHeaderItems = menuHeaderItems;
             ViewBag.HeaderIcons = headerIconsMenugroups;
             ViewBag.ModalItems = modalsOfHomeItems;
-            ViewBag.SubMenus = menugroups3;
+            ViewBag.SubMenus = subMenus;
             ViewBag.PdfItems = pdfsOfHomeItems;
             ViewBag.ExLinkItems = extLinksOfHomeItems;
             ViewBag.ExLinkItems2 = extLinksOfHomeItems;
             ViewBag.PageItems = pagesOfHomeItems;
-            ViewBag.HomeItems = menugroups2;
-            ViewBag.ModalIntro = modalOfFooterLocation;
-            ViewBag.Location = menugroups5;
-            ViewBag.Contact = menugroups7;
+            ViewBag.HomeItems = homeItemsMenugroups;
+            ViewBag.ModalIntro = modalOfHomeIntro;
+            ViewBag.Location = footerLocations;
+            ViewBag.Contact = footerContacts;
             ViewBag.ModalEmail = modalsOfFooterEmail;
 
             Extlink exlogo = db.Extlinks
               .Where(s => s.Title == "Company Logo")    
               .FirstOrDefault();
 
-           int a = Convert.ToInt32(exlogo.ImagePercentage);
+           int logoPercentage = Convert.ToInt32(exlogo.ImagePercentage);
            
-           if(a >= 70) {
+           if(logoPercentage >= 70) {
              ViewBag.lpercent ="28%";
              ViewBag.lp = 25;
            }
 
-           else if(a >= 65 && a <70){
+           else if(logoPercentage >= 65 && logoPercentage <70){
              ViewBag.lpercent ="23%";
              ViewBag.lp = 20;
            }
@@ -870,30 +870,30 @@ namespace pagebuilder.Controllers
 
 
                     string mail = modal.Email.ToString();
-                    string[] mailtools = mail.Split(',');
-                        for (int i = 0; i <= mailtools.Length - 1; i += 1)
+                    string[] mails = mail.Split(',');
+                        for (int i = 0; i <= mails.Length - 1; i += 1)
                         {
-                          if(mailtools[i].Trim().Contains("sys_")){
-                            sysemaillist.Add(mailtools[i].Trim());
+                          if(mails[i].Trim().Contains("sys_")){
+                            sysemaillist.Add(mails[i].Trim());
 
                             }else{
                               if(i==0 || i==1 |i==2){
-                                maillist.Add(mailtools[i].Trim()); 
+                                maillist.Add(mails[i].Trim()); 
                               }
                               if(i==3 || i==4 |i==5){
-                                maillist1.Add(mailtools[i].Trim());
+                                maillist1.Add(mails[i].Trim());
                               }
                               if(i==6 || i==7 |i==8){
-                                maillist2.Add(mailtools[i].Trim());
+                                maillist2.Add(mails[i].Trim());
                               }
                               if(i==9 || i==10 |i==11){
-                                maillist3.Add(mailtools[i].Trim());
+                                maillist3.Add(mails[i].Trim());
                               }
                               if(i==12 || i==13 |i==14){
-                                maillist4.Add(mailtools[i].Trim());
+                                maillist4.Add(mails[i].Trim());
                               }
                               if(i==15 || i==16 |i==17){
-                                maillist5.Add(mailtools[i].Trim());
+                                maillist5.Add(mails[i].Trim());
                               }
                               
                             }
@@ -937,18 +937,18 @@ namespace pagebuilder.Controllers
             ViewBag.AniIntro = modalOfHomeCarousel;
             ViewBag.AniIntroCount = modalOfHomeCarousel.Count();
 
-             foreach (pagebuilder.ViewModel.ModalViewModel modal in modalOfFooterLocation)
+             foreach (pagebuilder.ViewModel.ModalViewModel modal in modalOfHomeIntro)
              {
                  if (modal.Maintext != null) 
                  {
-                    List<string> x = new List<string>();
-                    string aa = modal.Maintext.ToString();
-                    string[] aatools = aa.Split('@');
-                    for (int n = 0; n <= aatools.Length - 1; n += 1)
+                    List<string> introText = new List<string>();
+                    string maintext = modal.Maintext.ToString();
+                    string[] maintextParts = maintext.Split('@');
+                    for (int n = 0; n <= maintextParts.Length - 1; n += 1)
                     {              
-                     x.Add(aatools[n].Trim());
+                     introText.Add(maintextParts[n].Trim());
                     }
-                    ViewBag.IntroText = x ;
+                    ViewBag.IntroText = introText ;
                  }
                  else{
                      ViewBag.IntroText = "" ;
@@ -957,17 +957,17 @@ namespace pagebuilder.Controllers
 
 
              //Generates a data array for each menugroup which passes the index to be used by the card grid built in modal via boostrap
-             foreach (pagebuilder.ViewModel.ModalViewModel cgm in modalsOfHomeItems)
+             foreach (pagebuilder.ViewModel.ModalViewModel modal in modalsOfHomeItems)
              {
-                 if (cgm.Maintext != null) 
+                 if (modal.Maintext != null) 
                  {
-                    string id = cgm.Id.ToString();
+                    string id = modal.Id.ToString();
                     List<string> newids = new List<string>();
-                    string aa = cgm.Maintext.ToString();
-                    string[] aatools = aa.Split(',');
-                    for (int n = 0; n <= aatools.Length - 1; n += 1)
+                    string maintext = modal.Maintext.ToString();
+                    string[] maintextParts = maintext.Split(',');
+                    for (int n = 0; n <= maintextParts.Length - 1; n += 1)
                      {              
-                      newids.Add(aatools[n].Trim());
+                      newids.Add(maintextParts[n].Trim());
                      }
                     ViewData["Modal" + id] = newids;
                  }
@@ -975,7 +975,7 @@ namespace pagebuilder.Controllers
 
 
           // FEEDS
-          List<FeedViewModel> feedOfTwitch = db.Feeds
+          List<FeedViewModel> feedOfTwitter = db.Feeds
           .Where(s => s.EnableFeed == "Twitter")
           .Select(item => new FeedViewModel
           {
@@ -1011,7 +1011,7 @@ namespace pagebuilder.Controllers
             })
           .ToList();
 
-          ViewBag.FeedPop = feedOfTwitch;
+          ViewBag.FeedPop = feedOfTwitter;
           ViewBag.FeedPop2 = feedOfHome;
 
           return View();
@@ -1120,21 +1120,20 @@ namespace pagebuilder.Controllers
             {
                 var pagelist = entities.Pages.ToList();
 
-                foreach (pagebuilder.Model.Page professor in pagelist)
+                foreach (pagebuilder.Model.Page page in pagelist)
                 {
 
-                    string bb = "";
-                    bb = professor.SubContent;
-                    if (string.IsNullOrEmpty(bb) || string.IsNullOrEmpty(a))
+                    string subContent = page.SubContent;
+                    if (string.IsNullOrEmpty(subContent) || string.IsNullOrEmpty(a))
                     {
                         continue;
                     }
-                    bb = bb.Replace(a, b);
+                    subContent = subContent.Replace(a, b);
 
-                    var u = db.Pages
-                .Where(s => s.Id == professor.Id)
+                    var storedPage = db.Pages
+                .Where(s => s.Id == page.Id)
                  .FirstOrDefault();
-                    u.SubContent = bb;
+                    storedPage.SubContent = subContent;
                     db.SaveChanges();
 
                 }

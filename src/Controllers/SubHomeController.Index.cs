@@ -95,12 +95,12 @@ namespace pagebuilder.Controllers
             }).ToList();
             ViewBag.ExLinkItems2 = extLinkItems2;
 
-            var modalmain_id = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault();
-            if (id == null || modalmain_id == null) return HttpNotFound();
-            var locationmenuid = db.Menugroups.Where(s => s.ParentId == modalmain_id.Id && s.Name == "Homepage Tiles").FirstOrDefault();
-            int newid = locationmenuid.Id;
+            var subHomeMenugroup = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault();
+            if (id == null || subHomeMenugroup == null) return HttpNotFound();
+            var homepageTilesMenugroup = db.Menugroups.Where(s => s.ParentId == subHomeMenugroup.Id && s.Name == "Homepage Tiles").FirstOrDefault();
+            int homepageTilesId = homepageTilesMenugroup.Id;
 
-            var id_header2 = db.Menugroups.Where(s => s.Name == "Header" && s.ParentId == modalmain_id.Id).
+            var menuHeader = db.Menugroups.Where(s => s.Name == "Header" && s.ParentId == subHomeMenugroup.Id).
                                               Select(item => new MenugroupViewModel
                                               {
                                                   Id = item.Id,
@@ -115,10 +115,10 @@ namespace pagebuilder.Controllers
                                                   SubHome = item.SubHome
                                               }).FirstOrDefault();
 
-            var HeaderParentId = Convert.ToInt32(id_header2.Id);
+            var HeaderParentId = Convert.ToInt32(menuHeader.Id);
 
             var company_logo = db.Menugroups.Where(t => t.ParentId == HeaderParentId).FirstOrDefault();
-            var header_in = db.Menugroups.Where(s => s.ParentId == HeaderParentId || s.ParentId == company_logo.Id).OrderBy(s => s.SortOrder).
+            var menuHeaderItems = db.Menugroups.Where(s => s.ParentId == HeaderParentId || s.ParentId == company_logo.Id).OrderBy(s => s.SortOrder).
                                      Select(item => new MenugroupViewModel
                                      {
                                          Id = item.Id,
@@ -132,8 +132,8 @@ namespace pagebuilder.Controllers
                                          ModalId = item.ModalId
                                      }).ToList();
 
-            var company_logo2 = db.Menugroups.Where(t => t.ParentId == HeaderParentId && t.Name == "Company Logo").FirstOrDefault();
-            var ql_logo_in = db.Menugroups.Where(s =>  s.Name == "Quick Links Logo" && s.ParentId == company_logo2.Id).
+            var companyLogoMenugroup = db.Menugroups.Where(t => t.ParentId == HeaderParentId && t.Name == "Company Logo").FirstOrDefault();
+            var quickLinksLogoMenugroups = db.Menugroups.Where(s =>  s.Name == "Quick Links Logo" && s.ParentId == companyLogoMenugroup.Id).
                                Select(item => new MenugroupViewModel
                                {
                                    Id = item.Id,
@@ -148,8 +148,8 @@ namespace pagebuilder.Controllers
                                    SubHome = item.SubHome
                                }).ToList();
 
-            var ql_id = db.Menugroups.Where(s => s.ParentId == modalmain_id.Id && s.Name == "Quick Links").FirstOrDefault();
-            var ql_in = db.Menugroups.Where(s => s.ParentId == ql_id.Id).
+            var quickLinksMenugroup = db.Menugroups.Where(s => s.ParentId == subHomeMenugroup.Id && s.Name == "Quick Links").FirstOrDefault();
+            var quickLinksItems = db.Menugroups.Where(s => s.ParentId == quickLinksMenugroup.Id).
                                Select(item => new MenugroupViewModel
                                {
                                    Id = item.Id,
@@ -164,7 +164,7 @@ namespace pagebuilder.Controllers
                                    SubHome = item.SubHome
                                }).ToList();
 
-            var header_icon = db.Menugroups.Where(s => s.ParentId == HeaderParentId && s.Name == "Header Icons").OrderBy(s => s.SortOrder).
+            var headerIconsMenugroups = db.Menugroups.Where(s => s.ParentId == HeaderParentId && s.Name == "Header Icons").OrderBy(s => s.SortOrder).
                                 Select(item => new MenugroupViewModel
                                 {
                                     Id = item.Id,
@@ -178,13 +178,13 @@ namespace pagebuilder.Controllers
                                     ModalId = item.ModalId
                                 }).ToList();
             int headerIconMenugroupParentId = 0;
-            if (header_icon.Count > 0)
+            if (headerIconsMenugroups.Count > 0)
             {
-                headerIconMenugroupParentId = header_icon[0].Id;
+                headerIconMenugroupParentId = headerIconsMenugroups[0].Id;
             }
 
-            var header_icon1 = db.Menugroups.Where(m => m.Name == "Header Icons" && m.ParentId == HeaderParentId).FirstOrDefault();
-            var header_icon_in = db.Menugroups.Where(menuHeaderIconsMenugroup => menuHeaderIconsMenugroup.ParentId == header_icon1.Id).OrderBy(s => s.SortOrder).
+            var headerIconsMenugroup = db.Menugroups.Where(m => m.Name == "Header Icons" && m.ParentId == HeaderParentId).FirstOrDefault();
+            var headerIconsItems = db.Menugroups.Where(menuHeaderIconsMenugroup => menuHeaderIconsMenugroup.ParentId == headerIconsMenugroup.Id).OrderBy(s => s.SortOrder).
                                      Select(item => new MenugroupViewModel
                                      {
                                          Id = item.Id,
@@ -198,9 +198,9 @@ namespace pagebuilder.Controllers
                                          ModalId = item.ModalId
                                      }).ToList();
 
-            var headerIconsMenugroupExtLinkIds = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(header_icon_in);
+            var headerIconsMenugroupExtLinkIds = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(headerIconsItems);
 
-            var header_icon_ex_in = db.Extlinks.Where(extLink => headerIconsMenugroupExtLinkIds.Contains(extLink.Id)).Select(item => new ExtlinkViewModel
+            var headerIconsExtLinks = db.Extlinks.Where(extLink => headerIconsMenugroupExtLinkIds.Contains(extLink.Id)).Select(item => new ExtlinkViewModel
             {
                 Id = item.Id,
                 Title = item.Title,
@@ -212,14 +212,14 @@ namespace pagebuilder.Controllers
                 Alignment= item.Alignment
             }).ToList();
 
-            foreach (var menugroupViewModel in header_icon_in)
+            foreach (var menugroupViewModel in headerIconsItems)
             {
-                var extlinks=header_icon_ex_in.Where(extlinkViewModel => extlinkViewModel.Id == menugroupViewModel.ExtlinkId).ToList();
+                var extlinks=headerIconsExtLinks.Where(extlinkViewModel => extlinkViewModel.Id == menugroupViewModel.ExtlinkId).ToList();
                 ViewData[menugroupViewModel.Id.ToString()] = extlinks;
             }
 
-            List<MenugroupViewModel> new_in = new List<MenugroupViewModel>();
-            var new_in_header = db.Menugroups.Where(s => s.ParentId == header_icon1.Id ).
+            List<MenugroupViewModel> firstHeaderIcons = new List<MenugroupViewModel>();
+            var firstHeaderIcon = db.Menugroups.Where(s => s.ParentId == headerIconsMenugroup.Id ).
                                Select(item => new MenugroupViewModel
                                {
                                    Id = item.Id,
@@ -232,14 +232,14 @@ namespace pagebuilder.Controllers
                                    PdfId = item.PdfId,
                                    ModalId = item.ModalId
                                }).FirstOrDefault();
-            new_in.Add(new_in_header);
+            firstHeaderIcons.Add(firstHeaderIcon);
 
-            List<MenugroupViewModel> new_in1 = new List<MenugroupViewModel>();
+            List<MenugroupViewModel> subMenus = new List<MenugroupViewModel>();
 
-            var new_in2 = menuGroupsBusinessService.GetQuicklinksMenugroupsSubHome(ql_id.Id);
-            new_in1.AddRange(new_in2);
+            var quicklinksMenugroups = menuGroupsBusinessService.GetQuicklinksMenugroupsSubHome(quickLinksMenugroup.Id);
+            subMenus.AddRange(quicklinksMenugroups);
 
-            var new_in3 = db.Menugroups.Where(s => s.Name == "Hero Image" && s.ParentId == HeaderParentId).
+            var heroImageMenugroup = db.Menugroups.Where(s => s.Name == "Hero Image" && s.ParentId == HeaderParentId).
                                Select(item => new MenugroupViewModel
                                {
                                    Id = item.Id,
@@ -252,9 +252,9 @@ namespace pagebuilder.Controllers
                                    PdfId = item.PdfId,
                                    ModalId = item.ModalId
                                }).FirstOrDefault();
-            new_in1.Add(new_in3);
+            subMenus.Add(heroImageMenugroup);
 
-            var menugroups4 = db.Menugroups.Where(s => s.ParentId == newid && s.Enb == 1).OrderBy(s => s.SortOrder).
+            var homeItemsMenugroups = db.Menugroups.Where(s => s.ParentId == homepageTilesId && s.Enb == 1).OrderBy(s => s.SortOrder).
                               Select(item => new MenugroupViewModel
                               {
                                   Id = item.Id,
@@ -268,7 +268,7 @@ namespace pagebuilder.Controllers
                                   ModalId = item.ModalId
                               }).ToList();
 
-            var modalIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(menugroups4);
+            var modalIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupModalIds(homeItemsMenugroups);
             var modals = db.Modals.Where(modal => modalIdsForMenu4.Contains(modal.Id)).Select(item => new ModalViewModel
             {
                 Id = item.Id,
@@ -280,7 +280,7 @@ namespace pagebuilder.Controllers
                 Icon = item.Icon
             }).ToList();
             var modalIds = modals.Select(modal => modal.Id).ToHashSet();
-            var menugroups1 = db.Menugroups.Where(menugroup => modalIds.Contains(menugroup.ModalId.Value)).Select(menugroup => new MenugroupViewModel
+            var menugroupsWithHomeModals = db.Menugroups.Where(menugroup => modalIds.Contains(menugroup.ModalId.Value)).Select(menugroup => new MenugroupViewModel
                         {
                             Id = menugroup.Id,
                             Name = menugroup.Name,
@@ -292,9 +292,9 @@ namespace pagebuilder.Controllers
                             PdfId = menugroup.PdfId,
                             ModalId = menugroup.ModalId
                         }).ToList();
-            new_in1.AddRange(menugroups1);
+            subMenus.AddRange(menugroupsWithHomeModals);
 
-            var modalSubmenuGroupsIds = menugroups1.Select(menugroup => menugroup.Id).ToHashSet();
+            var modalSubmenuGroupsIds = menugroupsWithHomeModals.Select(menugroup => menugroup.Id).ToHashSet();
             var modalSubmenuGroups = db.Menugroups.Where(menugroup => modalSubmenuGroupsIds.Contains(menugroup.ParentId.Value)).OrderBy(x => x.SortOrder).Select(menugroup => new MenugroupViewModel
             {
                 Id = menugroup.Id,
@@ -307,11 +307,11 @@ namespace pagebuilder.Controllers
                 PdfId = menugroup.PdfId,
                 ModalId = menugroup.ModalId
             }).ToList();
-            new_in1.AddRange(modalSubmenuGroups);
+            subMenus.AddRange(modalSubmenuGroups);
 
-            var pageIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(menugroups4);
+            var pageIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(homeItemsMenugroups);
             var pageIdsForMenu2 = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(modalSubmenuGroups);
-            var pageIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(new_in2);
+            var pageIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupPageIds(quicklinksMenugroups);
             HashSet<int> pageIdsForQuery = new HashSet<int>();
             pageIdsForQuery.UnionWith(pageIdsForMenu4);
             pageIdsForQuery.UnionWith(pageIdsForMenu2);
@@ -332,9 +332,9 @@ namespace pagebuilder.Controllers
             ViewBag.PageItems = pageItems;
 
             HashSet<int> pdfIdsForQuery = new HashSet<int>();
-            var pdfIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(menugroups4);
+            var pdfIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(homeItemsMenugroups);
             var pdfIdsForMenu2 = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(modalSubmenuGroups);
-            var pdfIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(new_in2);
+            var pdfIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupPdfIds(quicklinksMenugroups);
 
             pdfIdsForQuery.UnionWith(pdfIdsForMenu4);
             pdfIdsForQuery.UnionWith(pdfIdsForMenu2);
@@ -354,11 +354,11 @@ namespace pagebuilder.Controllers
                                 ExLink=pdf.ExLink
                             }).ToList();
 
-            var extLinkIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(menugroups4);
+            var extLinkIdsForMenu4 = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(homeItemsMenugroups);
             var extLinkIdsForMenu2 = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(modalSubmenuGroups);
-            var extLinkIdsForHeader = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(header_in);
-            var extLinkIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(new_in2);
-            var extLinkIdsForHeaderIcons = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(header_icon_in);
+            var extLinkIdsForHeader = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(menuHeaderItems);
+            var extLinkIdsForMenu5 = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(quicklinksMenugroups);
+            var extLinkIdsForHeaderIcons = menuGroupsBusinessService.CreateHashsetForMenugroupExtLinkIds(headerIconsItems);
             HashSet<int> extLinksIdsForQuery = new HashSet<int>();
             extLinksIdsForQuery.UnionWith(extLinkIdsForMenu4);
             extLinksIdsForQuery.UnionWith(extLinkIdsForMenu2);
@@ -411,7 +411,7 @@ namespace pagebuilder.Controllers
                 ModalId = item.ModalId
             }).ToList();
 
-            var footer_orig = db.Modals.Where(s => s.Title == "Homepage Carousel").Select(item => new ModalViewModel
+            var modalOfHomeIntro = db.Modals.Where(s => s.Title == "Homepage Carousel").Select(item => new ModalViewModel
             {
                 Id = item.Id,
                 Title = item.Title,
@@ -422,7 +422,7 @@ namespace pagebuilder.Controllers
                 Icon = item.Icon
             }).ToList();
 
-            var location_orig = db.Menugroups.Where(s => s.Name == "Locations" && s.SubHome == id).Select(item => new MenugroupViewModel
+            var locationMenugroups = db.Menugroups.Where(s => s.Name == "Locations" && s.SubHome == id).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -433,9 +433,9 @@ namespace pagebuilder.Controllers
                 SubHome = item.SubHome
             }).ToList();
             int FooterLocationId = 0;
-            if (location_orig.Count > 0)
+            if (locationMenugroups.Count > 0)
             {
-                FooterLocationId = location_orig[0].Id;
+                FooterLocationId = locationMenugroups[0].Id;
             }
             var footerLocations = db.Menugroups.Where(s => s.ParentId == FooterLocationId).Select(item => new MenugroupViewModel
             {
@@ -470,7 +470,7 @@ namespace pagebuilder.Controllers
                 ViewData[menugroupViewModel.Id.ToString()] = locationModals;
             }
 
-            var contact_orig = db.Menugroups.Where(s => s.Name == "Contacts" && s.Type == 4 && s.SubHome == id).OrderBy(s => s.SortOrder).Select(item => new MenugroupViewModel
+            var contactMenugroups = db.Menugroups.Where(s => s.Name == "Contacts" && s.Type == 4 && s.SubHome == id).OrderBy(s => s.SortOrder).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -481,9 +481,9 @@ namespace pagebuilder.Controllers
                 SubHome = item.SubHome
             }).ToList();
             int FooterContactId = 0;
-            if (contact_orig.Count > 0)
+            if (contactMenugroups.Count > 0)
             {
-                FooterContactId = contact_orig[0].Id;
+                FooterContactId = contactMenugroups[0].Id;
             }
             var footerContacts = db.Menugroups.Where(s => s.ParentId == FooterContactId).OrderBy(s => s.SortOrder).Select(item => new MenugroupViewModel
             {
@@ -518,7 +518,7 @@ namespace pagebuilder.Controllers
                 ViewData[menugroupViewModel.Id.ToString()] = contactModals;
             }
 
-            var email_orig = db.Menugroups.Where(s => s.Name == "Emails" && s.SubHome == id).OrderBy(s => s.SortOrder).Select(item => new MenugroupViewModel
+            var emailMenugroups = db.Menugroups.Where(s => s.Name == "Emails" && s.SubHome == id).OrderBy(s => s.SortOrder).Select(item => new MenugroupViewModel
             {
                 Id = item.Id,
                 Name = item.Name,
@@ -529,9 +529,9 @@ namespace pagebuilder.Controllers
                 SubHome = item.SubHome
             }).ToList();
             int FooterEmailId = 0;
-            if (email_orig.Count > 0)
+            if (emailMenugroups.Count > 0)
             {
-                FooterEmailId = (int)email_orig[0].ModalId;
+                FooterEmailId = (int)emailMenugroups[0].ModalId;
             }
 
             var ModalEmail = db.Modals.Where(s => s.Id == FooterEmailId).Select(item => new ModalViewModel
@@ -582,7 +582,7 @@ namespace pagebuilder.Controllers
                 QuickLinksLogoPercentage = 100;
             }
 
-            var footerLogo = db.Extlinks.Where(s => s.Title == "Footer Logo" && s.MenugroupId == modalmain_id.SubHomeMain).FirstOrDefault();
+            var footerLogo = db.Extlinks.Where(s => s.Title == "Footer Logo" && s.MenugroupId == subHomeMenugroup.SubHomeMain).FirstOrDefault();
 
             int HeaderWithFooterLogoPercentage = 100;
             try
@@ -794,20 +794,20 @@ namespace pagebuilder.Controllers
             ViewBag.FooterTopOffset = FooterLogoWidthHeight;
 
             ViewBag.MenuFooter = menuFooter;
-            ViewBag.MenuHeader = id_header2;
+            ViewBag.MenuHeader = menuHeader;
             ViewBag.MenuFooterItems = menuFooterItems;
-            ViewBag.MenuHeaderItems = ql_logo_in;
-            ViewBag.HeaderIcons = header_icon_in;
-            ViewBag.HeaderIcons2 = new_in;
+            ViewBag.MenuHeaderItems = quickLinksLogoMenugroups;
+            ViewBag.HeaderIcons = headerIconsItems;
+            ViewBag.HeaderIcons2 = firstHeaderIcons;
             ViewBag.ModalItems = modals;
-            ViewBag.SubMenus = new_in1;
-            ViewBag.SubMenus2 = ql_in;
+            ViewBag.SubMenus = subMenus;
+            ViewBag.SubMenus2 = quickLinksItems;
             ViewBag.PdfItems = pdfItems;
             ViewBag.ExLinkItems = extLinkItems;
             ViewBag.ExLinkItems2 = extLinkItems;
-            ViewBag.ExLinkItems3 = header_icon_ex_in;
-            ViewBag.HomeItems = menugroups4;
-            ViewBag.ModalIntro = footer_orig;
+            ViewBag.ExLinkItems3 = headerIconsExtLinks;
+            ViewBag.HomeItems = homeItemsMenugroups;
+            ViewBag.ModalIntro = modalOfHomeIntro;
             ViewBag.Location = footerLocations;
             ViewBag.Contact = footerContacts;
             ViewBag.ModalEmail = ModalEmail;
@@ -830,8 +830,8 @@ namespace pagebuilder.Controllers
             }
             ViewBag.LogoAlign = companyLogoAlignment.Alignment;
 
-            var faviconNotUsed = db.Extlinks.First(s => s.Title.Equals("Favicon"));
-            ViewBag.Favicon = faviconNotUsed.Id;
+            var favicon = db.Extlinks.First(s => s.Title.Equals("Favicon"));
+            ViewBag.Favicon = favicon.Id;
 
             foreach (var emailViewModel in ModalEmail)
             {
@@ -900,7 +900,7 @@ namespace pagebuilder.Controllers
                 }
             }
 
-            var footer_orig2 = db.Modals.Where(s => s.Title == "Homepage Carousel" && s.MenugroupId == modalmain_id.Id).Select(item => new ModalViewModel
+            var modalsOfHomeCarousel = db.Modals.Where(s => s.Title == "Homepage Carousel" && s.MenugroupId == subHomeMenugroup.Id).Select(item => new ModalViewModel
             {
                 Id = item.Id,
                 Title = item.Title,
@@ -913,10 +913,10 @@ namespace pagebuilder.Controllers
                 MenugroupId = item.MenugroupId
             }).ToList();
 
-            var hpIntro = db.Menugroups.Where(m => m.Name == "Homepage Intro" && m.SubHomeMain == modalmain_id.SubHomeMain).FirstOrDefault();
+            var hpIntro = db.Menugroups.Where(m => m.Name == "Homepage Intro" && m.SubHomeMain == subHomeMenugroup.SubHomeMain).FirstOrDefault();
             if (hpIntro != null)
             {
-                var footer_orig3 = db.Modals.Where(s => s.Title == "Homepage Carousel" && s.MenugroupId == hpIntro.Id).Select(item => new ModalViewModel
+                var modalsOfHomepageIntro = db.Modals.Where(s => s.Title == "Homepage Carousel" && s.MenugroupId == hpIntro.Id).Select(item => new ModalViewModel
                 {
                     Id = item.Id,
                     Title = item.Title,
@@ -929,24 +929,24 @@ namespace pagebuilder.Controllers
                     MenugroupId = item.MenugroupId
                 }).ToList();
 
-                footer_orig2 = footer_orig2.Concat(footer_orig3).ToList();
+                modalsOfHomeCarousel = modalsOfHomeCarousel.Concat(modalsOfHomepageIntro).ToList();
             }
 
-            ViewBag.AniIntro = footer_orig2;
-            ViewBag.AniIntroCount = footer_orig2.Count();
+            ViewBag.AniIntro = modalsOfHomeCarousel;
+            ViewBag.AniIntroCount = modalsOfHomeCarousel.Count();
 
-            foreach (var modvar in footer_orig)
+            foreach (var modal in modalOfHomeIntro)
             {
-                if (modvar.Maintext != null)
+                if (modal.Maintext != null)
                 {
                     List<string> mod = new List<string>();
 
-                    string AniIntroText = modvar.Maintext.ToString();
-                    string[] sliptAniIntroText = AniIntroText.Split('@');
+                    string AniIntroText = modal.Maintext.ToString();
+                    string[] splitAniIntroText = AniIntroText.Split('@');
 
-                    for (int i = 0; i < sliptAniIntroText.Length; i++)
+                    for (int i = 0; i < splitAniIntroText.Length; i++)
                     {
-                        mod.Add(sliptAniIntroText[i].Trim());
+                        mod.Add(splitAniIntroText[i].Trim());
                     }
                     ViewBag.IntroText = mod;
                 }

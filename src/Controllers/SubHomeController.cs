@@ -219,18 +219,17 @@ namespace pagebuilder.Controllers
         {
             using (var context = new pbwebEnt())
             {
-                List<Page> regs = context.Pages.ToList();
-                foreach (Page professor in regs)
+                List<Page> pages = context.Pages.ToList();
+                foreach (Page page in pages)
                 {
-                    var s1 = "";
-                    s1 = professor.SubContent;
-                    if (string.IsNullOrEmpty(s1) || string.IsNullOrEmpty(a))
+                    var subContent = page.SubContent;
+                    if (string.IsNullOrEmpty(subContent) || string.IsNullOrEmpty(a))
                     {
                         continue;
                     }
-                    s1 = s1.Replace(a, b);
-                    Page user = db.Pages.FirstOrDefault(s => s.Id == professor.Id);
-                    user.SubContent = s1;
+                    subContent = subContent.Replace(a, b);
+                    Page storedPage = db.Pages.FirstOrDefault(s => s.Id == page.Id);
+                    storedPage.SubContent = subContent;
                     db.SaveChanges();
                 }
             }
