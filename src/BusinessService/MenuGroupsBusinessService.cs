@@ -42,38 +42,38 @@ namespace solnovex.BusinessService
 
         public HashSet<int> CreateHashsetForMenugroupPageIds(List<MenugroupViewModel> menugroupViewModels)
         {
-            HashSet<int> page_numbers = menugroupViewModels
+            HashSet<int> pageIds = menugroupViewModels
                                                         .Where(menugroupViewModel => menugroupViewModel.PageId.HasValue)
                                                         .Select(menugroupViewModel => menugroupViewModel.PageId.Value)
                                                         .ToHashSet();
-            return page_numbers;
+            return pageIds;
         }
 
         public HashSet<int> CreateHashsetForMenugroupPdfIds(List<MenugroupViewModel> menugroupViewModels)
         {
-            HashSet<int> page_numbers = menugroupViewModels
+            HashSet<int> pdfIds = menugroupViewModels
                                                         .Where(menugroupViewModel => menugroupViewModel.PdfId.HasValue)
                                                         .Select(menugroupViewModel => menugroupViewModel.PdfId.Value)
                                                         .ToHashSet();
-            return page_numbers;
+            return pdfIds;
         }
 
         public HashSet<int> CreateHashsetForMenugroupExtLinkIds(List<MenugroupViewModel> menugroupViewModels)
         {
-            HashSet<int> page_numbers = menugroupViewModels
+            HashSet<int> extLinkIds = menugroupViewModels
                                                         .Where(menugroupViewModel => menugroupViewModel.ExtlinkId.HasValue)
                                                         .Select(menugroupViewModel => menugroupViewModel.ExtlinkId.Value)
                                                         .ToHashSet();
-            return page_numbers;
+            return extLinkIds;
         }
 
         public HashSet<int> CreateHashsetForMenugroupModalIds(List<MenugroupViewModel> menugroupViewModels)
         {
-            HashSet<int> page_numbers = menugroupViewModels
+            HashSet<int> modalIds = menugroupViewModels
                                                         .Where(menugroupViewModel => menugroupViewModel.ModalId.HasValue)
                                                         .Select(menugroupViewModel => menugroupViewModel.ModalId.Value)
                                                         .ToHashSet();
-            return page_numbers;
+            return modalIds;
         }
 
         public List<MenugroupViewModel> GetQuicklinksMenugroups()

@@ -33,12 +33,12 @@ namespace pagebuilder.Controllers
             ViewBag.DataFile = this.GetVersions;
 
 
-            List<Author> Content = db.Authors.ToList<Author>();
+            List<Author> Authors = db.Authors.ToList<Author>();
             List<Modal> Modals = db.Modals.ToList<Modal>();
             List<Extlink> Elink = db.Extlinks.ToList<Extlink>();
 
-            ViewBag.FB = Content.Where(s => s.Id == 1).FirstOrDefault<Author>().Summary;
-            ViewBag.GA = Content.Where(s => s.Id == 2).FirstOrDefault<Author>().Summary;
+            ViewBag.FB = Authors.Where(s => s.Id == 1).FirstOrDefault<Author>().Summary;
+            ViewBag.GA = Authors.Where(s => s.Id == 2).FirstOrDefault<Author>().Summary;
 
             ViewBag.AniTimer = (Convert.ToInt32(Modals.Where(s => s.Title == "Intro Timer").FirstOrDefault<Modal>().Maintext)) * 1000;
             ViewBag.AniTimer2 = (Convert.ToInt32(Modals.Where(s => s.Title == "Intro Timer").FirstOrDefault<Modal>().Maintext));
@@ -51,7 +51,7 @@ namespace pagebuilder.Controllers
             ViewBag.Metakey = metadata[0];
             ViewBag.Metades = metadata[1];
 
-            ViewBag.SlideMe = Convert.ToInt32(Content.Where(s => s.FirstName == "Slide").FirstOrDefault<Author>().Summary);
+            ViewBag.SlideMe = Convert.ToInt32(Authors.Where(s => s.FirstName == "Slide").FirstOrDefault<Author>().Summary);
             ViewBag.Favicon = Elink.FirstOrDefault<Extlink>(s => s.Title == "Favicon").Id;
 
             Extlink NewLogo = Elink.Where(s => s.Title == "Company Logo").FirstOrDefault<Extlink>();

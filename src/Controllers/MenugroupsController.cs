@@ -302,11 +302,10 @@ namespace pagebuilder.Controllers
 
             if (file != null)
             {
-                var file2 = file;
-                var fileName = System.Text.RegularExpressions.Regex.Replace(file2.FileName, @" ", "-");
+                var fileName = System.Text.RegularExpressions.Regex.Replace(file.FileName, @" ", "-");
                 var filename = Path.GetFileName(fileName);
                 var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/Content/PdfFiles/"), filename);
-                file2.SaveAs(path);
+                file.SaveAs(path);
 
                 if (model.PdfModel.ExLink.Contains("/Content/PdfFiles/"))
                 {
@@ -838,15 +837,14 @@ namespace pagebuilder.Controllers
                 int? lastPageId4 = _lastMenuParent.PageId;
                 var _MenuParentOrg = db.Menugroups.Where(s => s.Id == lastMenuParentId).FirstOrDefault();
 
-                var Title4 = "Quick Links";
-                var modal1 = new Modal { Title = Title4, NavbarId = 1, MenugroupId = Maxmenuid1 };
+                var quickLinksModal = new Modal { Title = "Quick Links", NavbarId = 1, MenugroupId = Maxmenuid1 };
 
-                db.Modals.Add(modal1);
+                db.Modals.Add(quickLinksModal);
                 result = db.SaveChanges();
 
                 var Maxmodalid1 = db.Modals.Max(item => item.Id);
 
-                var NestedMenugroup3 = new Menugroup
+                var quickLinksMenugroup = new Menugroup
                 {
                     IsParent = 1,
                     Name = "Quick Links",
@@ -859,17 +857,16 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(NestedMenugroup3);
+                db.Menugroups.Add(quickLinksMenugroup);
                 result = db.SaveChanges();
 
-                var Title3 = "Homepage Tiles";
-                var modal2 = new Modal { Title = Title3, NavbarId = 1, MenugroupId = Maxmenuid1 };
-                db.Modals.Add(modal2);
+                var homepageTilesModal = new Modal { Title = "Homepage Tiles", NavbarId = 1, MenugroupId = Maxmenuid1 };
+                db.Modals.Add(homepageTilesModal);
                 result = db.SaveChanges();
 
                 var Maxmodalid4 = db.Modals.Max(item => item.Id);
 
-                var NestedMenugroup2 = new Menugroup
+                var homepageTilesMenugroup = new Menugroup
                 {
                     IsParent = 1,
                     Name = "Homepage Tiles",
@@ -882,7 +879,7 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(NestedMenugroup2);
+                db.Menugroups.Add(homepageTilesMenugroup);
                 result = db.SaveChanges();
 
                 var MenuHeader1 = new Menugroup
@@ -921,7 +918,7 @@ namespace pagebuilder.Controllers
 
                 var Maxextlinkid1 = db.Extlinks.Max(item => item.Id);
 
-                var mgenugroup4 = new Menugroup
+                var companyLogoMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Company Logo",
@@ -934,7 +931,7 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroup4);
+                db.Menugroups.Add(companyLogoMenugroup);
                 result = db.SaveChanges();
 
 
@@ -958,7 +955,7 @@ namespace pagebuilder.Controllers
 
                 var Maxextlinkid2 = db.Extlinks.Max(s => s.Id);
 
-                var mgenugroup5 = new Menugroup
+                var footerLogoMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Footer Logo",
@@ -970,7 +967,7 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroup5);
+                db.Menugroups.Add(footerLogoMenugroup);
                 result = db.SaveChanges();
 
 
@@ -989,7 +986,7 @@ namespace pagebuilder.Controllers
 
                 var Maxextlinkid3 = db.Extlinks.Max(s => s.Id);
 
-                var mgenugroup6 = new Menugroup
+                var faviconMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Favicon",
@@ -1001,16 +998,16 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroup6);
+                db.Menugroups.Add(faviconMenugroup);
                 result = db.SaveChanges();
 
-                var _ExtLinkHalf = db.Extlinks.Where(s => s.Title == "Quick Links Logo").OrderBy(d => d.Id).Take(1).FirstOrDefault();
+                var _ExtLinkQuickLinks = db.Extlinks.Where(s => s.Title == "Quick Links Logo").OrderBy(d => d.Id).Take(1).FirstOrDefault();
 
                 var extlogo4 = new ExtLinkModel
                 {
                     Title = "Quick Links Logo",
                     UrlLink = "/",
-                    ImagePercentage = _ExtLinkHalf.ImagePercentage,
+                    ImagePercentage = _ExtLinkQuickLinks.ImagePercentage,
                     MenugroupId = lastPageId4,
                     Img = _ExtLinkicon.Img
                 };
@@ -1020,7 +1017,7 @@ namespace pagebuilder.Controllers
 
                 var Maxextlinkid4 = db.Extlinks.Max(s => s.Id);
 
-                var mgenugroup7 = new Menugroup
+                var quickLinksLogoMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Quick Links Logo",
@@ -1032,12 +1029,12 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroup7);
+                db.Menugroups.Add(quickLinksLogoMenugroup);
                 result = db.SaveChanges();
 
 
 
-                var _ExtLinkHalf2 = db.Extlinks.Where(s => s.Id == 888).FirstOrDefault();
+                var _ExtLinkHero = db.Extlinks.Where(s => s.Id == 888).FirstOrDefault();
 
                 var extlogo5 = new ExtLinkModel
                 {
@@ -1046,7 +1043,7 @@ namespace pagebuilder.Controllers
                     NavbarId = lastMenuParentId1,
                     Alignment=2, 
                     IsExternal =1,
-                    Img = _ExtLinkHalf2.Img,
+                    Img = _ExtLinkHero.Img,
                     MenugroupId = lastPageId4,
                     ImagePercentage = 100
                 };
@@ -1056,7 +1053,7 @@ namespace pagebuilder.Controllers
 
                 var Maxextlinkid5 = db.Extlinks.Max(s => s.Id);
 
-                var mgenugroup8 = new Menugroup
+                var heroImageMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Hero Image",
@@ -1069,7 +1066,7 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroup8);
+                db.Menugroups.Add(heroImageMenugroup);
                 result = db.SaveChanges();
 
 
@@ -1107,7 +1104,7 @@ namespace pagebuilder.Controllers
 
                 var MaxextlinkidHome = db.Extlinks.Max(item => item.Id);
 
-                var mgenugroupHome = new Menugroup
+                var homeLogoMenugroup = new Menugroup
                 {
                     IsParent = 0,
                     Name = "Home Logo",
@@ -1120,7 +1117,7 @@ namespace pagebuilder.Controllers
                     SubHomeMain = _MenuParentOrg.SubHomeMain
                 };
 
-                db.Menugroups.Add(mgenugroupHome);
+                db.Menugroups.Add(homeLogoMenugroup);
                 result = db.SaveChanges();
 
                 var modalHomeIntro = db.Modals.Where(s => s.Id == 18).FirstOrDefault();
@@ -1171,7 +1168,7 @@ namespace pagebuilder.Controllers
                 db.Modals.Add(ModalLocation);
                 result = db.SaveChanges();
 
-                var Maxmodaliddeh = db.Modals.Max(item => item.Id);
+                var MaxmodalidFooter = db.Modals.Max(item => item.Id);
 
                 var MenuFooterLocation = new Menugroup
                 {
@@ -1181,7 +1178,7 @@ namespace pagebuilder.Controllers
                     Type = 4,
                     PageId = 0,
                     SortOrder = 1,
-                    ModalId = Maxmodaliddeh,
+                    ModalId = MaxmodalidFooter,
                     Enb = 1,
                     SubHome = PageId,
                     SubHomeMain = _MenuParentOrg.SubHomeMain
@@ -1195,7 +1192,7 @@ namespace pagebuilder.Controllers
                 db.Modals.Add(Modal2);
                 result = db.SaveChanges();
 
-                Maxmodaliddeh = db.Modals.Max(item => item.Id);
+                MaxmodalidFooter = db.Modals.Max(item => item.Id);
 
                 var MenuFooterContacts = new Menugroup
                 {
@@ -1205,7 +1202,7 @@ namespace pagebuilder.Controllers
                     Type = 4,
                     PageId = 0,
                     SortOrder = 2,
-                    ModalId = Maxmodaliddeh,
+                    ModalId = MaxmodalidFooter,
                     Enb = 1,
                     SubHome = PageId,
                     SubHomeMain = _MenuParentOrg.SubHomeMain
@@ -1219,7 +1216,7 @@ namespace pagebuilder.Controllers
                 db.Modals.Add(Modal3);
                 result = db.SaveChanges();
 
-                Maxmodaliddeh = db.Modals.Max(item => item.Id);
+                MaxmodalidFooter = db.Modals.Max(item => item.Id);
 
                 var MenuFooterMail = new Menugroup
                 {
@@ -1229,7 +1226,7 @@ namespace pagebuilder.Controllers
                     Type = 4,
                     PageId = 0,
                     SortOrder = 3,
-                    ModalId = Maxmodaliddeh,
+                    ModalId = MaxmodalidFooter,
                     Enb = 1,
                     SubHome = PageId,
                     SubHomeMain = _MenuParentOrg.SubHomeMain
@@ -1348,7 +1345,6 @@ namespace pagebuilder.Controllers
         [HttpPost, ActionName("Delete")]
         public ActionResult DeletePost(int id, string menucollapse)
         {
-            var htmlFrag = menucollapse;
             
             if (id == 0)
             {
@@ -1386,7 +1382,7 @@ namespace pagebuilder.Controllers
             var iMenugroup = db.Menugroups.FirstOrDefault(m => m.Id == Menugroup.ParentId);
             if (iMenugroup != null) ClearParentMenu(iMenugroup);
 
-            return RedirectToAction("Index", new { collapsed = htmlFrag });
+            return RedirectToAction("Index", new { collapsed = menucollapse });
         }
 
         [HttpPost, ActionName("DeleteUser")]
@@ -2021,8 +2017,8 @@ namespace pagebuilder.Controllers
             var iv = Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["AesIV"]);
 
             var encrypted = Convert.FromBase64String(cipherText);
-            var decriptedFromJavascript = DecryptStringFromBytes(encrypted, keybytes, iv);
-            return string.Format(decriptedFromJavascript);
+            var decryptedFromJavascript = DecryptStringFromBytes(encrypted, keybytes, iv);
+            return string.Format(decryptedFromJavascript);
         }
 
         private static string DecryptStringFromBytes(byte[] cipherText, byte[] key, byte[] iv)
@@ -2250,9 +2246,9 @@ namespace pagebuilder.Controllers
         public ActionResult ApiPassword(string a)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
             }
@@ -2265,12 +2261,12 @@ namespace pagebuilder.Controllers
         public ActionResult ReplacePassword(string a, string b)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
-                _slide.LastName = b;
+                _api.LastName = b;
                 db.SaveChanges();
                 Utils.Common.ReCache();
             }
@@ -2284,9 +2280,9 @@ namespace pagebuilder.Controllers
         public ActionResult LockContent(int p, string a)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
                 var page = db.Pages.Where(s => s.Id == p).FirstOrDefault();
@@ -2302,9 +2298,9 @@ namespace pagebuilder.Controllers
         public ActionResult UnLockContent(int p, string a)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
                 var page = db.Pages.Where(s => s.Id == p).FirstOrDefault();
@@ -2320,9 +2316,9 @@ namespace pagebuilder.Controllers
         public ActionResult EnableLocking(int p, string a)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
                 var page = db.Pages.Where(s => s.Id == p).FirstOrDefault();
@@ -2338,9 +2334,9 @@ namespace pagebuilder.Controllers
         public ActionResult DisableLocking(int p, string a)
         {
             var response = "";
-            var _slide = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
+            var _api = db.Authors.Where(x => x.FirstName == "Api").FirstOrDefault(); ;
 
-            if (_slide.LastName.ToString() == a)
+            if (_api.LastName.ToString() == a)
             {
                 response = "1";
                 var page = db.Pages.Where(s => s.Id == p).FirstOrDefault();

@@ -276,8 +276,8 @@ namespace pagebuilder.Controllers
                 return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
             }
 
-            var QTModal = db.Modals.Find(id);
-            if (QTModal == null)
+            var modal = db.Modals.Find(id);
+            if (modal == null)
             {
                 return HttpNotFound();
             }
@@ -285,69 +285,69 @@ namespace pagebuilder.Controllers
             switch (imgnull)
             {
                 case 0:
-                    QTModal.Title = Request["Title"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Title = Request["Title"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
 
                 case 1:
-                    QTModal.Title = Request["modalTitle"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Title = Request["modalTitle"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
 
                 case 2:
-                    QTModal.Title = Request["modalTitle"];
+                    modal.Title = Request["modalTitle"];
 
                     HttpPostedFileBase image = Request.Files["fileImg"];
-                    QTModal.Img = ConvertToBytes(image);
-                    if (TryUpdateModel(QTModal))
+                    modal.Img = ConvertToBytes(image);
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
 
                 case 3:
-                    QTModal.Hours = Request["LocationHours"];
-                    QTModal.Phone = Request["ConcactPhone"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Hours = Request["LocationHours"];
+                    modal.Phone = Request["ConcactPhone"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
                 case 4:
-                    QTModal.Email = Request["modalEmails"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Email = Request["modalEmails"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
                 case 5:
-                    QTModal.Title = Request["modalTitle"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Title = Request["modalTitle"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
                 default:
-                    QTModal.Hours = Request["LocationHours"];
-                    if (TryUpdateModel(QTModal))
+                    modal.Hours = Request["LocationHours"];
+                    if (TryUpdateModel(modal))
                     {
-                        db.Entry(QTModal).State = EntityState.Modified;
+                        db.Entry(modal).State = EntityState.Modified;
                     }
                     break;
             }
 
-            var modalId = db.SaveChanges();
+            db.SaveChanges();
 
             //Update Associated Menu Entity 
             var modalMenuGroup = db.Menugroups.FirstOrDefault(m => m.ModalId == id);
 
-            modalMenuGroup.Name = QTModal.Title;
+            modalMenuGroup.Name = modal.Title;
 
             db.Entry(modalMenuGroup).State = EntityState.Modified;
             db.SaveChanges();
