@@ -18,7 +18,7 @@ namespace pagebuilder.Controllers
         #region right side menu link
         public void GetParentMenu(int pageId)
         {
-            var baseUrl = Request.Url.AbsoluteUri.ToString().Split(new[] { "/Offices" }, StringSplitOptions.None)[0];
+            var baseUrl = Request.Url.AbsoluteUri.Split(new[] { "/Offices" }, StringSplitOptions.None)[0];
             var page = db.Pages.Find(pageId);
             var ParentId = Convert.ToInt32(page.SidenavId);
             var Homemenugroups = db.Menugroups.Select(s => new { s.Id, s.Name, s.ParentId, s.IsParent, s.Type, s.PageId, s.PdfId, s.ExtlinkId, s.ModalId }).Where(s => s.PageId == pageId).ToList();

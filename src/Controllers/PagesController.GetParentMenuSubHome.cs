@@ -167,7 +167,7 @@ namespace pagebuilder.Controllers
         if (subHome == 1)
         {
 
-          string urlPath = Request.Url.AbsoluteUri.ToString().Split(new[] { "/Offices" }, StringSplitOptions.None)[0];
+          string urlPath = Request.Url.AbsoluteUri.Split(new[] { "/Offices" }, StringSplitOptions.None)[0];
 
           id = urlPath + "/SubHome/Index/" + topNavAns[0].PageId;
 

@@ -12,7 +12,7 @@ namespace pagebuilder.Controllers
     {
         public void GetParentMenuSubHome(int? pageId)
         {
-            string baseUrl = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/SubHome/Index" }, StringSplitOptions.None)[0];
+            string baseUrl = Request.Url.AbsoluteUri.Split(new string[] { "/SubHome/Index" }, StringSplitOptions.None)[0];
 
             var page = db.Pages.Find(pageId);
             var parentId = Convert.ToInt32(page.SidenavId);
@@ -105,7 +105,7 @@ namespace pagebuilder.Controllers
                     }
                     else
                     {
-                        var url = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/SubHome" }, StringSplitOptions.None)[0];
+                        var url = Request.Url.AbsoluteUri.Split(new string[] { "/SubHome" }, StringSplitOptions.None)[0];
                         pagegid = url;
                         ParentMenuName = ConfigurationManager.AppSettings["CompanyName"];
                         breadcrumbItems.Insert(0, "<li><a class='bmenus 4' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");

@@ -102,7 +102,7 @@ namespace pagebuilder.Controllers
 
                 if (parentMenugroups[0].SubHome == 1)
                 {
-                    var hosturl = Request.Url.AbsoluteUri.ToString().Split(new string[] { "/Offices" }, StringSplitOptions.None)[0];
+                    var hosturl = Request.Url.AbsoluteUri.Split(new string[] { "/Offices" }, StringSplitOptions.None)[0];
                     menuGroupsID1 = (hosturl + "/SubHome/Index/" + parentMenugroups[0].PageId);
 
                     ViewBag.chk2 = menuGroupsID1;

@@ -39,7 +39,7 @@ namespace pagebuilder.Repositories
         {
             byte[] imageBytes = null;
             BinaryReader reader = new BinaryReader(image.InputStream);
-            imageBytes = reader.ReadBytes((int)image.ContentLength);
+            imageBytes = reader.ReadBytes(image.ContentLength);
             return imageBytes;
         }
 
