@@ -91,7 +91,7 @@ namespace pagebuilder.Controllers
                 Alignment = item.Alignment,
             }).ToList();
 
-            var news = page.Select(item => new PageViewModel
+            var pageSummaries = page.Select(item => new PageViewModel
             {
                 Id = item.Id,
                 Title = item.Title,
@@ -378,62 +378,62 @@ namespace pagebuilder.Controllers
             //**************************************************************************************
             // Get Company Logo Size
             //**************************************************************************************
-            double targetH = 425, targetL = 300, refH = 170, footerW, footerH, footerL, footerHt;
+            double targetH = 425, targetL = 300, refH = 170, compLogoW, compLogoH, compLogoL, compLogoHt;
             try
             {
-                var imgFooter = new MemoryStream(banner.Img);
-                var imgSrcFooter = Image.FromStream(imgFooter);
-                footerW = imgSrcFooter.Width;
-                footerH = imgSrcFooter.Height;
-                footerL = imgSrcFooter.Width;
-                footerHt = imgSrcFooter.Height;
+                var imgCompLogo = new MemoryStream(banner.Img);
+                var imgSrcCompLogo = Image.FromStream(imgCompLogo);
+                compLogoW = imgSrcCompLogo.Width;
+                compLogoH = imgSrcCompLogo.Height;
+                compLogoL = imgSrcCompLogo.Width;
+                compLogoHt = imgSrcCompLogo.Height;
             }
             catch
             {
-                footerW = 0;
-                footerH = 0;
-                footerL = 0;
-                footerHt = 0;
+                compLogoW = 0;
+                compLogoH = 0;
+                compLogoL = 0;
+                compLogoHt = 0;
             }
 
-            if (footerW > footerH)
+            if (compLogoW > compLogoH)
             {
                 //Landscape
-                footerW = targetH;
-                footerH = (targetH / footerL) * footerHt;
+                compLogoW = targetH;
+                compLogoH = (targetH / compLogoL) * compLogoHt;
             }
-            else if (footerW < footerH)
+            else if (compLogoW < compLogoH)
             {
                 //Protrait
-                footerW = (targetL / footerHt) * footerL;
-                footerH = targetL;
+                compLogoW = (targetL / compLogoHt) * compLogoL;
+                compLogoH = targetL;
             }
             else
             {
                 //Square
-                footerW = refH;
-                footerH = refH;
+                compLogoW = refH;
+                compLogoH = refH;
             }
 
-            double gwFooterPercentage = logoPercentage / 100.0;
-            double gFooterPercentage = logoPercentage / 141.6666;
-            double footerLogoW = footerW * gwFooterPercentage;
-            double footerLogoH = footerH * gwFooterPercentage;
+            double gwCompLogoPercentage = logoPercentage / 100.0;
+            double gCompLogoPercentage = logoPercentage / 141.6666;
+            double compLogoScaledW = compLogoW * gwCompLogoPercentage;
+            double compLogoScaledH = compLogoH * gwCompLogoPercentage;
 
-            double footerLogoWmini = footerW * gFooterPercentage;
-            double footerLogoHmini = footerH * gFooterPercentage;
+            double compLogoScaledWmini = compLogoW * gCompLogoPercentage;
+            double compLogoScaledHmini = compLogoH * gCompLogoPercentage;
 
 
 
-            string footerLogoWidth = footerLogoW + "px";
-            string footerLogoHeight = footerLogoH + "px";
+            string compLogoWidth = compLogoScaledW + "px";
+            string compLogoHeight = compLogoScaledH + "px";
 
-            string footerLogoWidthMini = footerLogoWmini + "px";
-            string footerLogoHeightMini = footerLogoHmini + "px";
+            string compLogoWidthMini = compLogoScaledWmini + "px";
+            string compLogoHeightMini = compLogoScaledHmini + "px";
 
-            string TopOffset = ((refH - footerLogoH) / 2 + 10).ToString() + "px";
-            string TopOffsetMini = (120 - footerLogoHmini + 10).ToString() + "px";
-            string TopOffsetMiniMid = ((120 - footerLogoHmini) / 2 + 10).ToString() + "px";
+            string TopOffset = ((refH - compLogoScaledH) / 2 + 10).ToString() + "px";
+            string TopOffsetMini = (120 - compLogoScaledHmini + 10).ToString() + "px";
+            string TopOffsetMiniMid = ((120 - compLogoScaledHmini) / 2 + 10).ToString() + "px";
 
             //**************************************************************************************
             // Get Side Nav Logo Size
@@ -515,7 +515,7 @@ namespace pagebuilder.Controllers
             ViewBag.SubMenus = menuItems;
             ViewBag.PdfItems = pdfItems;
             ViewBag.ExLinkItems = exLinkItems;
-            ViewBag.PageItems = news;
+            ViewBag.PageItems = pageSummaries;
             ViewBag.Location = LocationsItems;
             ViewBag.Contact = ContactsItems;
             ViewBag.MenuHeaderItems = HeaderItems;
@@ -545,17 +545,17 @@ namespace pagebuilder.Controllers
             ViewBag.ExLinkCompLogoPer = logoPercentage;
             ViewBag.ExLinkSideNavLogoPer = qlPercentage;
             ViewBag.ExLinkFooterLogoPer = footerPercentage;
-            ViewBag.CompLogoWActual = footerL;
-            ViewBag.CompLogoHActual = footerHt;
-            ViewBag.CompLogoWidth = footerLogoW;
-            ViewBag.CompLogoHeight = footerLogoH;
-            ViewBag.CompLogoWidthMini = footerLogoWmini;
-            ViewBag.CompLogoHeightMini = footerLogoHmini;
+            ViewBag.CompLogoWActual = compLogoL;
+            ViewBag.CompLogoHActual = compLogoHt;
+            ViewBag.CompLogoWidth = compLogoScaledW;
+            ViewBag.CompLogoHeight = compLogoScaledH;
+            ViewBag.CompLogoWidthMini = compLogoScaledWmini;
+            ViewBag.CompLogoHeightMini = compLogoScaledHmini;
 
-            ViewBag.CompLogoWidthStr = footerLogoWidth;
-            ViewBag.CompLogoHeightStr = footerLogoHeight;
-            ViewBag.CompLogoWidthMiniStr = footerLogoWidthMini;
-            ViewBag.CompLogoHeightMiniStr = footerLogoHeightMini;
+            ViewBag.CompLogoWidthStr = compLogoWidth;
+            ViewBag.CompLogoHeightStr = compLogoHeight;
+            ViewBag.CompLogoWidthMiniStr = compLogoWidthMini;
+            ViewBag.CompLogoHeightMiniStr = compLogoHeightMini;
             ViewBag.CompTopOffset = TopOffset;
             ViewBag.CompTopOffsetMini = TopOffsetMini;
             ViewBag.CompTopOffsetMiniMid = TopOffsetMiniMid;
