@@ -453,7 +453,7 @@ namespace pagebuilder.Controllers
    catch (Exception ex)
    {
     Console.WriteLine(ex);
-    Response.StatusCode = 500;
+    Response.StatusCode = (int)HttpStatusCode.InternalServerError;
     msgToReturn = "ERROR: Password not Created / Changed: " + ex.Message;
    }
 
@@ -489,7 +489,7 @@ namespace pagebuilder.Controllers
    }
    catch (Exception)
    {
-    Response.StatusCode = 500;
+    Response.StatusCode = (int)HttpStatusCode.InternalServerError;
    }
 
    return Json(needsPromptingForPassword);
@@ -512,7 +512,7 @@ namespace pagebuilder.Controllers
    }
    catch (Exception)
    {
-    Response.StatusCode = 500;
+    Response.StatusCode = (int)HttpStatusCode.InternalServerError;
    }
 
    return Json(new { message = msgToReturn });
@@ -528,7 +528,7 @@ namespace pagebuilder.Controllers
    }
    catch (Exception)
    {
-    Response.StatusCode = 500;
+    Response.StatusCode = (int)HttpStatusCode.InternalServerError;
    }
 
    return Json(foundPages, JsonRequestBehavior.AllowGet);
