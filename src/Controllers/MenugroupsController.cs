@@ -2050,22 +2050,15 @@ namespace pagebuilder.Controllers
 
                 var decryptor = rijAlg.CreateDecryptor(rijAlg.Key, rijAlg.IV);
 
-                try
+                using (var msDecrypt = new System.IO.MemoryStream(cipherText))
                 {
-                    using (var msDecrypt = new System.IO.MemoryStream(cipherText))
+                    using (var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
                     {
-                        using (var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
+                        using (var srDecrypt = new System.IO.StreamReader(csDecrypt))
                         {
-                            using (var srDecrypt = new System.IO.StreamReader(csDecrypt))
-                            {
-                                plaintext = srDecrypt.ReadToEnd();
-                            }
+                            plaintext = srDecrypt.ReadToEnd();
                         }
                     }
-                }
-                catch
-                {
-                    throw;
                 }
             }
             return plaintext;
