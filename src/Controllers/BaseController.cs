@@ -21,7 +21,7 @@ namespace pagebuilder.Controllers
             {
                 string line;
                 string path = Path.Combine(HttpRuntime.AppDomainAppPath, "Content/Version.txt");
-                System.IO.StreamReader file = new System.IO.StreamReader(path, true);
+                using System.IO.StreamReader file = new System.IO.StreamReader(path, true);
                 List<string> vlist = new List<string>();
                 while ((line = file.ReadLine()) != null)
                 {

@@ -19,5 +19,14 @@ namespace pagebuilder.Controllers
             }
             return Content("~/Content/PdfFiles/" + pdf.FileName);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

@@ -86,5 +86,14 @@ namespace pagebuilder.Controllers
             var url = Url.Action(method, controller, routeValues);
             Response.RemoveOutputCacheItem(url);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

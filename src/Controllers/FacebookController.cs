@@ -46,5 +46,14 @@ namespace pagebuilder.Controllers
             Common.ReCache();
             return Content("OK");
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

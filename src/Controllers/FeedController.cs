@@ -16,7 +16,6 @@ namespace pagebuilder.Controllers
         {
             Feed f = db.Feeds.OrderByDescending(x => x.Id).Take(1).FirstOrDefault();
             FeedViewModel model = new FeedViewModel();
-            f = db.Feeds.FirstOrDefault();
             model.Id = f.Id;
             model.Title = f.Title;
             model.Contents = f.Contents;
@@ -44,7 +43,7 @@ namespace pagebuilder.Controllers
         public byte[] GetImageFromDataBase(int Id)
         {
             var q = from temp in db.Feeds where temp.Id == Id select temp.Img;
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
             return cover;
         }
 
@@ -112,6 +111,15 @@ namespace pagebuilder.Controllers
             {
                 return View();
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -38,5 +38,14 @@ namespace pagebuilder.Controllers
             return Redirect("Index");
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
     }
 }

@@ -553,7 +553,7 @@ namespace pagebuilder.Controllers
 
             int FooterEmailId = 0;
             if (emailMenugroups.Count > 0){
-               FooterEmailId = (int)(emailMenugroups[0].ModalId);
+               FooterEmailId = emailMenugroups[0].ModalId ?? 0;
             }
            
             List<ModalViewModel> modalsOfFooterEmail = db.Modals
@@ -641,7 +641,7 @@ namespace pagebuilder.Controllers
             string bannerColor;  
 
             try {
-                bannerColor = footerLogo.BannerColor;
+                bannerColor = footerLogo.BannerColor ?? "#000000";
             }
             catch(Exception){
                 bannerColor = "#000000";
@@ -667,8 +667,8 @@ namespace pagebuilder.Controllers
             double normalHeightSN=0;
             
             try{
-             System.IO.MemoryStream mStreamComp = new System.IO.MemoryStream(companyLogo.Img);
-             System.Drawing.Image ImageComp = System.Drawing.Image.FromStream(mStreamComp);
+             using System.IO.MemoryStream mStreamComp = new System.IO.MemoryStream(companyLogo.Img);
+             using System.Drawing.Image ImageComp = System.Drawing.Image.FromStream(mStreamComp);
              imgWidthComp = ImageComp.Width;
              imgHeightComp = ImageComp.Height;
              normalWidthComp = ImageComp.Width;
@@ -696,8 +696,8 @@ namespace pagebuilder.Controllers
 
 
              try{
-             System.IO.MemoryStream mStreamSN = new System.IO.MemoryStream(quickLinksLogo.Img);
-             System.Drawing.Image ImageSN = System.Drawing.Image.FromStream(mStreamSN);
+             using System.IO.MemoryStream mStreamSN = new System.IO.MemoryStream(quickLinksLogo.Img);
+             using System.Drawing.Image ImageSN = System.Drawing.Image.FromStream(mStreamSN);
              imgWidthSN = ImageSN.Width;
              imgHeightSN = ImageSN.Height;
              normalWidthSN= ImageSN.Width;
@@ -1037,7 +1037,7 @@ namespace pagebuilder.Controllers
         {
             var q = (from temp in db.Extlinks where temp.Id == Id select temp.Img);
 
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
 
             return cover;
         }
@@ -1084,7 +1084,7 @@ namespace pagebuilder.Controllers
               .Where(s => s.Id == id)
                .FirstOrDefault();
 
-               q = t.ExLink;
+               q = t?.ExLink;
               }
               return Content(q);
         }
@@ -1171,9 +1171,18 @@ namespace pagebuilder.Controllers
         {
             var q = (from temp in db.Modals where temp.Id == Id select temp.Img);
 
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
 
             return cover;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
     }

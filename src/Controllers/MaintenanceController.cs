@@ -21,6 +21,15 @@ namespace pagebuilder.Controllers
             return View(user);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
 
     }
 }

@@ -36,7 +36,7 @@ namespace pagebuilder.Controllers
         {
             var q = db.Modals.Where(temp => temp.Id == Id).Select(temp => temp.Img);
 
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
             return cover;
         }
 
@@ -393,8 +393,17 @@ namespace pagebuilder.Controllers
         {
             var q = db.Modals.Where(temp => temp.Id == Id).Select(temp => temp.Img);
 
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
             return cover;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -245,8 +245,12 @@ namespace solnovex.Tests.Site
         [Test]
         public void FeedPagesShowTheFeedAndReturnToIt()
         {
-            StringAssert.Contains("<h1>Clinic news</h1>", visitor.Page("/Feed/Index"));
-            StringAssert.Contains("/Feed/RetrieveImage/1", visitor.Page("/Feed"));
+            using (var db = new pbwebEnt())
+            {
+                var newest = db.Feeds.OrderByDescending(f => f.Id).First();
+                StringAssert.Contains("<h1>" + newest.Title + "</h1>", visitor.Page("/Feed/Index"));
+                StringAssert.Contains("/Feed/RetrieveImage/" + newest.Id, visitor.Page("/Feed"));
+            }
             foreach (var path in new[] { "/Feed/Details/1", "/Feed/Create", "/Feed/Edit/1", "/Feed/Delete/1" })
             {
                 visitor.Page(path);
