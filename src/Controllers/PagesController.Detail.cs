@@ -507,8 +507,8 @@ namespace pagebuilder.Controllers
 
             try
             {
-                MemoryStream memoryStream = new MemoryStream(logo.Img);
-                Image image = Image.FromStream(memoryStream);
+                using MemoryStream memoryStream = new MemoryStream(logo.Img);
+                using Image image = Image.FromStream(memoryStream);
                 actImageWidth = image.Width;
                 actImageHeight = image.Height;
                 width = image.Width;
@@ -576,8 +576,8 @@ namespace pagebuilder.Controllers
 
             try
             {
-                MemoryStream memoryStream = new MemoryStream(logoMini.Img);
-                Image image = Image.FromStream(memoryStream);
+                using MemoryStream memoryStream = new MemoryStream(logoMini.Img);
+                using Image image = Image.FromStream(memoryStream);
                 actImageWidthSideNav = image.Width;
                 actImageHeightSideNav = image.Height;
                 widthSideNav = image.Width;
@@ -1089,7 +1089,7 @@ namespace pagebuilder.Controllers
                 ViewBag.subContentItems = subContentItems;
             }
 
-            if ((retrievedPage.ShowSum != 0) && (ViewBag.HasChild == true || MenugroupIdsSubMenu != null))
+            if ((retrievedPage.ShowSum != 0) && (ViewBag.HasChild == true || MenugroupIdsSubMenu.Any()))
             {
                 ViewBag.Col = "col-sm-9";
                 ViewBag.HideCol = false;

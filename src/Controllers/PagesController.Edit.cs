@@ -115,5 +115,14 @@ namespace pagebuilder.Controllers
 
             return View(page);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

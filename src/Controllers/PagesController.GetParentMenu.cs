@@ -68,7 +68,7 @@ namespace pagebuilder.Controllers
             }
             var modalpath = "";
 
-            linkArray.Insert(0, "<li><a>" + HttpUtility.HtmlEncode(page.Title) + "</h2></a>");
+            linkArray.Insert(0, "<li><a>" + HttpUtility.HtmlEncode(page.Title) + "</a></li>");
             if (modalpath != "")
             {
                 var modalId = Convert.ToInt32(modalpath);

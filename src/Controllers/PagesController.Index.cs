@@ -276,7 +276,7 @@ namespace pagebuilder.Controllers
             int FooterEmailId = 0;
             if (Emails.Count > 0)
             {
-                FooterEmailId = Emails[0].ModalId.Value;
+                FooterEmailId = Emails[0].ModalId ?? 0;
             }
 
             var EmailItems = modal
@@ -371,7 +371,7 @@ namespace pagebuilder.Controllers
             try { footerPercentage = footer.ImagePercentage.Value; }
             catch (Exception) { footerPercentage = 100; }
             string BannerColor;
-            try { BannerColor = footer.BannerColor; }
+            try { BannerColor = footer.BannerColor ?? "#000000"; }
             catch (Exception) { BannerColor = "#000000"; }
 
 
@@ -652,7 +652,7 @@ namespace pagebuilder.Controllers
                     {
                         ModalPanel.Add(myModalPanels[i].Trim());
                     }
-                    ViewBag.ModalPanel = ModalPanel;
+                    ViewData["Modal" + item.Id] = ModalPanel;
                 }
             }
             return View(pageItems);

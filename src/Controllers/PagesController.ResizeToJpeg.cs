@@ -33,13 +33,12 @@ namespace pagebuilder.Controllers
     {
         internal static byte[] ResizeToJpeg(byte[] image, string column)
         {
-            Image imgToResize = null;
             int byteCount = 0;
 
 
 
-            System.IO.MemoryStream ms = new System.IO.MemoryStream(image);
-            imgToResize = Image.FromStream(ms, true, true);
+            using System.IO.MemoryStream ms = new System.IO.MemoryStream(image);
+            using Image imgToResize = Image.FromStream(ms, true, true);
 
             byteCount = image.Length;
             if (column == "Page.Img")
@@ -57,7 +56,7 @@ namespace pagebuilder.Controllers
                     double hFactor = 200 / oHeight;
                     //Calculating new width and height    
                     double factor = Math.Min(wFactor, hFactor);
-                    imgToResize = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
+                    using Image resizedImage = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
 
                     byte[] ImageByteArray;
                     using (MemoryStream output = new MemoryStream())
@@ -73,7 +72,7 @@ namespace pagebuilder.Controllers
 
                         EncoderParameters ep = new EncoderParameters(1);
                         ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
-                        imgToResize.Save(output, ici, ep);
+                        resizedImage.Save(output, ici, ep);
                         ImageByteArray = output.ToArray();
 
                     }
@@ -96,7 +95,7 @@ namespace pagebuilder.Controllers
                     double hFactor = 720 / oHeight;
 
                     double factor = Math.Min(wFactor, hFactor);
-                    imgToResize = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
+                    using Image resizedImage = resizeImage(imgToResize, new System.Drawing.Size((int)(factor * oWidth), (int)(factor * oHeight)));
 
                     byte[] ImageByteArray;
                     using (MemoryStream output = new MemoryStream())
@@ -111,7 +110,7 @@ namespace pagebuilder.Controllers
 
                         EncoderParameters ep = new EncoderParameters(1);
                         ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
-                        imgToResize.Save(output, ici, ep);
+                        resizedImage.Save(output, ici, ep);
                         ImageByteArray = output.ToArray();
 
                     }

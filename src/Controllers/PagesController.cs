@@ -354,8 +354,7 @@ namespace pagebuilder.Controllers
 
   static byte[] Resize(byte[] image, string column)
   {
-   Image imgToResize = null;
-   imgToResize = Image.FromStream(new MemoryStream(image),
+   using Image imgToResize = Image.FromStream(new MemoryStream(image),
              true, // use embedded color management
              true); // validate image data
    var ogsize = image.Length;
@@ -369,7 +368,7 @@ namespace pagebuilder.Controllers
      double wFactor = 420.0 / oWidth;
      double hFactor = 200.0 / oHeight;
      double factor = Math.Min(wFactor, hFactor);
-     imgToResize = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
+     using Image resizedImage = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
      // Save the image
      byte[] ImageByteArray;
      using (var ms = new MemoryStream())
@@ -388,7 +387,7 @@ namespace pagebuilder.Controllers
       myImageCodecInfo = image.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
       EncoderParameters myEncoderParameters = new EncoderParameters(1);
       myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
-      imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
+      resizedImage.Save(ms, myImageCodecInfo, myEncoderParameters);
       ImageByteArray = ms.ToArray();
 
      }
@@ -406,7 +405,7 @@ namespace pagebuilder.Controllers
      double wFactor = 1366.0 / oWidth;
      double hFactor = 720.0 / oHeight;
      double factor = Math.Min(wFactor, hFactor);
-     imgToResize = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
+     using Image resizedImage = resizeImage(imgToResize, new Size((int)(factor * oWidth), (int)(factor * oHeight)));
      // Save the image
      byte[] ImageByteArray;
      using (var ms = new MemoryStream())
@@ -425,7 +424,7 @@ namespace pagebuilder.Controllers
       myImageCodecInfo = image.Length <= 30000 ? ImageCodecInfo.GetImageEncoders()[1] : imageCodecInfoJpeg;
       EncoderParameters myEncoderParameters = new EncoderParameters(1);
       myEncoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.RenderMethod, (byte)EncoderValue.RenderProgressive);
-      imgToResize.Save(ms, myImageCodecInfo, myEncoderParameters);
+      resizedImage.Save(ms, myImageCodecInfo, myEncoderParameters);
       ImageByteArray = ms.ToArray();
 
      }

@@ -15,6 +15,7 @@ namespace pagebuilder.Controllers
             string baseUrl = Request.Url.AbsoluteUri.Split(new string[] { "/SubHome/Index" }, StringSplitOptions.None)[0];
 
             var page = db.Pages.Find(pageId);
+            if (page == null) return;
             var parentId = Convert.ToInt32(page.SidenavId);
 
 
@@ -99,7 +100,6 @@ namespace pagebuilder.Controllers
                         }
                         else
                         {
-                            ParentMenuName = "1";
                             breadcrumbItems.Insert(0, "<li><a class='bmenus 3' href='" + HttpUtility.HtmlEncode(pagegid) + "'>" + HttpUtility.HtmlEncode(ParentMenuName) + "</a></li>");
                         }
                     }

@@ -98,7 +98,7 @@ namespace pagebuilder.Controllers
             var subHomeMenugroup = db.Menugroups.Where(s => s.PageId == id).FirstOrDefault();
             if (id == null || subHomeMenugroup == null) return HttpNotFound();
             var homepageTilesMenugroup = db.Menugroups.Where(s => s.ParentId == subHomeMenugroup.Id && s.Name == "Homepage Tiles").FirstOrDefault();
-            int homepageTilesId = homepageTilesMenugroup.Id;
+            int homepageTilesId = homepageTilesMenugroup?.Id ?? 0;
 
             var menuHeader = db.Menugroups.Where(s => s.Name == "Header" && s.ParentId == subHomeMenugroup.Id).
                                               Select(item => new MenugroupViewModel
@@ -114,6 +114,7 @@ namespace pagebuilder.Controllers
                                                   ModalId = item.ModalId,
                                                   SubHome = item.SubHome
                                               }).FirstOrDefault();
+            if (menuHeader == null) return HttpNotFound();
 
             var HeaderParentId = Convert.ToInt32(menuHeader.Id);
 
@@ -606,7 +607,7 @@ namespace pagebuilder.Controllers
             {
                 if (footerLogo != null)
                 {
-                    footerLogoBanner = footerLogo.BannerColor;
+                    footerLogoBanner = footerLogo.BannerColor ?? "#000000";
                 }
                 else
                 {
@@ -630,8 +631,8 @@ namespace pagebuilder.Controllers
 
             try
             {
-                var ms = new System.IO.MemoryStream(companyLogo.Img);
-                var returnImage = System.Drawing.Image.FromStream(ms);
+                using var ms = new System.IO.MemoryStream(companyLogo.Img);
+                using var returnImage = System.Drawing.Image.FromStream(ms);
                 CompanyLogoOriginalWidth = returnImage.Width;
                 CompanyLogoOriginalHeight = returnImage.Height;
                 CompanyLogoWidth = returnImage.Width;
@@ -692,8 +693,8 @@ namespace pagebuilder.Controllers
 
             try
             {
-                var ms = new System.IO.MemoryStream(quicklinksLogo.Img);
-                var returnImage = System.Drawing.Image.FromStream(ms);
+                using var ms = new System.IO.MemoryStream(quicklinksLogo.Img);
+                using var returnImage = System.Drawing.Image.FromStream(ms);
                 SideNavLogoOriginalWidth = returnImage.Width;
                 SideNavLogoOriginalHeight = returnImage.Height;
                 SideNavLogoWidth = returnImage.Width;
@@ -804,7 +805,6 @@ namespace pagebuilder.Controllers
             ViewBag.SubMenus2 = quickLinksItems;
             ViewBag.PdfItems = pdfItems;
             ViewBag.ExLinkItems = extLinkItems;
-            ViewBag.ExLinkItems2 = extLinkItems;
             ViewBag.ExLinkItems3 = headerIconsExtLinks;
             ViewBag.HomeItems = homeItemsMenugroups;
             ViewBag.ModalIntro = modalOfHomeIntro;

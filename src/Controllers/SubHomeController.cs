@@ -44,7 +44,7 @@ namespace pagebuilder.Controllers
         public byte[] GetImageFromDataBase(Int32 Id)
         {
             var q = from temp in db.Extlinks where temp.Id == Id select temp.Img;
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
             return cover;
         }
         //GET MODAL Img
@@ -65,7 +65,7 @@ namespace pagebuilder.Controllers
         public byte[] GetModalImageFromDataBase(Int32 Id)
         {
             var q = from temp in db.Modals where temp.Id == Id select temp.Img;
-            byte[] cover = q.First();
+            byte[] cover = q.FirstOrDefault();
             return cover;
         }
 
@@ -132,7 +132,7 @@ namespace pagebuilder.Controllers
             catch (Exception)
             {
                 var error = "Error";
-                return Json(new { success = false, message = error });
+                return Json(new { success = false, message = error }, JsonRequestBehavior.AllowGet);
             }
 
         }
@@ -182,7 +182,7 @@ namespace pagebuilder.Controllers
             using (var db = new Model.pbwebEnt())
             {
                 var q = db.Pdfs.FirstOrDefault(s => s.Id == id);
-                s1 = q.ExLink;
+                s1 = q?.ExLink;
             }
             return Content(s1);
         }
@@ -255,6 +255,15 @@ namespace pagebuilder.Controllers
         public PartialViewResult HomeTile(int menu_type, int menu_id)
         {
             return PartialView();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
     }
