@@ -51,5 +51,14 @@ namespace pagebuilder.Controllers
             authenticationService.SignOut();
             return RedirectToAction("Index", "Home");
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

@@ -127,7 +127,8 @@ namespace pagebuilder.Controllers
                 Type = item.Type,
                 ExtlinkId = item.ExtlinkId,
                 PdfId = item.PdfId,
-                ModalId = item.ModalId
+                ModalId = item.ModalId,
+                SortOrder = item.SortOrder
             }).OrderBy(s => s.SortOrder).ToList();
 
 
@@ -1009,7 +1010,7 @@ namespace pagebuilder.Controllers
                     UrlLink = "/",
                     ImagePercentage = _ExtLinkQuickLinks.ImagePercentage,
                     MenugroupId = lastPageId4,
-                    Img = _ExtLinkicon.Img
+                    Img = _ExtLinkQuickLinks.Img
                 };
 
                 db.Extlinks.Add(extlogo4);
@@ -1320,7 +1321,7 @@ namespace pagebuilder.Controllers
         public byte[] GetLinkImageFromDataBase(int Id)
         {
             var dataImages = db.Extlinks.Where(temp => temp.Id == Id).Select(temp => temp.Img);
-            var dataImage = dataImages.First();
+            var dataImage = dataImages.FirstOrDefault();
 
             return dataImage;
 
@@ -1668,7 +1669,7 @@ namespace pagebuilder.Controllers
             }
             catch(Exception ex)
             {
-                return Json(new { success = true, message = ex.Message }, JsonRequestBehavior.AllowGet);
+                return Json(new { success = false, message = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
         #endregion
@@ -1730,7 +1731,11 @@ namespace pagebuilder.Controllers
                         editFeed2.TwitterUrl = HttpUtility.HtmlDecode(_tempTwitterLink);   
                         editFeed2.HomeUrl = model.FeedModel.HomeUrl;
                         editFeed2.ImageId = model.FeedModel.ImageId;
-                        editFeed2.Img = imageBytes;
+                        if (Img != null)
+                        {
+                            imageBytes = ConvertToBytes(Img);
+                        }
+                        editFeed2.Img = imageBytes ?? editFeed2.Img;
                         editFeed2.Enb = model.FeedModel.Enb;
                         var result = db.SaveChanges();
 
@@ -2018,7 +2023,7 @@ namespace pagebuilder.Controllers
 
             var encrypted = Convert.FromBase64String(cipherText);
             var decryptedFromJavascript = DecryptStringFromBytes(encrypted, keybytes, iv);
-            return string.Format(decryptedFromJavascript);
+            return decryptedFromJavascript;
         }
 
         private static string DecryptStringFromBytes(byte[] cipherText, byte[] key, byte[] iv)
@@ -2374,5 +2379,14 @@ namespace pagebuilder.Controllers
         }
 
         #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
